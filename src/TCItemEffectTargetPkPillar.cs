@@ -1,0 +1,27 @@
+public class TCItemEffectTargetPkPillar : TCItemEffectTargetPk
+{
+  public TCItemEffectTargetPkPillar(TCItemEffect itemEffect, string param)
+    : base(itemEffect, param)
+  {
+  }
+
+  public override bool OnPickActor(TCActor actor)
+  {
+    TCPillar endTarget = actor as TCPillar;
+    // The cast makes Unity's equality apply, so a destroyed pillar also counts as null and is
+    // rejected.
+    if ((UnityEngine.Object) endTarget != (UnityEngine.Object) null)
+    {
+      this.m_target = endTarget;
+      return true;
+    }
+    // Clearing on rejection keeps an earlier valid pick from leaving IsPickFinish true.
+    this.m_target = (TCActor) null;
+    return false;
+  }
+
+  public override bool IsPickFinish()
+  {
+    return (UnityEngine.Object) this.m_target != (UnityEngine.Object) null;
+  }
+}

@@ -1,0 +1,34 @@
+/// <summary>
+/// 技能：红色盾牌
+/// </summary>
+public class TCItemEffect_10005 : TCItemEffect
+{
+    public TCItemEffect_10005(TCItemInstance item) : base(item) { }
+
+    /// <summary>
+    /// Works only when the item config targets the player; any other target type is logged and
+    /// returns false.
+    /// </summary>
+    protected override bool doOperate()
+    {
+        switch( config.targetType )
+        {
+            case TCItemCommon.ItemTargetType.Player:
+                {
+                    TCPlayer player = Singleton<TCPlayerManager>.Instance.player;
+                    // This holds only the bonus, so adding it raises hpMax by 10 on top of the
+                    // player's existing properties.
+                    TCCombatProperty combatProperty = new TCCombatProperty();
+                    combatProperty.hpMax += 10;
+                    player.combat.AddExternProperties(combatProperty);
+                    return true;
+                }
+                
+            default:
+                UnityEngine.Debug.LogError("技能 TCItemEffect_10005 的作用目标类型错误");
+                break;
+            
+        }
+        return false;
+    }
+}

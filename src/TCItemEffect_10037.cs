@@ -1,0 +1,23 @@
+/// <summary>
+/// 受惊击杀召唤
+/// </summary>
+public class TCItemEffect_10037 : TCItemEffect
+{
+    public TCItemEffect_10037(TCItemInstance item) : base(item) { }
+
+    /// <summary>
+    /// Only succeeds on pillar 103122 when it has an active condition. Nothing is changed here.
+    /// </summary>
+    protected override bool doOperate()
+    {
+        if (targetPicker.target != null)
+        {
+            TCPillar targetPillar = targetPicker.target as TCPillar;
+            if (targetPillar != null && targetPillar.activeCondition != null && targetPillar.config.id == 103122)
+            {
+                return true;
+            }
+        }
+        return false;
+    }
+}

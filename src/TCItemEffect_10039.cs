@@ -1,0 +1,23 @@
+/// <summary>
+/// 弱势者击杀召唤
+/// </summary>
+public class TCItemEffect_10039 : TCItemEffect
+{
+    public TCItemEffect_10039(TCItemInstance item) : base(item) { }
+
+    /// <summary>
+    /// Only succeeds on pillar 103121 when it has an active condition. Nothing is changed here.
+    /// </summary>
+    protected override bool doOperate()
+    {
+        if (targetPicker.target != null)
+        {
+            TCPillar targetPillar = targetPicker.target as TCPillar;
+            if (targetPillar != null && targetPillar.activeCondition != null && targetPillar.config.id == 103121)
+            {
+                return true;
+            }
+        }
+        return false;
+    }
+}
