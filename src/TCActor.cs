@@ -22,7 +22,10 @@ public class TCActor {
         Lock,
         Unlock,
         Finish,
-        Invalid
+        Invalid,
+        Init,
+        Null,
+        Unvisable
     }
 
     public interface IActorAction{
@@ -76,7 +79,7 @@ public class TCActor {
     /// The piece always starts Unknow; with no unknown condition it is revealed at once, and
     /// autoUnlock also forces the unlock.
     /// </summary>
-    public virtual void Initialize(bool autoUnlock, bool playEffect) {
+    public virtual void Initialize(bool autoUnlock, bool playEffect = true) {
         if(dlg != null) {
             dlg.Initialize();
         }

@@ -303,6 +303,7 @@ public class TCActorManager : Singleton<TCActorManager>, TCActor.IActorAction
                 }
 
                 m_ActorConfigDict.Add(lotteryConfig.id, lotteryConfig);
+                reader.ReadLine();
             }
         }
 
@@ -636,7 +637,7 @@ public class TCActorManager : Singleton<TCActorManager>, TCActor.IActorAction
         return null;
     }
 
-    public TCActor CreateActor(int id, TCCell.CellType type)
+    public TCActor CreateActor(int id, TCCell.CellType type = TCCell.CellType.Monster)
     {
         TCActor actor = null;
         // The check uses the requested id, while the add below uses actor.config.id. These keys

@@ -1,3 +1,4 @@
+using Game.BuffScript;
 using Game.UI;
 using System;
 using System.Collections.Generic;
@@ -167,7 +168,7 @@ public class TCBuffQueue : Singleton<TCBuffQueue>
         this.m_TempPlayerBuffList.Clear();
     }
 
-    public void ClearMonsterBuff(TCMonster monster, bool removeForce)
+    public void ClearMonsterBuff(TCMonster monster, bool removeForce = true)
     {
         if (this.m_MonsterBuffList.ContainsKey(monster.oid))
         {
@@ -385,7 +386,7 @@ public class TCBuffQueue : Singleton<TCBuffQueue>
         }
     }
 
-    public void RemoveMonsterBuff(TCMonster monster, int buffId, bool removeForce)
+    public void RemoveMonsterBuff(TCMonster monster, int buffId, bool removeForce = true)
     {
         TCBuffInstance monsterBuff = this.GetMonsterBuff(monster, buffId);
         if (monsterBuff != null)

@@ -21,6 +21,7 @@ public class TCCell : MonoBehaviour, IPointerClickHandler, IPointerEnterHandler,
 		Lottery = 5, //抽奖
 		Pillar= 6,//柱子
 		Gate = 7,//门
+		None = 8,
 	}
 	protected static Vector4 m_Border = new Vector4(4,4,4,4);//边框大小
 

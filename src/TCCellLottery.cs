@@ -234,7 +234,7 @@ public class TCCellLottery : TCCell, TCCombat.ICombatAction, TCPlayerManager.IPl
     public void ClickByButton()
     {
         // Input is accepted only while the cell is unlocked and the player is alive.
-        if (status == ActorStatus.Unlock)
+        if (status == TCActor.ActorStatus.Unlock)
         {
             if (actor == null)
             {
@@ -263,7 +263,7 @@ public class TCCellLottery : TCCell, TCCombat.ICombatAction, TCPlayerManager.IPl
             }
 
             // The status is checked again because the click may have changed it.
-            if (result && status == ActorStatus.Unlock)
+            if (result && status == TCActor.ActorStatus.Unlock)
             {
                 clickAudioSource.Click();
             }

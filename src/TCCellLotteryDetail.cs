@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using Define;
-using Data;
 using Game.Script;
 
 /// <summary>

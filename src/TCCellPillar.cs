@@ -120,7 +120,7 @@ public class TCCellPillar : TCCell
     /// </summary>
     public void FlashAnimation(float time, AnimationBackCall function)
     {
-        if (pillar.pillarStatus == TCPillar.PillarStatus.Inactive)
+        if (pillar.pillarStatus == TCPillar.PillarStatus.NotActive)
         {
             return;
         }

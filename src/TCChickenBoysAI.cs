@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Framework.Data;
 
 /// <summary>
 /// When any other member of the group comes under attack, this monster strikes the player.

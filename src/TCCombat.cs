@@ -409,7 +409,7 @@ public class TCCombat
     /// <summary>
     /// 用value更改Hp
     /// </summary>
-    public void SetHp(float value, bool animation)
+    public void SetHp(float value, bool animation = false)
     {
         // Without animation the value is applied at once and clamped to 0..hpMax. With animation,
         // the difference is added to the pending heal and capped so that hp plus pending does not
@@ -467,7 +467,7 @@ public class TCCombat
     /// 用value的攻击力攻击
     /// 受到value攻击
     /// </summary>
-    public bool Hurt(float value, TCCommon.AttackType attackType, TCCombat enemy, TCItemInstance item = null, TCBuffInstance buff = null)
+    public bool Hurt(float value, TCCommon.AttackType attackType, TCCombat enemy = null, TCItemInstance item = null, TCBuffInstance buff = null)
     {
         // A dead target takes nothing and the method returns false.
         if (!alive)

@@ -12,4 +12,13 @@ public class TCCommon {
         LostBody,
         LostSoul,
     }
+
+    public enum BuffID{
+        BossRedThigh = 3,
+        SoulPower = 4,
+        NoDeceiver = 5,
+        Waiting = 11,
+        Credit = 12,
+        Uncredited = 13,
+    }
 }

@@ -61,7 +61,7 @@ public class TCCursorManager : Singleton<TCCursorManager>,TCItemQueue.IItemUpdat
         if(m_bIsDraging){
             return;
         }
-        if(ope == TCItemQueue.ItemOperation.Insert) {
+        if(ope == TCItemQueue.ItemOperation.Add) {
             if(item.config.type == TCItemCommon.ItemType.Normal) {
                 SetCursor(CursorType.UseItem);
             }
@@ -105,7 +105,7 @@ public class TCCursorManager : Singleton<TCCursorManager>,TCItemQueue.IItemUpdat
                     if(key.keyType == TCActorUnlockConditionKey.KeyType.Sliver && TCItemQueue.Instance.GetSliveKey() != null) {
                         type = CursorType.KeySilver;
                     }
-                    else if(key.keyType == TCActorUnlockConditionKey.KeyType.Gold && TCItemQueue.Instance.GetGoldKey() != null) {
+                    else if(key.keyType == TCActorUnlockConditionKey.KeyType.Golden && TCItemQueue.Instance.GetGoldKey() != null) {
                         type = CursorType.KeyGold;
                     }
                     else {

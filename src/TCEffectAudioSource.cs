@@ -38,7 +38,7 @@ public class TCEffectAudioSource
         }
         else
         {
-            if (buff.config.type == TCBuffConfig.BuffType.Harm)
+            if (buff.config.type == TCBuffCommon.BuffType.Debuff)
             {
                 return audio.debuff;
             }

@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using Game;
-using Game.GameLevel;
 
 /// <summary>
 /// Plain data holder; nothing here checks that spriteCount is positive.

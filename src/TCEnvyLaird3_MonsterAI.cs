@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Framework.Data;
 
 /// <summary>
 /// One guard of the boss fight. Act_1 reacts to the boss, Act_2 starts once a guard gains a

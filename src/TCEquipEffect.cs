@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Config;
-using Game.Misc;
 
 /// <summary>
 /// Listens to the equipment slot that matches the item type. On Add it applies the effect, and on

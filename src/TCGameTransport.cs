@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using Game.Misc;
 
 /// <summary>
 /// Ball-rotation puzzle on a 5x5 grid. Buttons sit at (1,1), (1,3), (3,1) and (3,3), and every

@@ -316,7 +316,7 @@ public class TCIconManager : Singleton<TCIconManager>
         {
             path = GetIconPath(IconType.Item, iconId);
         }
-		else if (itemType == TCItemCommon.ItemType.Skill)
+		else if (itemType == TCItemCommon.ItemType.SkillScrolls)
 		{
 			path = GetIconPath(IconType.Skill, iconId);
 		}

@@ -18,7 +18,8 @@ public class TCItemCommon
 		/// <summary>
 		/// Used as a catch-all value, not a real item type.
 		/// </summary>
-		All						//所有类型
+		All,						//所有类型
+		None
 	};
 	
 	public enum EquipQuality

@@ -1,6 +1,4 @@
 using UnityEngine;
-using Config;
-using Game.Misc;
 
 /// <summary>
 /// Wraps one item's effect config and picks a target for it. Operate runs doOperate and then, only

@@ -1,7 +1,4 @@
 using UnityEngine;
-using DataTable;
-using Config;
-using Game.Misc;
 
 // 物品合成
 public class TCItemEffectItemCompose : TCItemEffect, TCItemQueue.IItemUpdateInterface

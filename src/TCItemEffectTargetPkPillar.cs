@@ -8,9 +8,7 @@ public class TCItemEffectTargetPkPillar : TCItemEffectTargetPk
   public override bool OnPickActor(TCActor actor)
   {
     TCPillar endTarget = actor as TCPillar;
-    // The cast makes Unity's equality apply, so a destroyed pillar also counts as null and is
-    // rejected.
-    if ((UnityEngine.Object) endTarget != (UnityEngine.Object) null)
+    if (endTarget != null)
     {
       this.m_target = endTarget;
       return true;
@@ -22,6 +20,6 @@ public class TCItemEffectTargetPkPillar : TCItemEffectTargetPk
 
   public override bool IsPickFinish()
   {
-    return (UnityEngine.Object) this.m_target != (UnityEngine.Object) null;
+    return this.m_target != null;
   }
 }

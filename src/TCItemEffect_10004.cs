@@ -13,7 +13,7 @@ public class TCItemEffect_10004 : TCItemEffect
     {
         switch( config.targetType )
         {
-            case TCItemCommon.ItemTargetType.Player:
+            case TCItemEffectConfig.TargetType.Self:
                 {
                     TCPlayer player = Singleton<TCPlayerManager>.Instance.player;
                     // This holds only the bonus, so adding it raises staMax by 5 on top of the

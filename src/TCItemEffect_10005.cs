@@ -13,7 +13,7 @@ public class TCItemEffect_10005 : TCItemEffect
     {
         switch( config.targetType )
         {
-            case TCItemCommon.ItemTargetType.Player:
+            case TCItemEffectConfig.TargetType.Self:
                 {
                     TCPlayer player = Singleton<TCPlayerManager>.Instance.player;
                     // This holds only the bonus, so adding it raises hpMax by 10 on top of the

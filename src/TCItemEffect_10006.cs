@@ -13,7 +13,7 @@ public class TCItemEffect_10006 : TCItemEffect
     {
         switch( config.targetType )
         {
-            case TCItemCommon.ItemTargetType.Player:
+            case TCItemEffectConfig.TargetType.Self:
                 {
                     TCPlayer player = Singleton<TCPlayerManager>.Instance.player;
                     

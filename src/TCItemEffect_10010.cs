@@ -34,7 +34,7 @@ public class TCItemEffect_10010 : TCItemEffect, TCItemQueue.IItemUpdateInterface
     {
         if (item == this.item)
         {
-            if (ope == TCItemQueue.ItemOperation.Push)
+            if (ope == TCItemQueue.ItemOperation.Add)
             {
                 // The check stops a second copy of the buff from stacking.
                 if (Singleton<TCBuffQueue>.Instance.GetPlayerBuff(1200) == null)

@@ -11,7 +11,7 @@ public class TCItemEffect_10015 : TCItemEffect
     {
         switch( config.targetType )
         {
-            case TCItemCommon.ItemTargetType.Player:
+            case TCItemEffectConfig.TargetType.Self:
                 {
                     TCPlayer player = Singleton<TCPlayerManager>.Instance.player;
                     TCCombatPlayer.AttributePointStruct pointStruct = player.combat.attributePoint;

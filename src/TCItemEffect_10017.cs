@@ -33,7 +33,7 @@ public class TCItemEffect_10017 : TCItemEffect, TCItemQueue.IItemUpdateInterface
     {
         if (item == this.item)
         {
-            if (ope == TCItemQueue.ItemOperation.Push)
+            if (ope == TCItemQueue.ItemOperation.Add)
             {
                 if (Singleton<TCBuffQueue>.Instance.GetPlayerBuff(1423) == null)
                 {

@@ -10,7 +10,7 @@ public class TCItemEffect_10019 : TCItemEffect
     protected override bool doOperate()
     {
         // Works only when the config targets the player, adding buff 1435 on each use.
-        if (config.targetType == TCItemCommon.ItemTargetType.Player)
+        if (config.targetType == TCItemEffectConfig.TargetType.Self)
         {
             TCBuffInstance buff = Singleton<TCBuffManager>.Instance.CreateBuffInstance(1435);
             Singleton<TCBuffQueue>.Instance.AddPlayerBuff(buff, TCPlayerManager.Instance.player);

@@ -10,7 +10,7 @@ public class TCItemEffect_99998 : TCItemEffect
     {
         switch (config.targetType)
         {
-            case TCItemCommon.ItemTargetType.Player:
+            case TCItemEffectConfig.TargetType.Self:
                 {
                     // Shows the sprite only once an id has been set (non-zero). The item is never
                     // consumed.

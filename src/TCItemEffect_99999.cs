@@ -11,7 +11,7 @@ public class TCItemEffect_99999 : TCItemEffect
         switch (config.targetType)
         {
             // Opens the game UI for a player target. The item is never consumed.
-            case TCItemCommon.ItemTargetType.Player:
+            case TCItemEffectConfig.TargetType.Self:
                 Singleton<Game.UI.UIManager>.Instance.OpenUI<Game.UI.UIGame>();
                 return false;
 

@@ -29,7 +29,7 @@ public class TCLevelModel_Level_1 : TCLevelModel
         }
 
         // Boss kills never taunt. Only non-boss monsters pick a line here.
-        if (monster != null && monster.monsterConfig.monsterType != Game.Monster.EnumMonsterType.BOSS)
+        if (monster != null && monster.monsterConfig.monsterType != TCMonsterConfig.MonsterType.Boss)
         {
             TCActor[] findActor = Singleton<TCActorManager>.Instance.actorList;
 

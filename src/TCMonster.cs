@@ -78,7 +78,7 @@ public class TCMonster : TCActor
         get { return config; }
     }
 
-    override public void Initialize(bool autoUnlock, bool playEffect)
+    override public void Initialize(bool autoUnlock, bool playEffect = true)
     {
         // initBuffId is an '&'-separated list of buff ids; existing buffs are cleared first so a
         // reborn monster does not stack them.
@@ -337,7 +337,7 @@ public class TCMonster : TCActor
         Singleton<TCBuffQueue>.Instance.ClearMonsterBuff(this, true);
     }
 
-    public void Attack(TCCombat enemy, bool triggerByPlayer)
+    public void Attack(TCCombat enemy, bool triggerByPlayer = false)
     {
         if (combat.Attack(enemy, triggerByPlayer))
         {

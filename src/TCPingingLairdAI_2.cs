@@ -140,7 +140,7 @@ public class TCPingingLairdAI_2 : TCMonsterAI, TCCombat.ICombatAction
                     TCBuffInstance buff = Singleton<TCBuffManager>.Instance.CreateBuffInstance(1007);
                     Singleton<TCBuffQueue>.Instance.AddMonsterBuff(cell.actor as TCMonster, buff);
                 }
-                if (cell.status == TCActor.ActorStatus.UnKnown)
+                if (cell.status == TCActor.ActorStatus.Unknow)
                 {
                     cell.actor.UnknownUnlock();
                 }

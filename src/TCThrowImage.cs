@@ -2,9 +2,7 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using Config;
 using Game.UI;
-using Game.Misc;
 
 /// <summary>
 /// Loot or coin popup that is thrown from a point, bounces down to a floor line, and is then picked

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using UEAUX;
 
 /// <summary>
 /// A ball on the transport board, placed by grid position; a moving ball glides to its target each
@@ -8,6 +7,15 @@ using UEAUX;
 /// </summary>
 public class UIGameTransportBall : Image
 {
+    public enum IconType
+    {
+        Gray = 1,
+        Green = 2,
+        OrangeLeft = 3,
+        OrangeRight = 4,
+        Purple = 5,
+    }
+
 	// Protected Variables
     protected int m_x;
 	protected int m_y;

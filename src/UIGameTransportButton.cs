@@ -2,11 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using Framework.UI;
-using Framework.Actions;
-using Framework;
-using Framework.Actions.Classes.Tween;
-using UEAUX;
 
 /// <summary>
 /// A rotation button that turns the eight balls around its own cell by a quarter turn per click.

@@ -84,7 +84,9 @@ namespace Game
             m_GameTimer = new GameTimer();
             // Set before the logo opens, so the play time includes the logo.
             m_GameTimer.beginTime = DateTime.Now;
-
+            // Windows play their open sound at the effect volume, so the settings are loaded
+            // before the first window opens.
+            TCSettingManager.GetInstance().initialze();
 
             UIManager.OpenLogo(_initialize);
         }

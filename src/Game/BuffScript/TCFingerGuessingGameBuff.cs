@@ -1,4 +1,3 @@
-using LitJson;
 using UnityEngine;
 using UnityEngine.UI;
 namespace Game.BuffScript

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using GCGame;
-using GCGame.Table;
 
 namespace Game.BuffScript
 {

@@ -1,7 +1,5 @@
 using UnityEngine;
 using Game.BuffScript;
-using GCGame.Table;
-using GCGame;
 
 /****************** boss狂暴buff ******************
  * A：怪物

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Game.BuffScript;
-using GCGame.Table;
-using GCGame;
 using System.IO;
 
 /****************** 商机buff脚本 ******************

@@ -1,5 +1,4 @@
 using UnityEngine;
-using GCGame;
 
 /****************** 蛊珠buff脚本 ******************
  * A：

@@ -7,7 +7,6 @@
  * B----
  */
 using UnityEngine;
-using GCGame;
 
 namespace Game.BuffScript
 {

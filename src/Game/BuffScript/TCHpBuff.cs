@@ -1,6 +1,4 @@
 using Game.BuffScript;
-using GCGame.Table;
-using GCGame;
 
 /****************** 五仙瓶buff脚本 ******************
  * A：玩家

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Game.Player;
 namespace Game.BuffScript
 {
     //挤独Buff：战斗属性不大于16时+0%，大于16时+10%，大于32时+15%，大于48时+20%，大于64时+25%

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Game.Map;
 
 namespace Game.BuffScript
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Game.Player;
 
 namespace Game.BuffScript
 {

@@ -1,6 +1,4 @@
 using UnityEngine;
-using Game.Map;
-using Game.Player;
 
 namespace Game.BuffScript
 {

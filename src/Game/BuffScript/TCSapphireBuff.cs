@@ -1,6 +1,4 @@
 using UnityEngine;
-using Game.Player;
-using Game.Configs;
 
 namespace Game.BuffScript
 {

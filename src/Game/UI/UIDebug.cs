@@ -1,11 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using Framework.UI;
-using Framework.Actions;
-using Framework;
-using Framework.Actions.Classes.Tween;
-using UEAUX;
 
 namespace Game.UI
 {

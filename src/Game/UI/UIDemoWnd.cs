@@ -1,11 +1,6 @@
-using UEAUX;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using Framework.UI;
-using Framework.Actions;
-using Framework;
-using Framework.Actions.Classes.Tween;
 
 namespace Game.UI
 {

@@ -1,11 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using Framework.UI;
-using Framework.Actions;
-using Framework;
-using Framework.Actions.Classes.Tween;
-using UEAUX;
 
 namespace Game.UI
 {
@@ -167,7 +162,7 @@ namespace Game.UI
 
         private void OnConfirmQuit(UIConfirmWnd.UIConfirmReturn returnCode)
         {
-            if (returnCode == UIConfirmWnd.UIConfirmReturn.Ok)
+            if (returnCode == UIConfirmWnd.UIConfirmReturn.OK)
             {
                 m_bFinsih = true;
                 OnQuit(null, null);

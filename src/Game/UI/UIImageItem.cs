@@ -1,4 +1,3 @@
-using Game.TC;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;

@@ -89,7 +89,7 @@ namespace Game.UI
         protected void ParseItemTips()
         {
             //Tips的位置
-            if (m_Item.position == TCItemQueue.ItemPosition.Item)
+            if (m_Item.position == TCItemQueue.ItemPosition.Bag)
             {
                 rectTransform.pivot = new Vector2(0.5f, 0);
                 m_Pos = (Vector3)new Vector2(-150f, -460f);
@@ -149,7 +149,7 @@ namespace Game.UI
             if (m_Item.config.IsEquip)
             {
                 //装备计算与原先装备对比的差值
-                if (m_Item.position == TCItemQueue.ItemPosition.Item)
+                if (m_Item.position == TCItemQueue.ItemPosition.Bag)
                 {
                     TCItemQueue.ItemPosition pos = TCItemQueue.GetItemPositionByEquipType(m_Item.config.type);
                     TCItemInstance curItem = Singleton<TCItemQueue>.Instance.GetItemInstanceByPos(pos);

@@ -1,5 +1,3 @@
-using Entities;
-using GameLoader.Utils;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

@@ -1,6 +1,3 @@
-using Entities;
-using GameLoader.UI;
-using GameLoader.Utils;
 using UnityEngine;
 using UnityEngine.UI;
 

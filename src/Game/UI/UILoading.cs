@@ -1,4 +1,3 @@
-using Framework;
 using Game.UI;
 using System.Collections.Generic;
 using System.Collections;
@@ -255,6 +254,11 @@ namespace Game.UI
                     csv.ReadLine();
                 }
             }
+        }
+
+        public bool HasStory(int levelId)
+        {
+            return m_StoryTextDict.ContainsKey(levelId);
         }
 
         protected override bool beforeOpen(object param1 = null, object param2 = null, object param3 = null)

@@ -2,9 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 
-using Utilities;
 
-using Game.Obj;
 
 using System.Collections.Generic;
 

@@ -525,7 +525,7 @@ namespace Game.UI
         /// <summary>
         /// Loading options are set before Open so the window sees them when it opens.
         /// </summary>
-        public static void OpenLoading(UILoading.LoadImmediateDelegate loadImmediate, UILoading.LoadDelegate loading, UILoading.FinishDelegate finish, UILoading.LoadingAnimationType loadingAnimationType, bool showTips, UILoading.StoryType storyType)
+        public static void OpenLoading(UILoading.LoadImmediateDelegate loadImmediate, UILoading.LoadDelegate loading, UILoading.FinishDelegate finish, UILoading.LoadingAnimationType loadingAnimationType = UILoading.LoadingAnimationType.None, bool showTips = false, UILoading.StoryType storyType = UILoading.StoryType.None)
         {
             UILoading loading_wnd = UIManager.Instance.GetUI<UILoading>();
             loading_wnd.showTips = showTips;

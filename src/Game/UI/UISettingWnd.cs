@@ -1,10 +1,8 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
-using MyGUI;
 using Game.UI;
 using UnityEngine.EventSystems;
-using Game.Data ;
 using UnityEngine.Events;
 
 namespace Game.UI

@@ -3,8 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using TCFrame;
-using TCUtils;
 
 namespace Game.UI
 {

@@ -1,0 +1,245 @@
+// Stand-in for the Unity engine (not Unity's code): Player, the host's API (not part of Unity's). It runs
+// frames of simulated time, turns commands into Input and pointer events, finds command targets and prints
+// the screen.
+using System;
+using System.Text;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace UnityEngine
+{
+    public static class Player
+    {
+        /// <summary>Set by Application.Quit(); Run stops early while it is set.</summary>
+        public static bool quit;
+
+        internal static GameObject pointerOver;   // what EventSystem.IsPointerOverGameObject looks at
+        static GameObject s_Hovered, s_LastClick;
+        static int s_ClickCount;
+
+        public static void RunFrame() { Frame(null, null); }
+
+        /// <summary>Runs frames until that much simulated time has passed (or quit is set).</summary>
+        public static void Run(float seconds)
+        {
+            s_LastClick = null;
+            double end = Engine.time + seconds - 1e-6;
+            while (!quit && Engine.time < end) RunFrame();
+        }
+
+        // Input is set for the frame, the events are sent between FixedUpdate and Update.
+        static void Frame(Action input, Action events)
+        {
+            input?.Invoke();
+            try { Engine.RunFrame(events); }
+            finally { Input.EndFrame(); }
+        }
+
+        static void Mouse(int button, bool down, bool up, bool held)
+        {
+            Input.mouseDown[button] = down; Input.mouseUp[button] = up; Input.mouseHeld[button] = held;
+        }
+
+        static Vector3 ScreenPoint(GameObject go) { Vector3 p = go.transform.position; return new Vector3(p.x, p.y, 0); }
+
+        static PointerEventData Data(GameObject target, PointerEventData.InputButton button)
+        {
+            var e = new PointerEventData(EventSystem.current) { button = button, pointerEnter = s_Hovered };
+            e.position = e.pressPosition = ScreenPoint(target);
+            e.pointerCurrentRaycast = new RaycastResult { gameObject = target, screenPosition = e.position };
+            return e;
+        }
+
+        /// <summary>The topmost active object with that name ("a/b/c": then b below a, c below b, at any depth).</summary>
+        public static GameObject Find(string nameOrPath)
+        {
+            GameObject found = null;
+            foreach (string part in nameOrPath.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                GameObject next = null;
+                if (found == null)
+                    for (int i = Engine.roots.Count - 1; i >= 0 && next == null; i--) next = Topmost(Engine.roots[i], part, true);
+                else next = Topmost(found, part, false);
+                if (next == null) return null;
+                found = next;
+            }
+            return found;
+        }
+
+        // Later siblings are drawn over earlier ones and children over their parent, so they are tried first.
+        static GameObject Topmost(GameObject go, string name, bool includeSelf)
+        {
+            if (!go.activeSelf || go.m_Destroyed) return null;
+            var kids = go.transform.m_Children;
+            for (int i = kids.Count - 1; i >= 0; i--)
+            {
+                GameObject f = Topmost(kids[i].m_GameObject, name, true);
+                if (f != null) return f;
+            }
+            return includeSelf && go.name == name ? go : null;
+        }
+
+        /// <summary>Left or right click: pointer-down in one frame, pointer-up and click in the next.</summary>
+        public static void Click(GameObject target, PointerEventData.InputButton button = PointerEventData.InputButton.Left)
+        {
+            s_ClickCount = ReferenceEquals(s_LastClick, target) ? s_ClickCount + 1 : 1;
+            s_LastClick = target;
+            pointerOver = target;
+            int b = (int)button;
+            PointerEventData e = Data(target, button);
+            e.clickCount = s_ClickCount;
+            Frame(() => { Input.mousePosition = e.position; Mouse(b, true, false, true); }, () => Press(target, e));
+            Frame(() => Mouse(b, false, true, false), () =>
+            {
+                Dispatch.Bubble<IPointerUpHandler>(target, h => h.OnPointerUp(e));
+                if (target != null) Dispatch.Bubble<IPointerClickHandler>(target, h => h.OnPointerClick(e));
+                e.eligibleForClick = false;
+                e.pointerPress = null;
+            });
+        }
+
+        static void Press(GameObject target, PointerEventData e)
+        {
+            e.eligibleForClick = true;
+            e.rawPointerPress = target;
+            e.pointerPress = Dispatch.Bubble<IPointerDownHandler>(target, h => h.OnPointerDown(e)) ?? Dispatch.FindHandler<IPointerClickHandler>(target);
+        }
+
+        /// <summary>The pointer moves onto the object: exit for what it leaves, enter for what it enters.</summary>
+        public static void Enter(GameObject target)
+        {
+            pointerOver = target;
+            Frame(() => Input.mousePosition = ScreenPoint(target), () => Hover(target));
+        }
+
+        /// <summary>The pointer leaves the object (and its parents).</summary>
+        public static void Exit(GameObject target)
+        {
+            GameObject from = s_Hovered != null && s_Hovered.transform.IsChildOf(target.transform) ? s_Hovered : target;
+            pointerOver = null;
+            Frame(null, () =>
+            {
+                var e = Data(from, PointerEventData.InputButton.Left);
+                e.pointerEnter = from;
+                for (Transform t = from.transform; t != null; t = t.m_Parent) Dispatch.Send<IPointerExitHandler>(t.m_GameObject, h => h.OnPointerExit(e));
+                s_Hovered = null;
+            });
+        }
+
+        // Unity sends exit to the old object and its parents up to the one both share, then enter to the
+        // new object and its parents up to that same one.
+        static void Hover(GameObject target)
+        {
+            GameObject old = s_Hovered;
+            if (old == target) return;
+            Transform common = old == null ? null : old.transform;
+            while (common != null && !target.transform.IsChildOf(common)) common = common.m_Parent;
+            var e = Data(target, PointerEventData.InputButton.Left);
+            if (old != null)
+            {
+                e.pointerEnter = old;
+                for (Transform t = old.transform; t != null && t != common; t = t.m_Parent) Dispatch.Send<IPointerExitHandler>(t.m_GameObject, h => h.OnPointerExit(e));
+            }
+            s_Hovered = target;
+            e.pointerEnter = target;
+            for (Transform t = target.transform; t != null && t != common; t = t.m_Parent) Dispatch.Send<IPointerEnterHandler>(t.m_GameObject, h => h.OnPointerEnter(e));
+        }
+
+        /// <summary>Left button down on the object, one frame.</summary>
+        public static void Down(GameObject target)
+        {
+            pointerOver = target;
+            PointerEventData e = Data(target, PointerEventData.InputButton.Left);
+            Frame(() => { Input.mousePosition = e.position; Mouse(0, true, false, true); }, () => Press(target, e));
+        }
+
+        /// <summary>Left button up on the object, one frame.</summary>
+        public static void Up(GameObject target)
+        {
+            PointerEventData e = Data(target, PointerEventData.InputButton.Left);
+            Frame(() => { Input.mousePosition = e.position; Mouse(0, false, true, false); },
+                () => Dispatch.Bubble<IPointerUpHandler>(target, h => h.OnPointerUp(e)));
+        }
+
+        /// <summary>Down on from; begin-drag and drag half way; drag at to; then up, drop on to, end-drag.</summary>
+        public static void Drag(GameObject from, GameObject to)
+        {
+            pointerOver = from;
+            PointerEventData e = Data(from, PointerEventData.InputButton.Left);
+            Vector2 a = ScreenPoint(from), b = ScreenPoint(to), mid = (a + b) / 2f;
+            e.pointerDrag = Dispatch.FindHandler<IDragHandler>(from);
+            Frame(() => { Input.mousePosition = a; Mouse(0, true, false, true); }, () => Press(from, e));
+            Frame(() => { Input.mousePosition = mid; Mouse(0, false, false, true); }, () =>
+            {
+                e.position = mid; e.delta = mid - a; e.dragging = true;
+                e.eligibleForClick = false;
+                Dispatch.Send<IBeginDragHandler>(e.pointerDrag, h => h.OnBeginDrag(e));
+                Dispatch.Send<IDragHandler>(e.pointerDrag, h => h.OnDrag(e));
+            });
+            pointerOver = to;
+            Frame(() => { Input.mousePosition = b; Mouse(0, false, false, true); }, () =>
+            {
+                e.position = b; e.delta = b - mid;
+                e.pointerCurrentRaycast = new RaycastResult { gameObject = to, screenPosition = b };
+                Dispatch.Send<IDragHandler>(e.pointerDrag, h => h.OnDrag(e));
+            });
+            Frame(() => { Input.mousePosition = b; Mouse(0, false, true, false); }, () =>
+            {
+                e.delta = Vector2.zero;
+                Dispatch.Send<IPointerUpHandler>(e.pointerPress, h => h.OnPointerUp(e));
+                Dispatch.Bubble<IDropHandler>(to, h => h.OnDrop(e));
+                Dispatch.Send<IEndDragHandler>(e.pointerDrag, h => h.OnEndDrag(e));
+                e.dragging = false;
+                e.pointerDrag = null;
+                e.pointerPress = null;
+            });
+        }
+
+        /// <summary>GetKeyDown in one frame, GetKeyUp in the next; GetKey in both.</summary>
+        public static void Key(KeyCode key)
+        {
+            Frame(() => { Input.keysDown.Add(key); Input.keysHeld.Add(key); }, null);
+            Frame(() => { Input.keysUp.Add(key); Input.keysHeld.Add(key); }, null);
+        }
+
+        /// <summary>The stand-in renderer: every active object under root, one a line, two spaces a level, with
+        /// each enabled Text's text in quotes and each enabled Image's sprite name in brackets.</summary>
+        public static string Show(GameObject root)
+        {
+            var sb = new StringBuilder();
+            if (root != null) Show(root, 0, sb);
+            return sb.ToString();
+        }
+
+        static void Show(GameObject go, int depth, StringBuilder sb)
+        {
+            if (!go.activeSelf) return;
+            sb.Append(' ', depth * 2).Append(go.name);
+            foreach (Component c in go.m_Components)
+            {
+                if (c is Text t && t.enabled) sb.Append(" \"").Append(t.text.Replace("\r", "").Replace("\n", "\\n")).Append('"');
+                else if (c is Image i && i.enabled) sb.Append(" [").Append(i.overrideSprite != null ? i.overrideSprite.name : "").Append(']');
+            }
+            sb.Append('\n');
+            foreach (Transform child in go.transform.m_Children) Show(child.m_GameObject, depth + 1, sb);
+        }
+
+        /// <summary>For tests: destroys the whole scene at once and puts time, input, Resources, PlayerPrefs,
+        /// Random and quit back to the start.</summary>
+        public static void Reset()
+        {
+            foreach (GameObject go in Engine.roots.ToArray()) Engine.DestroyNow(go);
+            Engine.Clear();
+            Resources.Clear();
+            Input.Clear();
+            PlayerPrefs.Reload();
+            Random.Reseed();
+            Screen.Reset();
+            Time.timeScale = 1f;
+            EventSystem.current = null;
+            pointerOver = s_Hovered = s_LastClick = null;
+            s_ClickCount = 0;
+            quit = false;
+        }
+    }
+}
