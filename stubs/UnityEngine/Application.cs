@@ -7,8 +7,6 @@ namespace UnityEngine
 {
     public enum LogType { Error, Assert, Warning, Log, Exception }
 
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, LinuxPlayer = 13, LinuxEditor = 16 }
-
     public static class Application
     {
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
@@ -52,8 +50,6 @@ namespace UnityEngine
         }
 
         public static bool isPlaying { get { return true; } }
-        public static bool isEditor { get { return false; } }
-        public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
 
         public static void Quit() { Player.quit = true; }
 
@@ -82,9 +78,6 @@ namespace UnityEngine
         public static void Log(object message) { Write("Log: ", Text(message), "", LogType.Log); }
         public static void LogWarning(object message) { Write("Warning: ", Text(message), "", LogType.Warning); }
         public static void LogError(object message) { Write("Error: ", Text(message), "", LogType.Error); }
-        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
-        public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
-        public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
         /// <summary>"Exception: Type: message", then the stack trace without the reflection frames the
         /// stand-in's own calls add.</summary>
         public static void LogException(Exception exception)
@@ -95,20 +88,12 @@ namespace UnityEngine
                     trace.Append(trace.Length > 0 ? "\n" : "").Append(line.TrimEnd('\r'));
             Write("Exception: ", exception.GetType().Name + ": " + exception.Message, trace.ToString(), LogType.Exception);
         }
-        public static void Assert(bool condition) { if (!condition) Write("Error: ", "Assertion failed", "", LogType.Assert); }
-        public static void Assert(bool condition, object message) { if (!condition) Write("Error: ", Text(message), "", LogType.Assert); }
     }
 
     public static class Time
     {
         public static float time { get { return (float)Engine.time; } }
-        public static float unscaledTime { get { return (float)Engine.time; } }
-        public static float realtimeSinceStartup { get { return (float)Engine.time; } }
-        public static float timeSinceLevelLoad { get { return (float)Engine.time; } }
-        public static float deltaTime { get { return Engine.Step * timeScale; } }
-        public static float unscaledDeltaTime { get { return Engine.Step; } }
-        public static float fixedDeltaTime { get { return Engine.Step; } set { } }
-        public static float timeScale { get; set; } = 1f;
-        public static int frameCount { get { return Engine.frame; } }
+        public static float deltaTime { get { return Engine.Step; } }
+        public static float fixedDeltaTime { get { return Engine.Step; } }
     }
 }

@@ -268,7 +268,6 @@ namespace UnityEngine
             var go = new GameObject(src.name, false, src.m_Transform is RectTransform, parent);
             go.m_ActiveSelf = src.m_ActiveSelf;
             go.tag = src.tag;
-            go.layer = src.layer;
             map[src] = go;
             map[src.m_Transform] = go.m_Transform;
             pairs.Add(new KeyValuePair<Component, Component>(src.m_Transform, go.m_Transform));

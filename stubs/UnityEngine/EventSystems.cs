@@ -17,26 +17,11 @@ namespace UnityEngine.EventSystems
         public virtual bool IsActive() { return isActiveAndEnabled; }
     }
 
-    public abstract class AbstractEventData
-    {
-        protected bool m_Used;
-        public virtual bool used { get { return m_Used; } }
-        public virtual void Use() { m_Used = true; }
-        public virtual void Reset() { m_Used = false; }
-    }
-
-    public class BaseEventData : AbstractEventData
+    public class BaseEventData
     {
         public BaseEventData(EventSystem eventSystem) { }
-        public GameObject selectedObject { get; set; }
-    }
-
-    public struct RaycastResult
-    {
-        public GameObject gameObject { get; set; }
-        public Vector3 worldPosition;
-        public Vector2 screenPosition;
-        public bool isValid { get { return gameObject != null; } }
+        public bool used { get; private set; }
+        public void Use() { used = true; }
     }
 
     public class PointerEventData : BaseEventData
@@ -47,24 +32,12 @@ namespace UnityEngine.EventSystems
 
         public GameObject pointerEnter { get; set; }
         public GameObject pointerPress { get; set; }
-        public GameObject rawPointerPress { get; set; }
         public GameObject pointerDrag { get; set; }
-        public GameObject lastPress { get; set; }
-        public RaycastResult pointerCurrentRaycast { get; set; }
-        public RaycastResult pointerPressRaycast { get; set; }
-        public List<GameObject> hovered = new List<GameObject>();
-        public bool eligibleForClick { get; set; }
-        public int pointerId { get; set; }
         public Vector2 position { get; set; }
         public Vector2 delta { get; set; }
-        public Vector2 pressPosition { get; set; }
-        public float clickTime { get; set; }
         public int clickCount { get; set; }
-        public Vector2 scrollDelta { get; set; }
         public bool dragging { get; set; }
         public InputButton button { get; set; }
-        public bool IsPointerMoving() { return delta.sqrMagnitude > 0f; }
-        public bool IsScrolling() { return scrollDelta.sqrMagnitude > 0f; }
     }
 
     public interface IEventSystemHandler { }
@@ -85,9 +58,6 @@ namespace UnityEngine.EventSystems
 
         /// <summary>True while the pointer (moved by the Player API) is on an active object.</summary>
         public bool IsPointerOverGameObject() { return Player.pointerOver != null && Player.pointerOver.activeInHierarchy; }
-        public bool IsPointerOverGameObject(int pointerId) { return IsPointerOverGameObject(); }
-        public GameObject currentSelectedGameObject { get; private set; }
-        public void SetSelectedGameObject(GameObject selected) { currentSelectedGameObject = selected; }
 
         protected override void OnEnable() { current = this; }
         protected override void OnDisable() { if (current == this) current = null; }
@@ -168,6 +138,46 @@ namespace UnityEngine.EventSystems
             GameObject handler = FindHandler<T>(go);
             Send(handler, call);
             return handler;
+        }
+
+        /// <summary>The object the pointer is over, for enter/exit.</summary>
+        internal static GameObject hovered;
+
+        internal static PointerEventData Data(GameObject target, PointerEventData.InputButton button)
+        {
+            return new PointerEventData(EventSystem.current) { button = button, pointerEnter = hovered, position = Player.ScreenPoint(target) };
+        }
+
+        /// <summary>Pointer-down to the nearest handler; the press goes to it, else to the nearest click handler.</summary>
+        internal static void Press(GameObject target, PointerEventData e)
+        {
+            e.pointerPress = Bubble<IPointerDownHandler>(target, h => h.OnPointerDown(e)) ?? FindHandler<IPointerClickHandler>(target);
+        }
+
+        /// <summary>As Unity: exit to the old object and its parents up to the one both share, then enter to
+        /// the new object and its parents up to that same one.</summary>
+        internal static void Hover(GameObject target)
+        {
+            GameObject old = hovered;
+            if (old == target) return;
+            Transform common = old == null ? null : old.transform;
+            while (common != null && !target.transform.IsChildOf(common)) common = common.m_Parent;
+            PointerEventData e = Data(target, PointerEventData.InputButton.Left);
+            if (old != null)
+                for (Transform t = old.transform; t != null && t != common; t = t.m_Parent) Send<IPointerExitHandler>(t.m_GameObject, h => h.OnPointerExit(e));
+            hovered = target;
+            e.pointerEnter = target;
+            for (Transform t = target.transform; t != null && t != common; t = t.m_Parent) Send<IPointerEnterHandler>(t.m_GameObject, h => h.OnPointerEnter(e));
+        }
+
+        /// <summary>The pointer leaves the object (or the hovered one below it) and all their parents.</summary>
+        internal static void Leave(GameObject target)
+        {
+            GameObject from = hovered != null && hovered.transform.IsChildOf(target.transform) ? hovered : target;
+            PointerEventData e = Data(from, PointerEventData.InputButton.Left);
+            e.pointerEnter = from;
+            for (Transform t = from.transform; t != null; t = t.m_Parent) Send<IPointerExitHandler>(t.m_GameObject, h => h.OnPointerExit(e));
+            hovered = null;
         }
     }
 }

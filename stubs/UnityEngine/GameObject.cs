@@ -13,7 +13,6 @@ namespace UnityEngine
         [NoCopy] internal bool m_Asset;
 
         string m_Tag = "Untagged";
-        public int layer { get; set; }
         public string tag { get { return m_Tag; } set { m_Tag = value; } }
 
         public GameObject() : this("New Game Object") { }
@@ -49,8 +48,6 @@ namespace UnityEngine
             m_ActiveSelf = value;
             Engine.Refresh(this);
         }
-
-        public bool CompareTag(string t) { return tag == t; }
 
         /// <summary>Replaces the Transform with a RectTransform in place (for UI components).</summary>
         internal void MakeRect()
@@ -124,31 +121,15 @@ namespace UnityEngine
             foreach (Transform c in m_Transform.m_Children) c.m_GameObject.CollectInChildren(list, includeInactive);
         }
 
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = m_Transform; t != null; t = t.m_Parent)
-            {
-                T found = t.m_GameObject.GetComponent<T>();
-                if (found != null) return found;
-            }
-            return default(T);
-        }
-
         public T AddComponent<T>() where T : Component { return (T)Engine.AddComponent(this, typeof(T), true); }
         public Component AddComponent(Type componentType) { return Engine.AddComponent(this, componentType, true); }
 
         public static GameObject Find(string name) { return Engine.FindGameObject(name); }
-        public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
-        public static GameObject FindWithTag(string tag)
+        /// <summary>The first active object with that tag, or null.</summary>
+        public static GameObject FindGameObjectWithTag(string tag)
         {
             foreach (GameObject go in Engine.AllActive()) if (go.tag == tag) return go;
             return null;
-        }
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            var list = new List<GameObject>();
-            foreach (GameObject go in Engine.AllActive()) if (go.tag == tag) list.Add(go);
-            return list.ToArray();
         }
     }
 
@@ -161,16 +142,13 @@ namespace UnityEngine
         internal override string GetName() { return m_GameObject.name; }
         internal override void SetName(string value) { m_GameObject.name = value; }
         public string tag { get { return m_GameObject.tag; } set { m_GameObject.tag = value; } }
-        public bool CompareTag(string t) { return m_GameObject.tag == t; }
 
         public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
         public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
-        public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
         public T GetComponentInChildren<T>() { return m_GameObject.GetComponentInChildren<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>() { return m_GameObject.GetComponentsInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
-        public T GetComponentInParent<T>() { return m_GameObject.GetComponentInParent<T>(); }
     }
 
     public class Behaviour : Component

@@ -18,8 +18,6 @@ namespace UnityEngine
         public static bool GetMouseButtonUp(int button) { return button >= 0 && button < 3 && mouseUp[button]; }
         public static bool GetMouseButton(int button) { return button >= 0 && button < 3 && mouseHeld[button]; }
         public static float GetAxis(string axisName) { return axes.TryGetValue(axisName, out float v) ? v : 0f; }
-        public static bool anyKeyDown { get { return keysDown.Count > 0 || mouseDown[0] || mouseDown[1] || mouseDown[2]; } }
-        public static bool anyKey { get { return keysHeld.Count > 0 || mouseHeld[0] || mouseHeld[1] || mouseHeld[2]; } }
 
         /// <summary>Clears what lasts one frame (not the mouse position).</summary>
         internal static void EndFrame()
@@ -46,7 +44,6 @@ namespace UnityEngine
         Keypad8 = 264, Keypad9 = 265, KeypadEnter = 271,
         UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276, Insert = 277, Home = 278, End = 279, PageUp = 280, PageDown = 281,
         F1 = 282, F2 = 283, F3 = 284, F4 = 285, F5 = 286, F6 = 287, F7 = 288, F8 = 289, F9 = 290, F10 = 291, F11 = 292, F12 = 293,
-        RightShift = 303, LeftShift = 304, RightControl = 305, LeftControl = 306, RightAlt = 307, LeftAlt = 308,
-        Mouse0 = 323, Mouse1 = 324, Mouse2 = 325
+        RightShift = 303, LeftShift = 304, RightControl = 305, LeftControl = 306, RightAlt = 307, LeftAlt = 308
     }
 }

@@ -18,10 +18,6 @@ namespace UnityEngine
         public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.AddInvoke(this, methodName, time, repeatRate); }
         public void CancelInvoke() { Engine.CancelInvoke(this, null); }
         public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
-        public bool IsInvoking() { return Engine.IsInvoking(this, null); }
-        public bool IsInvoking(string methodName) { return Engine.IsInvoking(this, methodName); }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 
     public class YieldInstruction { }
@@ -134,11 +130,6 @@ namespace UnityEngine
         {
             foreach (Invocation i in invokes)
                 if (ReferenceEquals(i.owner, owner) && (name == null || i.name == name)) i.cancelled = true;
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string name)
-        {
-            return invokes.Exists(i => !i.cancelled && ReferenceEquals(i.owner, owner) && (name == null || i.name == name));
         }
 
         static void RunInvokes()

@@ -6,20 +6,17 @@ namespace UnityEngine
 {
     public class Object
     {
-        static int s_NextId;
         [NoCopy] internal bool m_Destroyed;
         [NoCopy] string m_Name = "";
-        [NoCopy] readonly int m_Id = ++s_NextId;
 
         public string name { get { return GetName(); } set { SetName(value); } }
         internal virtual string GetName() { return m_Name; }
         internal virtual void SetName(string value) { m_Name = value; }
         internal Object ShallowCopy() { return (Object)MemberwiseClone(); }
 
-        public int GetInstanceID() { return m_Id; }
         public override string ToString() { return name + " (" + GetType().FullName + ")"; }
         public override bool Equals(object other) { return base.Equals(other); }
-        public override int GetHashCode() { return m_Id; }
+        public override int GetHashCode() { return base.GetHashCode(); }
 
         internal static bool IsNull(Object o) { return (object)o == null || o.m_Destroyed; }
 

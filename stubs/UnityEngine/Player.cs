@@ -14,7 +14,7 @@ namespace UnityEngine
         public static bool quit;
 
         internal static GameObject pointerOver;   // what EventSystem.IsPointerOverGameObject looks at
-        static GameObject s_Hovered, s_LastClick;
+        static GameObject s_LastClick;
         static int s_ClickCount;
 
         public static void RunFrame() { Frame(null, null); }
@@ -40,15 +40,7 @@ namespace UnityEngine
             Input.mouseDown[button] = down; Input.mouseUp[button] = up; Input.mouseHeld[button] = held;
         }
 
-        static Vector3 ScreenPoint(GameObject go) { Vector3 p = go.transform.position; return new Vector3(p.x, p.y, 0); }
-
-        static PointerEventData Data(GameObject target, PointerEventData.InputButton button)
-        {
-            var e = new PointerEventData(EventSystem.current) { button = button, pointerEnter = s_Hovered };
-            e.position = e.pressPosition = ScreenPoint(target);
-            e.pointerCurrentRaycast = new RaycastResult { gameObject = target, screenPosition = e.position };
-            return e;
-        }
+        internal static Vector3 ScreenPoint(GameObject go) { Vector3 p = go.transform.position; return new Vector3(p.x, p.y, 0); }
 
         /// <summary>The topmost active object with that name ("a/b/c": then b below a, c below b, at any depth).</summary>
         public static GameObject Find(string nameOrPath)
@@ -86,112 +78,73 @@ namespace UnityEngine
             s_LastClick = target;
             pointerOver = target;
             int b = (int)button;
-            PointerEventData e = Data(target, button);
+            PointerEventData e = Dispatch.Data(target, button);
             e.clickCount = s_ClickCount;
-            Frame(() => { Input.mousePosition = e.position; Mouse(b, true, false, true); }, () => Press(target, e));
+            Frame(() => { Input.mousePosition = e.position; Mouse(b, true, false, true); }, () => Dispatch.Press(target, e));
             Frame(() => Mouse(b, false, true, false), () =>
             {
                 Dispatch.Bubble<IPointerUpHandler>(target, h => h.OnPointerUp(e));
-                if (target != null) Dispatch.Bubble<IPointerClickHandler>(target, h => h.OnPointerClick(e));
-                e.eligibleForClick = false;
-                e.pointerPress = null;
+                Dispatch.Bubble<IPointerClickHandler>(target, h => h.OnPointerClick(e));
             });
-        }
-
-        static void Press(GameObject target, PointerEventData e)
-        {
-            e.eligibleForClick = true;
-            e.rawPointerPress = target;
-            e.pointerPress = Dispatch.Bubble<IPointerDownHandler>(target, h => h.OnPointerDown(e)) ?? Dispatch.FindHandler<IPointerClickHandler>(target);
         }
 
         /// <summary>The pointer moves onto the object: exit for what it leaves, enter for what it enters.</summary>
         public static void Enter(GameObject target)
         {
             pointerOver = target;
-            Frame(() => Input.mousePosition = ScreenPoint(target), () => Hover(target));
+            Frame(() => Input.mousePosition = ScreenPoint(target), () => Dispatch.Hover(target));
         }
 
         /// <summary>The pointer leaves the object (and its parents).</summary>
         public static void Exit(GameObject target)
         {
-            GameObject from = s_Hovered != null && s_Hovered.transform.IsChildOf(target.transform) ? s_Hovered : target;
             pointerOver = null;
-            Frame(null, () =>
-            {
-                var e = Data(from, PointerEventData.InputButton.Left);
-                e.pointerEnter = from;
-                for (Transform t = from.transform; t != null; t = t.m_Parent) Dispatch.Send<IPointerExitHandler>(t.m_GameObject, h => h.OnPointerExit(e));
-                s_Hovered = null;
-            });
-        }
-
-        // Unity sends exit to the old object and its parents up to the one both share, then enter to the
-        // new object and its parents up to that same one.
-        static void Hover(GameObject target)
-        {
-            GameObject old = s_Hovered;
-            if (old == target) return;
-            Transform common = old == null ? null : old.transform;
-            while (common != null && !target.transform.IsChildOf(common)) common = common.m_Parent;
-            var e = Data(target, PointerEventData.InputButton.Left);
-            if (old != null)
-            {
-                e.pointerEnter = old;
-                for (Transform t = old.transform; t != null && t != common; t = t.m_Parent) Dispatch.Send<IPointerExitHandler>(t.m_GameObject, h => h.OnPointerExit(e));
-            }
-            s_Hovered = target;
-            e.pointerEnter = target;
-            for (Transform t = target.transform; t != null && t != common; t = t.m_Parent) Dispatch.Send<IPointerEnterHandler>(t.m_GameObject, h => h.OnPointerEnter(e));
+            Frame(null, () => Dispatch.Leave(target));
         }
 
         /// <summary>Left button down on the object, one frame.</summary>
         public static void Down(GameObject target)
         {
             pointerOver = target;
-            PointerEventData e = Data(target, PointerEventData.InputButton.Left);
-            Frame(() => { Input.mousePosition = e.position; Mouse(0, true, false, true); }, () => Press(target, e));
+            PointerEventData e = Dispatch.Data(target, PointerEventData.InputButton.Left);
+            Frame(() => { Input.mousePosition = e.position; Mouse(0, true, false, true); }, () => Dispatch.Press(target, e));
         }
 
         /// <summary>Left button up on the object, one frame.</summary>
         public static void Up(GameObject target)
         {
-            PointerEventData e = Data(target, PointerEventData.InputButton.Left);
+            PointerEventData e = Dispatch.Data(target, PointerEventData.InputButton.Left);
             Frame(() => { Input.mousePosition = e.position; Mouse(0, false, true, false); },
                 () => Dispatch.Bubble<IPointerUpHandler>(target, h => h.OnPointerUp(e)));
         }
 
-        /// <summary>Down on from; begin-drag and drag half way; drag at to; then up, drop on to, end-drag.</summary>
+        /// <summary>Down on from; begin-drag and drag half way; drag at to; then up, drop on to, end-drag
+        /// (events in Unity's order, the drag events going to from's nearest drag handler).</summary>
         public static void Drag(GameObject from, GameObject to)
         {
-            pointerOver = from;
-            PointerEventData e = Data(from, PointerEventData.InputButton.Left);
+            pointerOver = to;
+            PointerEventData e = Dispatch.Data(from, PointerEventData.InputButton.Left);
             Vector2 a = ScreenPoint(from), b = ScreenPoint(to), mid = (a + b) / 2f;
             e.pointerDrag = Dispatch.FindHandler<IDragHandler>(from);
-            Frame(() => { Input.mousePosition = a; Mouse(0, true, false, true); }, () => Press(from, e));
+            Frame(() => { Input.mousePosition = a; Mouse(0, true, false, true); }, () => Dispatch.Press(from, e));
             Frame(() => { Input.mousePosition = mid; Mouse(0, false, false, true); }, () =>
             {
                 e.position = mid; e.delta = mid - a; e.dragging = true;
-                e.eligibleForClick = false;
                 Dispatch.Send<IBeginDragHandler>(e.pointerDrag, h => h.OnBeginDrag(e));
                 Dispatch.Send<IDragHandler>(e.pointerDrag, h => h.OnDrag(e));
             });
-            pointerOver = to;
             Frame(() => { Input.mousePosition = b; Mouse(0, false, false, true); }, () =>
             {
                 e.position = b; e.delta = b - mid;
-                e.pointerCurrentRaycast = new RaycastResult { gameObject = to, screenPosition = b };
                 Dispatch.Send<IDragHandler>(e.pointerDrag, h => h.OnDrag(e));
             });
-            Frame(() => { Input.mousePosition = b; Mouse(0, false, true, false); }, () =>
+            Frame(() => Mouse(0, false, true, false), () =>
             {
                 e.delta = Vector2.zero;
                 Dispatch.Send<IPointerUpHandler>(e.pointerPress, h => h.OnPointerUp(e));
                 Dispatch.Bubble<IDropHandler>(to, h => h.OnDrop(e));
                 Dispatch.Send<IEndDragHandler>(e.pointerDrag, h => h.OnEndDrag(e));
                 e.dragging = false;
-                e.pointerDrag = null;
-                e.pointerPress = null;
             });
         }
 
@@ -203,7 +156,8 @@ namespace UnityEngine
         }
 
         /// <summary>The stand-in renderer: every active object under root, one a line, two spaces a level, with
-        /// each enabled Text's text in quotes and each enabled Image's sprite name in brackets.</summary>
+        /// each enabled Text's text in quotes, each enabled Image's sprite name in brackets and each enabled
+        /// Toggle's state as (on) or (off).</summary>
         public static string Show(GameObject root)
         {
             var sb = new StringBuilder();
@@ -218,7 +172,8 @@ namespace UnityEngine
             foreach (Component c in go.m_Components)
             {
                 if (c is Text t && t.enabled) sb.Append(" \"").Append(t.text.Replace("\r", "").Replace("\n", "\\n")).Append('"');
-                else if (c is Image i && i.enabled) sb.Append(" [").Append(i.overrideSprite != null ? i.overrideSprite.name : "").Append(']');
+                else if (c is Image i && i.enabled) sb.Append(" [").Append(i.sprite != null ? i.sprite.name : "").Append(']');
+                else if (c is Toggle g && g.enabled) sb.Append(g.isOn ? " (on)" : " (off)");
             }
             sb.Append('\n');
             foreach (Transform child in go.transform.m_Children) Show(child.m_GameObject, depth + 1, sb);
@@ -235,9 +190,9 @@ namespace UnityEngine
             PlayerPrefs.Reload();
             Random.Reseed();
             Screen.Reset();
-            Time.timeScale = 1f;
             EventSystem.current = null;
-            pointerOver = s_Hovered = s_LastClick = null;
+            Dispatch.hovered = null;
+            pointerOver = s_LastClick = null;
             s_ClickCount = 0;
             quit = false;
         }

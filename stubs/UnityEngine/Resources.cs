@@ -67,8 +67,6 @@ namespace UnityEngine
             if (string.Equals(Path.GetExtension(path), ext, StringComparison.OrdinalIgnoreCase) && File.Exists(root + path)) return root + path;
             return null;
         }
-
-        public static void UnloadUnusedAssets() { }
     }
 
     public sealed class AssetBundle : Object
@@ -99,33 +97,27 @@ namespace UnityEngine
 
         public string[] GetAllAssetNames() { return m_Names.ToArray(); }
 
-        public T LoadAsset<T>(string name) where T : Object { return (T)LoadAsset(name, typeof(T)); }
-        public Object LoadAsset(string name) { return LoadAsset(name, typeof(Object)); }
-        public Object LoadAsset(string name, Type type)
+        /// <summary>Reads the named file as a TextAsset (its name is the file name without extension).</summary>
+        public T LoadAsset<T>(string name) where T : Object
         {
             if (!m_Files.TryGetValue(name.ToLowerInvariant(), out string file)) return null;
-            return type.IsAssignableFrom(typeof(TextAsset)) ? TextAsset.FromFile(file) : null;
+            return typeof(T).IsAssignableFrom(typeof(TextAsset)) ? (T)(Object)TextAsset.FromFile(file) : null;
         }
 
         public void Unload(bool unloadAllLoadedObjects) { }
     }
 
-    public class WWW : IDisposable
+    /// <summary>Reads a file:// URL or a plain path at once; a yielded WWW does not wait.</summary>
+    public class WWW
     {
         readonly string m_Path;
 
         public WWW(string url)
         {
-            this.url = url;
             m_Path = url.StartsWith("file://", StringComparison.OrdinalIgnoreCase) ? new Uri(url).LocalPath : url;
         }
 
-        public string url { get; }
         public bool isDone { get { return true; } }
-        public float progress { get { return 1f; } }
-        public string error { get { return File.Exists(m_Path) ? null : "File not found: " + m_Path; } }
-        public byte[] bytes { get { return File.Exists(m_Path) ? File.ReadAllBytes(m_Path) : new byte[0]; } }
         public string text { get { return File.Exists(m_Path) ? File.ReadAllText(m_Path) : ""; } }
-        public void Dispose() { }
     }
 }

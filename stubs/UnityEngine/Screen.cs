@@ -5,7 +5,6 @@ namespace UnityEngine
     {
         public int width { get; set; }
         public int height { get; set; }
-        public int refreshRate { get; set; }
         public override string ToString() { return width + " x " + height; }
     }
 
@@ -14,11 +13,7 @@ namespace UnityEngine
         public static int width { get; internal set; } = 1920;
         public static int height { get; internal set; } = 1080;
         public static bool fullScreen { get; set; } = true;
-        public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
-        public static Resolution[] resolutions
-        {
-            get { return new[] { new Resolution { width = 1280, height = 720, refreshRate = 60 }, new Resolution { width = 1920, height = 1080, refreshRate = 60 } }; }
-        }
+        public static Resolution currentResolution { get { return new Resolution { width = width, height = height }; } }
         public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
         internal static void Reset() { width = 1920; height = 1080; fullScreen = true; }
     }
@@ -27,19 +22,14 @@ namespace UnityEngine
     {
         static readonly Display s_Main = new Display();
         public static Display main { get { return s_Main; } }
-        public static Display[] displays { get { return new[] { s_Main }; } }
         public int systemWidth { get { return 1920; } }
         public int systemHeight { get { return 1080; } }
-        public int renderingWidth { get { return Screen.width; } }
-        public int renderingHeight { get { return Screen.height; } }
     }
 
     public static class QualitySettings
     {
-        static int s_Level = 5;
+        static int s_Level;
         public static void SetQualityLevel(int index) { s_Level = index; }
-        public static void SetQualityLevel(int index, bool applyExpensiveChanges) { s_Level = index; }
-        public static int GetQualityLevel() { return s_Level; }
     }
 
     public enum CursorMode { Auto, ForceSoftware }

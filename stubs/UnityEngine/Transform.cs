@@ -18,7 +18,6 @@ namespace UnityEngine
         public bool hasChanged { get; set; } = true;
 
         public Transform parent { get { return m_Parent; } set { SetParent(value, true); } }
-        public Transform root { get { Transform t = this; while (t.m_Parent != null) t = t.m_Parent; return t; } }
         public int childCount { get { return m_Children.Count; } }
         public Transform GetChild(int index) { return m_Children[index]; }
         public IEnumerator GetEnumerator() { return new List<Transform>(m_Children).GetEnumerator(); }
@@ -76,8 +75,7 @@ namespace UnityEngine
             list.Insert(Mathf.Clamp(index, 0, list.Count), this);
         }
         public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
-        public bool IsChildOf(Transform p)
+        internal bool IsChildOf(Transform p)
         {
             for (Transform t = this; t != null; t = t.m_Parent) if (ReferenceEquals(t, p)) return true;
             return false;
@@ -87,7 +85,7 @@ namespace UnityEngine
         public Vector3 position
         {
             get { return m_Parent == null ? m_LocalPosition : m_Parent.TransformPoint(m_LocalPosition); }
-            set { localPosition = m_Parent == null ? value : m_Parent.InverseTransformPoint(value); }
+            set { localPosition = m_Parent == null ? value : Div(value - m_Parent.position, m_Parent.lossyScale); }
         }
         public Vector3 localScale { get { return m_LocalScale; } set { m_LocalScale = value; hasChanged = true; } }
         public Vector3 lossyScale { get { return m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale); } }
@@ -97,23 +95,18 @@ namespace UnityEngine
             get { return m_Parent == null ? m_LocalEuler : Wrap(m_Parent.eulerAngles + m_LocalEuler); }
             set { localEulerAngles = m_Parent == null ? value : value - m_Parent.eulerAngles; }
         }
-        public Quaternion localRotation { get { return Quaternion.Euler(localEulerAngles); } set { localEulerAngles = value.eulerAngles; } }
         public Quaternion rotation { get { return Quaternion.Euler(eulerAngles); } set { eulerAngles = value.eulerAngles; } }
 
         public void Rotate(Vector3 axis, float angle) { localEulerAngles = m_LocalEuler + axis.normalized * angle; }
-        public void Rotate(Vector3 eulers) { localEulerAngles = m_LocalEuler + eulers; }
-        public void Rotate(float xAngle, float yAngle, float zAngle) { Rotate(new Vector3(xAngle, yAngle, zAngle)); }
 
         public Vector3 TransformPoint(Vector3 p) { return position + Vector3.Scale(lossyScale, p); }
         public Vector3 TransformDirection(Vector3 d) { return d; }
         public Vector3 TransformVector(Vector3 v) { return Vector3.Scale(lossyScale, v); }
-        public Vector3 InverseTransformPoint(Vector3 p) { return Div(p - position, lossyScale); }
-        public Vector3 InverseTransformDirection(Vector3 d) { return d; }
-        public Vector3 InverseTransformVector(Vector3 v) { return Div(v, lossyScale); }
 
         static float Div(float a, float b) { return b == 0f ? 0f : a / b; }
         static Vector3 Div(Vector3 a, Vector3 b) { return new Vector3(Div(a.x, b.x), Div(a.y, b.y), Div(a.z, b.z)); }
-        static Vector3 Wrap(Vector3 e) { return new Vector3(Mathf.Repeat(e.x, 360f), Mathf.Repeat(e.y, 360f), Mathf.Repeat(e.z, 360f)); }
+        static float Wrap(float a) { a %= 360f; return a < 0f ? a + 360f : a; }
+        static Vector3 Wrap(Vector3 e) { return new Vector3(Wrap(e.x), Wrap(e.y), Wrap(e.z)); }
     }
 
     public sealed class RectTransform : Transform
@@ -133,32 +126,10 @@ namespace UnityEngine
             get { return new Vector2(m_LocalPosition.x, m_LocalPosition.y); }
             set { localPosition = new Vector3(value.x, value.y, m_LocalPosition.z); }
         }
-        public Vector3 anchoredPosition3D { get { return m_LocalPosition; } set { localPosition = value; } }
         public Vector2 sizeDelta { get { return m_SizeDelta; } set { m_SizeDelta = value; hasChanged = true; } }
         public Vector2 pivot { get { return m_Pivot; } set { m_Pivot = value; hasChanged = true; } }
         public Vector2 anchorMin { get { return m_AnchorMin; } set { m_AnchorMin = value; hasChanged = true; } }
         public Vector2 anchorMax { get { return m_AnchorMax; } set { m_AnchorMax = value; hasChanged = true; } }
-
-        public Vector2 offsetMin
-        {
-            get { return anchoredPosition - Vector2.Scale(m_SizeDelta, m_Pivot); }
-            set
-            {
-                Vector2 max = offsetMax;
-                sizeDelta = max - value;
-                anchoredPosition = value + Vector2.Scale(m_SizeDelta, m_Pivot);
-            }
-        }
-        public Vector2 offsetMax
-        {
-            get { return anchoredPosition + Vector2.Scale(m_SizeDelta, Vector2.one - m_Pivot); }
-            set
-            {
-                Vector2 min = offsetMin;
-                sizeDelta = value - min;
-                anchoredPosition = min + Vector2.Scale(m_SizeDelta, m_Pivot);
-            }
-        }
 
         Vector2 ParentSize
         {
@@ -192,11 +163,5 @@ namespace UnityEngine
     public static class RectTransformUtility
     {
         public static Vector2 WorldToScreenPoint(Camera cam, Vector3 worldPoint) { return new Vector2(worldPoint.x, worldPoint.y); }
-
-        public static bool ScreenPointToLocalPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector2 localPoint)
-        {
-            localPoint = rect.InverseTransformPoint(new Vector3(screenPoint.x, screenPoint.y, rect.position.z));
-            return true;
-        }
     }
 }

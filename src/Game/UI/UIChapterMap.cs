@@ -32,9 +32,11 @@ namespace Game.UI
                 UILevelCell cell = null;
                 if (t == null)
                 {
+                    // The cell builds its children in Awake, so it is made before it joins the
+                    // map, which is still hidden here.
                     GameObject obj = new GameObject(level.levelName);
-                    obj.transform.SetParent(m_Levels.transform, false);
                     cell = obj.AddComponent<UILevelCell>();
+                    obj.transform.SetParent(m_Levels.transform, false);
                 }
                 else
                 {
