@@ -71,4 +71,20 @@ public class ChapterTests
         Assert.DoesNotContain("Lock", shows[2].Substring(0, shows[2].IndexOf("level_4 [")));
         Assert.Contains("加载成功：level_3", run.Log);
     }
+
+    [Fact]
+    public void ExitLeavesTheLevelForTheMapAndResumeStartsItAgain()
+    {
+        HostRun run = HostRun.Play(HostRun.NewSave(), "wait 30", "click BtnStartGame", "wait 30",
+            "enter SystemButton", "wait 2", "click BtnExit", "wait 10", "show",
+            "click level_1", "wait 30", "enter SystemButton", "wait 2", "click BtnResume", "wait 30", "show");
+        Assert.True(run.Clean, run.Log);
+        string[] shows = run.Screen.Split("UIRoot\n");
+        Assert.Contains("level_1 [Icon/LevelBackground/level_1]\n          Select", shows[1]);
+        Assert.DoesNotContain("UIMain", shows[1]);
+        Assert.DoesNotContain("Room_0", shows[1]);
+        Assert.Contains("UIMain", shows[2]);
+        Assert.Contains("Monster_100010", shows[2]);
+        Assert.Equal(3, run.Log.Split("加载成功：level_1").Length - 1);
+    }
 }

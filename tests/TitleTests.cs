@@ -18,6 +18,7 @@ public class TitleTests
         Assert.Contains("UIConfirmWnd", shows[1]);
         Assert.Contains("Text \"Quit the game?\"", shows[1]);
         Assert.DoesNotContain("UIConfirmWnd", shows[2]);
+        Assert.DoesNotContain("UIModelWndParent", shows[2]);
         Assert.Contains("BtnQuitGame", shows[2]);
         Assert.Contains("Text \"Quit the game?\"", shows[3]);
         // After OK the game has quit, so the last show is never run.
@@ -41,5 +42,28 @@ public class TitleTests
         HostRun second = HostRun.Play(save, "wait 30", "click BtnSetting", "wait 5", "show");
         Assert.Contains("MuteBgm (off)", second.LastShow);
         Assert.Contains("MuteEffect (on)", second.LastShow);
+    }
+
+    [Fact]
+    public void ResolutionAndWindowModeApplyAndEscapeClosesTheSettings()
+    {
+        string save = HostRun.NewSave();
+        HostRun first = HostRun.Play(save,
+            "wait 30", "click BtnSetting", "wait 5", "click BtnResolution_720", "click BtnWindow", "show",
+            "key Escape", "wait 5", "show");
+        Assert.True(first.Clean, first.Log);
+        string[] shows = first.Screen.Split("UIRoot\n");
+        Assert.Contains("ResolutionText [UI/Setting/resolution_720]", shows[1]);
+        Assert.Contains("FunllScreenText [UI/Setting/fullScreen_off]", shows[1]);
+        Assert.DoesNotContain("UISettingWnd", shows[2]);
+        Assert.Contains("BtnQuitGame", shows[2]);
+        Assert.DoesNotContain("UIConfirmWnd", shows[2]);
+        string prefs = File.ReadAllText(Path.Combine(save, "PlayerPrefs.txt"));
+        Assert.Contains("Resolution\tint\t3", prefs);
+        Assert.Contains("FullScreen\tint\t0", prefs);
+
+        HostRun second = HostRun.Play(save, "wait 30", "click BtnSetting", "wait 5", "show");
+        Assert.Contains("ResolutionText [UI/Setting/resolution_720]", second.LastShow);
+        Assert.Contains("FunllScreenText [UI/Setting/fullScreen_off]", second.LastShow);
     }
 }
