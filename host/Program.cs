@@ -51,9 +51,15 @@ static class Program
             case "show":
                 Console.Write(Player.Show(GameObject.Find("UIRoot")));
                 return;
+            case "click": case "rclick": case "enter": case "exit": case "down": case "up": case "drag":
+                break;
+            default:
+                Console.Error.WriteLine("unknown command: " + string.Join(" ", words));
+                return;
         }
-        GameObject target = Player.Find(words[words.Length > 1 ? 1 : 0]);
-        if (target == null)
+        GameObject target = words.Length > 1 ? Player.Find(words[1]) : null;
+        GameObject to = words.Length > 2 ? Player.Find(words[2]) : null;
+        if (target == null || (words[0] == "drag" && to == null))
         {
             Console.Error.WriteLine("no active object: " + string.Join(" ", words));
             return;
@@ -66,8 +72,7 @@ static class Program
             case "exit": Player.Exit(target); break;
             case "down": Player.Down(target); break;
             case "up": Player.Up(target); break;
-            case "drag": Player.Drag(target, Player.Find(words[2])); break;
-            default: Console.Error.WriteLine("unknown command: " + string.Join(" ", words)); break;
+            case "drag": Player.Drag(target, to); break;
         }
     }
 }
