@@ -34,7 +34,6 @@ namespace UnityEngine
         public bool isPlaying { get { return false; } }
         public bool Play(string animation) { return true; }
         public void Stop() { }
-        public bool IsPlaying(string name) { return false; }
     }
 
     public sealed class Animator : Behaviour

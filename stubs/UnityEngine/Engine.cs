@@ -77,7 +77,7 @@ namespace UnityEngine
             bool live = active && b.enabled;
             if (live && !b.m_Live) { b.m_Live = true; Call(b, "OnEnable"); }
             else if (!live && b.m_Live) { b.m_Live = false; Call(b, "OnDisable"); }
-            if (!active && b is MonoBehaviour mb) StopCoroutines(mb, null);
+            if (!active && b is MonoBehaviour mb) StopCoroutines(mb);
         }
 
         /// <summary>Syncs every behaviour of the object and its descendants, parents first.</summary>

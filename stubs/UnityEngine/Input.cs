@@ -7,7 +7,7 @@ namespace UnityEngine
     public static class Input
     {
         internal static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>(), keysHeld = new HashSet<KeyCode>();
-        internal static readonly bool[] mouseDown = new bool[3], mouseUp = new bool[3], mouseHeld = new bool[3];
+        internal static readonly bool[] mouseDown = new bool[3], mouseUp = new bool[3];
         internal static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 
         public static Vector3 mousePosition { get; internal set; }
@@ -16,14 +16,13 @@ namespace UnityEngine
         public static bool GetKey(KeyCode key) { return keysHeld.Contains(key); }
         public static bool GetMouseButtonDown(int button) { return button >= 0 && button < 3 && mouseDown[button]; }
         public static bool GetMouseButtonUp(int button) { return button >= 0 && button < 3 && mouseUp[button]; }
-        public static bool GetMouseButton(int button) { return button >= 0 && button < 3 && mouseHeld[button]; }
         public static float GetAxis(string axisName) { return axes.TryGetValue(axisName, out float v) ? v : 0f; }
 
         /// <summary>Clears what lasts one frame (not the mouse position).</summary>
         internal static void EndFrame()
         {
             keysDown.Clear(); keysUp.Clear(); keysHeld.Clear(); axes.Clear();
-            for (int i = 0; i < 3; i++) mouseDown[i] = mouseUp[i] = mouseHeld[i] = false;
+            for (int i = 0; i < 3; i++) mouseDown[i] = mouseUp[i] = false;
         }
 
         internal static void Clear() { EndFrame(); mousePosition = Vector3.zero; }

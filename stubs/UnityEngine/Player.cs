@@ -35,9 +35,9 @@ namespace UnityEngine
             finally { Input.EndFrame(); }
         }
 
-        static void Mouse(int button, bool down, bool up, bool held)
+        static void Mouse(int button, bool down, bool up)
         {
-            Input.mouseDown[button] = down; Input.mouseUp[button] = up; Input.mouseHeld[button] = held;
+            Input.mouseDown[button] = down; Input.mouseUp[button] = up;
         }
 
         internal static Vector3 ScreenPoint(GameObject go) { Vector3 p = go.transform.position; return new Vector3(p.x, p.y, 0); }
@@ -80,8 +80,8 @@ namespace UnityEngine
             int b = (int)button;
             PointerEventData e = Dispatch.Data(target, button);
             e.clickCount = s_ClickCount;
-            Frame(() => { Input.mousePosition = e.position; Mouse(b, true, false, true); }, () => Dispatch.Press(target, e));
-            Frame(() => Mouse(b, false, true, false), () =>
+            Frame(() => { Input.mousePosition = e.position; Mouse(b, true, false); }, () => Dispatch.Press(target, e));
+            Frame(() => Mouse(b, false, true), () =>
             {
                 Dispatch.Bubble<IPointerUpHandler>(target, h => h.OnPointerUp(e));
                 Dispatch.Bubble<IPointerClickHandler>(target, h => h.OnPointerClick(e));
@@ -107,14 +107,14 @@ namespace UnityEngine
         {
             pointerOver = target;
             PointerEventData e = Dispatch.Data(target, PointerEventData.InputButton.Left);
-            Frame(() => { Input.mousePosition = e.position; Mouse(0, true, false, true); }, () => Dispatch.Press(target, e));
+            Frame(() => { Input.mousePosition = e.position; Mouse(0, true, false); }, () => Dispatch.Press(target, e));
         }
 
         /// <summary>Left button up on the object, one frame.</summary>
         public static void Up(GameObject target)
         {
             PointerEventData e = Dispatch.Data(target, PointerEventData.InputButton.Left);
-            Frame(() => { Input.mousePosition = e.position; Mouse(0, false, true, false); },
+            Frame(() => { Input.mousePosition = e.position; Mouse(0, false, true); },
                 () => Dispatch.Bubble<IPointerUpHandler>(target, h => h.OnPointerUp(e)));
         }
 
@@ -126,19 +126,19 @@ namespace UnityEngine
             PointerEventData e = Dispatch.Data(from, PointerEventData.InputButton.Left);
             Vector2 a = ScreenPoint(from), b = ScreenPoint(to), mid = (a + b) / 2f;
             e.pointerDrag = Dispatch.FindHandler<IDragHandler>(from);
-            Frame(() => { Input.mousePosition = a; Mouse(0, true, false, true); }, () => Dispatch.Press(from, e));
-            Frame(() => { Input.mousePosition = mid; Mouse(0, false, false, true); }, () =>
+            Frame(() => { Input.mousePosition = a; Mouse(0, true, false); }, () => Dispatch.Press(from, e));
+            Frame(() => { Input.mousePosition = mid; Mouse(0, false, false); }, () =>
             {
                 e.position = mid; e.delta = mid - a; e.dragging = true;
                 Dispatch.Send<IBeginDragHandler>(e.pointerDrag, h => h.OnBeginDrag(e));
                 Dispatch.Send<IDragHandler>(e.pointerDrag, h => h.OnDrag(e));
             });
-            Frame(() => { Input.mousePosition = b; Mouse(0, false, false, true); }, () =>
+            Frame(() => { Input.mousePosition = b; Mouse(0, false, false); }, () =>
             {
                 e.position = b; e.delta = b - mid;
                 Dispatch.Send<IDragHandler>(e.pointerDrag, h => h.OnDrag(e));
             });
-            Frame(() => Mouse(0, false, true, false), () =>
+            Frame(() => Mouse(0, false, true), () =>
             {
                 e.delta = Vector2.zero;
                 Dispatch.Send<IPointerUpHandler>(e.pointerPress, h => h.OnPointerUp(e));

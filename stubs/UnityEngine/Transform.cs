@@ -57,10 +57,6 @@ namespace UnityEngine
         }
         public Transform FindChild(string n) { return Find(n); }
 
-        public int GetSiblingIndex()
-        {
-            return m_Parent != null ? m_Parent.m_Children.IndexOf(this) : Engine.roots.IndexOf(m_GameObject);
-        }
         public void SetSiblingIndex(int index)
         {
             if (m_Parent == null)

@@ -58,7 +58,6 @@ namespace UnityEngine.UI
             }
         }
         /// <summary>About 1.2 font sizes a line.</summary>
-        public float preferredHeight { get { return m_Text.Split('\n').Length * fontSize * 1.2f; } }
     }
 
     public class Selectable : UIBehaviour
@@ -133,7 +132,6 @@ namespace UnityEngine.UI
         List<OptionData> m_Options = new List<OptionData>();
         int m_Value;
         public DropdownEvent onValueChanged { get; set; } = new DropdownEvent();
-        public Text captionText { get; set; }
         public List<OptionData> options { get { return m_Options; } set { m_Options = value; RefreshShownValue(); } }
 
         /// <summary>Kept within the options; a new value shows its caption and fires onValueChanged.</summary>
@@ -152,8 +150,6 @@ namespace UnityEngine.UI
 
         public void RefreshShownValue()
         {
-            OptionData o = m_Value >= 0 && m_Value < m_Options.Count ? m_Options[m_Value] : null;
-            if (captionText != null) captionText.text = o != null && o.text != null ? o.text : "";
         }
     }
 
@@ -169,7 +165,6 @@ namespace UnityEngine.UI
 
         Vector2 m_NormalizedPosition;
         public RectTransform content { get; set; }
-        public RectTransform viewport { get; set; }
         public bool horizontal { get; set; } = true;
         public bool vertical { get; set; } = true;
         public ScrollRectEvent onValueChanged { get; set; } = new ScrollRectEvent();
