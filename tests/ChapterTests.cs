@@ -41,7 +41,7 @@ public class ChapterTests
             "click level_2", "wait 10", "show",
             "click level_1", "wait 30", "show");
         Assert.True(run.Clean, run.Log);
-        string[] shows = run.Screen.Split("UIRoot\n");
+        string[] shows = run.Shows;
         Assert.Contains("        level_1 [Icon/LevelBackground/level_1]\n        level_2 [Icon/LevelBackground/level_2]\n          Lock", shows[1]);
         Assert.DoesNotContain("UITitle", shows[1]);
         Assert.Contains("UILevelTips []\n      Text \"Level 2\"", shows[2]);
@@ -64,7 +64,7 @@ public class ChapterTests
             "RunFirstTime\tint\t1\ncreateTime\tstring\t-8584044079396362610\nlastSaveTime\tstring\t-8584044079396362610\nplayTime\tstring\t0\nchapterId\tint\t1\nlevelId\tint\t3\nchapterProgross\tint\t2\n");
         HostRun run = HostRun.Play(save, "wait 30", "show", "click BtnStartGame", "wait 10", "show", "click level_3", "wait 30", "show");
         Assert.True(run.Clean, run.Log);
-        string[] shows = run.Screen.Split("UIRoot\n");
+        string[] shows = run.Shows;
         Assert.Contains("level_3 [UI/Title/level_3_sel]", shows[1]);
         Assert.Contains("level_4 [UI/Title/level_4]", shows[1]);
         Assert.Contains("level_3 [Icon/LevelBackground/level_3]\n        level_4 [Icon/LevelBackground/level_4]\n          Lock", shows[2]);
@@ -79,7 +79,7 @@ public class ChapterTests
             "enter SystemButton", "wait 2", "click BtnExit", "wait 10", "show",
             "click level_1", "wait 30", "enter SystemButton", "wait 2", "click BtnResume", "wait 30", "show");
         Assert.True(run.Clean, run.Log);
-        string[] shows = run.Screen.Split("UIRoot\n");
+        string[] shows = run.Shows;
         Assert.Contains("level_1 [Icon/LevelBackground/level_1]\n          Select", shows[1]);
         Assert.DoesNotContain("UIMain", shows[1]);
         Assert.DoesNotContain("Room_0", shows[1]);

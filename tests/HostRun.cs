@@ -60,6 +60,14 @@ public class HostRun
     }
 
     /// <summary>
+    /// The `show` prints, from the second item on (the first is what came before them).
+    /// </summary>
+    public string[] Shows
+    {
+        get { return Screen.Split("UIRoot\n"); }
+    }
+
+    /// <summary>
     /// The lines of the last `show` print.
     /// </summary>
     public string LastShow

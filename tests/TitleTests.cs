@@ -13,7 +13,7 @@ public class TitleTests
             "click BtnOK", "wait 1", "show");
         Assert.True(run.Ended);
         Assert.True(run.Clean, run.Log);
-        string[] shows = run.Screen.Split("UIRoot\n");
+        string[] shows = run.Shows;
         Assert.Equal(4, shows.Length);
         Assert.Contains("UIConfirmWnd", shows[1]);
         Assert.Contains("Text \"Quit the game?\"", shows[1]);
@@ -32,7 +32,7 @@ public class TitleTests
             "wait 30", "click BtnSetting", "wait 5", "show",
             "click MuteBgm", "click BtnBack", "wait 5", "show");
         Assert.True(first.Clean, first.Log);
-        string[] shows = first.Screen.Split("UIRoot\n");
+        string[] shows = first.Shows;
         Assert.Contains("MuteBgm (on)", shows[1]);
         Assert.DoesNotContain("BtnStartGame", shows[1]);
         Assert.DoesNotContain("UISettingWnd", shows[2]);
@@ -52,7 +52,7 @@ public class TitleTests
             "wait 30", "click BtnSetting", "wait 5", "click BtnResolution_720", "click BtnWindow", "show",
             "key Escape", "wait 5", "show");
         Assert.True(first.Clean, first.Log);
-        string[] shows = first.Screen.Split("UIRoot\n");
+        string[] shows = first.Shows;
         Assert.Contains("ResolutionText [UI/Setting/resolution_720]", shows[1]);
         Assert.Contains("FunllScreenText [UI/Setting/fullScreen_off]", shows[1]);
         Assert.DoesNotContain("UISettingWnd", shows[2]);
