@@ -5,23 +5,11 @@ using System.Globalization;
 using UnityEngine;
 using UnityEngine.EventSystems;
 
-static class Program
+public static class Program
 {
     static void Main()
     {
-        // The start scene: the main camera, which also carries the scene's audio sources, and the
-        // game manager, whose Awake starts the game.
-        GameObject camera = new GameObject("Main Camera");
-        camera.tag = Tags.mainCamera;
-        camera.AddComponent<Camera>();
-        camera.AddComponent<TCBmgAudioSource>();
-        camera.AddComponent<TCPlayerAudioSource>();
-        camera.AddComponent<TCPlayerBuffAudioSource>();
-        camera.AddComponent<TCPlayerItemAudioSource>();
-        GameObject manager = new GameObject("GameManager");
-        manager.tag = Tags.gameManager;
-        manager.AddComponent<Game.GameManager>();
-
+        LayOutScene();
         string line;
         while (!Player.quit && (line = Console.ReadLine()) != null)
         {
@@ -38,7 +26,23 @@ static class Program
         }
     }
 
-    static void Run(string[] words)
+    public static void LayOutScene()
+    {
+        // The start scene: the main camera, which also carries the scene's audio sources, and the
+        // game manager, whose Awake starts the game.
+        GameObject camera = new GameObject("Main Camera");
+        camera.tag = Tags.mainCamera;
+        camera.AddComponent<Camera>();
+        camera.AddComponent<TCBmgAudioSource>();
+        camera.AddComponent<TCPlayerAudioSource>();
+        camera.AddComponent<TCPlayerBuffAudioSource>();
+        camera.AddComponent<TCPlayerItemAudioSource>();
+        GameObject manager = new GameObject("GameManager");
+        manager.tag = Tags.gameManager;
+        manager.AddComponent<Game.GameManager>();
+    }
+
+    public static void Run(string[] words)
     {
         switch (words[0])
         {

@@ -1,0 +1,85 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+[CollectionDefinition("engine")]
+public class EngineCollection { }
+
+/// <summary>
+/// Plays the game inside the test process, as the host does: the engine stand-in and every static
+/// field of the game's code are first put back as they were before the first test, and the save
+/// goes to a folder of the test's own.
+/// </summary>
+public static class InGame
+{
+    static List<KeyValuePair<FieldInfo, object>> s_Statics;
+
+    static IEnumerable<FieldInfo> StaticFields()
+    {
+        foreach (Type type in typeof(TCCell).Assembly.GetTypes())
+        {
+            if (type.ContainsGenericParameters)
+            {
+                continue;
+            }
+            Type owner = type;
+            var owners = new List<Type> { type };
+            while ((owner = owner.BaseType) != null && owner.IsGenericType && owner.GetGenericTypeDefinition() == typeof(Singleton<>))
+            {
+                owners.Add(owner);
+            }
+            foreach (Type t in owners)
+            {
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (!f.IsLiteral && !f.IsInitOnly)
+                    {
+                        yield return f;
+                    }
+                }
+            }
+        }
+    }
+
+    static object Copy(object value)
+    {
+        return value is IList list && value.GetType().IsGenericType ? Activator.CreateInstance(value.GetType(), list) : value;
+    }
+
+    /// <summary>Starts the game from the start scene, on a new save, and runs the commands.</summary>
+    public static void Play(params string[] commands)
+    {
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", HostRun.NewSave());
+        Environment.SetEnvironmentVariable("UNITY_RANDOM_SEED", "1");
+        if (s_Statics == null)
+        {
+            s_Statics = StaticFields().Select(f => new KeyValuePair<FieldInfo, object>(f, Copy(f.GetValue(null)))).ToList();
+        }
+        Player.Reset();
+        foreach (var kv in s_Statics)
+        {
+            kv.Key.SetValue(null, Copy(kv.Value));
+        }
+        Program.LayOutScene();
+        Do(commands);
+    }
+
+    /// <summary>Runs host commands, as typed on the start command's stdin.</summary>
+    public static void Do(params string[] commands)
+    {
+        foreach (string command in commands)
+        {
+            Program.Run(command.Split(' ', StringSplitOptions.RemoveEmptyEntries));
+        }
+    }
+
+    /// <summary>What `show` prints now.</summary>
+    public static string Show()
+    {
+        return Player.Show(GameObject.Find("UIRoot"));
+    }
+}
