@@ -413,9 +413,13 @@ public class TCActor {
     private void FireAllActionListeners(ActionType type) {
         if(m_ClickListeners.ContainsKey(type)) {
             // The loop is by index so listeners can be added while it runs; Count is read on every
-            // pass.
+            // pass. A listener that removes itself (or one before it) leaves the next at its index.
             for(int i=0; i<m_ClickListeners[type].Count; ++i) {
-                m_ClickListeners[type][i].OnActorAction(this, type);
+                IActorAction listener = m_ClickListeners[type][i];
+                listener.OnActorAction(this, type);
+                if(i < m_ClickListeners[type].Count && m_ClickListeners[type][i] != listener) {
+                    --i;
+                }
             }
         }
     }

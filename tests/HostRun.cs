@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 
 /// <summary>
@@ -64,7 +65,7 @@ public class HostRun
     /// </summary>
     public string[] Shows
     {
-        get { return Screen.Split("UIRoot\n"); }
+        get { return Regex.Split(Screen, "^UIRoot.*\n", RegexOptions.Multiline); }
     }
 
     /// <summary>
@@ -74,7 +75,7 @@ public class HostRun
     {
         get
         {
-            int i = Screen.LastIndexOf("UIRoot\n", StringComparison.Ordinal);
+            int i = Screen.LastIndexOf("UIRoot", StringComparison.Ordinal);
             return i < 0 ? "" : Screen.Substring(i);
         }
     }

@@ -156,8 +156,8 @@ namespace UnityEngine
         }
 
         /// <summary>The stand-in renderer: every active object under root, one a line, two spaces a level, with
-        /// each enabled Text's text in quotes, each enabled Image's sprite name in brackets and each enabled
-        /// Toggle's state as (on) or (off).</summary>
+        /// the cursor's texture after the root's name, each enabled Text's text in quotes, each enabled Image's
+        /// sprite name in brackets and each enabled Toggle's state as (on) or (off).</summary>
         public static string Show(GameObject root)
         {
             var sb = new StringBuilder();
@@ -169,6 +169,7 @@ namespace UnityEngine
         {
             if (!go.activeSelf) return;
             sb.Append(' ', depth * 2).Append(go.name);
+            if (depth == 0 && Cursor.texture != null) sb.Append(" cursor [").Append(Cursor.texture.name).Append(']');
             foreach (Component c in go.m_Components)
             {
                 if (c is Text t && t.enabled) sb.Append(" \"").Append(t.text.Replace("\r", "").Replace("\n", "\\n")).Append('"');
@@ -190,6 +191,7 @@ namespace UnityEngine
             PlayerPrefs.Reload();
             Random.Reseed();
             Screen.Reset();
+            Cursor.texture = null;
             EventSystem.current = null;
             Dispatch.hovered = null;
             pointerOver = s_LastClick = null;
