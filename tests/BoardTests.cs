@@ -39,9 +39,11 @@ public class BoardTests
         Assert.Contains("Lock [Icon/Common/1001]", Cell(screen, "EasterEgg_100101"));
         Assert.DoesNotContain("Icon [", Cell(screen, "EasterEgg_100100"));
 
-        InGame.Do("exit EasterEgg_100101", "click Monster_100006");
-        Assert.StartsWith("UIRoot cursor [Icon/Cursor/normal]\n", InGame.Show());
-        Assert.Contains("ClickEffect [ActorClickEffect/UnderAttack", Cell(InGame.Show(), "Monster_100006"));
+        InGame.Do("exit EasterEgg_100101", "click Monster_100006", "click Task_100001");
+        screen = InGame.Show();
+        Assert.StartsWith("UIRoot cursor [Icon/Cursor/normal]\n", screen);
+        Assert.Contains("ClickEffect [ActorClickEffect/UnderAttack", Cell(screen, "Monster_100006"));
+        Assert.Contains("ClickEffect [ActorClickEffect/Normal", Cell(screen, "Task_100001"));
         for (int i = 0; i < 20 && Actor(100006) is TCMonster imp && imp.alive; i++)
         {
             InGame.Do("wait 1", "click Monster_100006");
@@ -142,7 +144,7 @@ public class BoardTests
 
     /// <summary>
     /// MonsterDead waits for a real death: a feigned one does not count, and a monster already
-    /// dead meets it at once (no condition). The hidden chest 100100 shows at the imp's death.
+    /// dead meets it at once (no condition). The chest 100100 stays hidden at a feigned death.
     /// </summary>
     [Fact]
     public void MonsterDeadConditionFiresOnARealDeath()
