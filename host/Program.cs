@@ -55,7 +55,7 @@ public static class Program
             case "show":
                 Console.Write(Player.Show(GameObject.Find("UIRoot")));
                 return;
-            case "click": case "rclick": case "enter": case "exit": case "down": case "up": case "drag":
+            case "click": case "rclick": case "enter": case "exit": case "down": case "up": case "drag": case "slide":
                 break;
             default:
                 Console.Error.WriteLine("unknown command: " + string.Join(" ", words));
@@ -63,7 +63,9 @@ public static class Program
         }
         GameObject target = words.Length > 1 ? Player.Find(words[1]) : null;
         GameObject to = words.Length > 2 ? Player.Find(words[2]) : null;
-        if (target == null || (words[0] == "drag" && to == null))
+        float value = 0;
+        if (target == null || (words[0] == "drag" && to == null)
+            || (words[0] == "slide" && !(words.Length > 2 && float.TryParse(words[2], NumberStyles.Float, CultureInfo.InvariantCulture, out value))))
         {
             Console.Error.WriteLine("no active object: " + string.Join(" ", words));
             return;
@@ -77,6 +79,7 @@ public static class Program
             case "down": Player.Down(target); break;
             case "up": Player.Up(target); break;
             case "drag": Player.Drag(target, to); break;
+            case "slide": Player.Slide(target, value); break;
         }
     }
 }

@@ -2,6 +2,7 @@
 // frames of simulated time, turns commands into Input and pointer events, finds command targets and prints
 // the screen.
 using System;
+using System.Globalization;
 using System.Text;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -148,6 +149,15 @@ namespace UnityEngine
             });
         }
 
+        /// <summary>The handle of the slider on the object (or its nearest parent) is dragged to value, in one frame:
+        /// the slider takes it, clamped, and fires onValueChanged.</summary>
+        public static void Slide(GameObject target, float value)
+        {
+            pointerOver = target;
+            Slider slider = Dispatch.FindHandler<Slider>(target)?.GetComponent<Slider>();
+            Frame(null, () => { if (slider != null && slider.interactable) slider.value = value; });
+        }
+
         /// <summary>GetKeyDown in one frame, GetKeyUp in the next; GetKey in both.</summary>
         public static void Key(KeyCode key)
         {
@@ -157,7 +167,7 @@ namespace UnityEngine
 
         /// <summary>The stand-in renderer: every active object under root, one a line, two spaces a level, with
         /// each enabled Text's text in quotes, each enabled Image's sprite name in brackets and each enabled
-        /// Toggle's state as (on) or (off).</summary>
+        /// Toggle's state as (on) or (off) and each enabled Slider's value in parentheses.</summary>
         public static string Show(GameObject root)
         {
             var sb = new StringBuilder();
@@ -174,6 +184,7 @@ namespace UnityEngine
                 if (c is Text t && t.enabled) sb.Append(" \"").Append(t.text.Replace("\r", "").Replace("\n", "\\n")).Append('"');
                 else if (c is Image i && i.enabled) sb.Append(" [").Append(i.sprite != null ? i.sprite.name : "").Append(']');
                 else if (c is Toggle g && g.enabled) sb.Append(g.isOn ? " (on)" : " (off)");
+                else if (c is Slider s && s.enabled) sb.Append(" (").Append(s.value.ToString("0.##", CultureInfo.InvariantCulture)).Append(')');
             }
             sb.Append('\n');
             foreach (Transform child in go.transform.m_Children) Show(child.m_GameObject, depth + 1, sb);
