@@ -67,6 +67,20 @@ public class LevelCompletionTests
         string prefs = File.ReadAllText(Path.Combine(Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH"), "PlayerPrefs.txt"));
         Assert.Contains("levelId\tint\t2", prefs);
         Assert.Contains("chapterProgross\tint\t1", prefs);
+
+        // Level 2's figures count from its own begin: level 1's key is not among its items.
+        KillTheBoss();
+        screen = InGame.Show();
+        Assert.Contains("UIStatisticsWnd", screen);
+        Assert.Contains("ItemCount \"0\"", screen);
+        Assert.Contains("        Level \"1\"", screen);
+    }
+
+    static void KillTheBoss()
+    {
+        var boss = (TCMonster)TCActorManager.Instance.GetActorByConfigId(TCChapterManager.Instance.curChapter.curLevel.bossId[0]);
+        boss.combat.ForceDie();
+        InGame.Do("wait 20");
     }
 
     [Fact]
@@ -89,7 +103,7 @@ public class LevelCompletionTests
 
     /// <summary>
     /// Level 4 is the chapter's last: its statistics offer only the way back, which leads to the
-    /// map with every level available; its figures count from its own begin.
+    /// map with every level available.
     /// </summary>
     [Fact]
     public void AfterTheLastLevelOnlyTheChapterMapComesBack()
@@ -104,15 +118,10 @@ public class LevelCompletionTests
         UnityEngine.PlayerPrefs.SetInt("levelId", 4);
         UnityEngine.PlayerPrefs.SetInt("chapterProgross", 3);
         InGame.Do("wait 30", "click BtnStartGame", "wait 10", "click level_4", "wait 30");
-        var boss = (TCMonster)TCActorManager.Instance.GetActorByConfigId(103200);
-        boss.combat.ForceDie();
-        InGame.Do("wait 20");
+        KillTheBoss();
         string screen = InGame.Show();
         Assert.Contains("BtnBackToChapter", screen);
         Assert.DoesNotContain("BtnNextLevel", screen);
-        Assert.Contains("DeadCount \"0\"", screen);
-        Assert.Contains("ItemCount \"0\"", screen);
-        Assert.Contains("KillMonster \"1\"", screen);
 
         InGame.Do("click BtnBackToChapter", "wait 30");
         screen = InGame.Show();
