@@ -38,9 +38,7 @@ public class TCBuffQueue : Singleton<TCBuffQueue>
             {
                 this.m_MonsterBuffList.Add(monster.oid, new List<TCBuffInstance>());
             }
-            // The check is Count > 7, so the add is refused only when 8 or more buffs are already
-            // held, and a ninth can still be added.
-            if (this.m_MonsterBuffList[monster.oid].Count > 7)
+            if (this.m_MonsterBuffList[monster.oid].Count >= 7)
             {
                 Debug.LogError("怪物最多只能有7个buff");
             }
@@ -71,9 +69,9 @@ public class TCBuffQueue : Singleton<TCBuffQueue>
 
     public bool AddPlayerBuff(TCBuffInstance buff, TCPlayer player)
     {
-        // Same cap as monsters: the add is refused only at 8 or more buffs. This is the only path
-        // that returns false.
-        if (this.m_PlayerBuffList.Count <= 7)
+        // Same cap as monsters: seven buffs, one for each HUD slot. This is the only path that
+        // returns false.
+        if (this.m_PlayerBuffList.Count < 7)
         {
             // Pending removals are flushed first so they do not count against the cap.
             this.ClearTempPlayerBuff();
