@@ -58,7 +58,8 @@ public class LevelCompletionTests
         Assert.Contains("TotalCell \"" + cells.Count + "\"", screen);
         Assert.Contains("OpenCell \"" + (cells.Count - locked) + "\"", screen);
         Assert.Contains("TotalMonster \"" + monsters + "\"", screen);
-        Assert.Contains("KillMonster \"" + monsters + "\"", screen);
+        int alive = cells.FindAll(c => c.actor is TCMonster m && m.alive).Count;
+        Assert.Contains("KillMonster \"" + (monsters - alive) + "\"", screen);
         Assert.Contains("ItemCount \"1\"", screen);
         Assert.Contains("BtnNextLevel", screen);
 
