@@ -46,6 +46,8 @@ namespace UnityEngine
         {
             if (m_ActiveSelf == value) return;
             m_ActiveSelf = value;
+            // As Unity's raycast, the pointer no longer hovers what is hidden: shown again, it is entered anew.
+            if (!value && EventSystems.Dispatch.hovered != null && EventSystems.Dispatch.hovered.transform.IsChildOf(m_Transform)) EventSystems.Dispatch.hovered = null;
             Engine.Refresh(this);
         }
 

@@ -1,0 +1,228 @@
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+/// <summary>
+/// Fights in level 1: the rat (100150) and the wolf (100151) are weak enough for a new player and
+/// together give the experience of level 2; the ogre (100152) kills it.
+/// </summary>
+[Collection("engine")]
+public class FightTests
+{
+    static readonly string[] NewGame = { "wait 30", "click BtnStartGame", "wait 30" };
+
+    static TCCombatPlayer Player
+    {
+        get { return Singleton<TCPlayerManager>.Instance.player.combat; }
+    }
+
+    static TCMonster Monster(int id)
+    {
+        return Singleton<TCActorManager>.Instance.GetActorByConfigId(id) as TCMonster;
+    }
+
+    static int ThrownImages(string screen)
+    {
+        return Regex.Matches(screen, "\n *ThrowImage\\b").Count;
+    }
+
+    /// <summary>The text of a bar of the HUD's player status (Exp, Hp, Sta, Atk, Def, Regen).</summary>
+    static string Bar(string screen, string name)
+    {
+        return Regex.Match(screen, "\n {8}" + name + "\n.*\n {10}Text \"([^\"]*)\"").Groups[1].Value;
+    }
+
+    /// <summary>Clicks the monster until it dies; returns what the screen shows once its loot has landed.</summary>
+    static string Kill(int id)
+    {
+        TCMonster monster = Monster(id);
+        while (monster.alive)
+        {
+            InGame.Do("click Monster_" + id, "wait 1");
+        }
+        InGame.Do("wait 2");
+        return InGame.Show();
+    }
+
+    /// <summary>
+    /// Enters the thrown images one at a time, each after the last has flown to the HUD, then waits
+    /// for the experience bar to fill.
+    /// </summary>
+    static void PickUp()
+    {
+        while (ThrownImages(InGame.Show()) > 0)
+        {
+            InGame.Do("enter ThrowImage", "wait 2.5");
+        }
+        InGame.Do("wait 3");
+    }
+
+    [Fact]
+    public void ClicksFightAMonsterWhoseLootRaisesGoldExperienceAndLevel()
+    {
+        InGame.Play(NewGame);
+        InGame.Do("click Monster_100151", "wait 0.5");
+        string screen = InGame.Show();
+        Assert.InRange(Monster(100151).hp, 1, 59);
+        Assert.Contains("Hp \"" + (int)Monster(100151).hp + "/60\"", screen);
+        Assert.InRange(Player.hp, 1, 99);
+        Assert.Equal((int)Player.hp + " / 100", Bar(screen, "Hp"));
+
+        screen = Kill(100151);
+        Assert.Equal(2, Regex.Matches(screen, "ThrowImage \"50\"|ThrowImage \"100\"").Count);
+        PickUp();
+        screen = InGame.Show();
+        Assert.Contains("Gold \"50\"", screen);
+        Assert.Equal("100 / 100", Bar(screen, "Exp"));
+        Assert.Contains("Level \"1\"", screen);
+
+        Kill(100150);
+        PickUp();
+        screen = InGame.Show();
+        Assert.Contains("Gold \"100\"", screen);
+        Assert.Contains("Level \"2\"", screen);
+        Assert.Contains("AttrPoint \"5\"", screen);
+        Assert.Equal("120 / 120", Bar(screen, "Hp"));
+        Assert.Equal(0, ThrownImages(screen));
+    }
+
+    [Fact]
+    public void AttributeButtonsSpendPointsAndTheResetGivesThemBackForGold()
+    {
+        InGame.Play(NewGame);
+        Kill(100150);
+        PickUp();
+        Kill(100151);
+        PickUp();
+        InGame.Do("click BtnAtkAdd", "down BtnDefAdd", "wait 1", "up BtnDefAdd", "wait 3");
+        string screen = InGame.Show();
+        Assert.Equal("13(+1)", Bar(screen, "Atk"));
+        Assert.Equal("10(+4)", Bar(screen, "Def"));
+        Assert.Contains("AttrPoint \"0\"", screen);
+
+        InGame.Do("click BtnResetAttrPoint", "wait 1");
+        Assert.Contains("UIConfirmWnd []\n        Text \"Reset attribute points for [50] gold?\"", InGame.Show());
+        InGame.Do("click BtnCancel", "wait 1");
+        screen = InGame.Show();
+        Assert.DoesNotContain("UIConfirmWnd", screen);
+        Assert.Contains("AttrPoint \"0\"", screen);
+        Assert.Contains("Gold \"100\"", screen);
+
+        InGame.Do("click BtnResetAttrPoint", "wait 1", "click BtnOK", "wait 3");
+        screen = InGame.Show();
+        Assert.Contains("AttrPoint \"5\"", screen);
+        Assert.Contains("Gold \"50\"", screen);
+        Assert.Equal("12(+0)", Bar(screen, "Atk"));
+        Assert.Equal("6(+0)", Bar(screen, "Def"));
+    }
+
+    [Fact]
+    public void TheTooStrongMonsterKillsThePlayerWhoRevivesWithFullHp()
+    {
+        InGame.Play(NewGame);
+        while (Player.alive)
+        {
+            InGame.Do("click Monster_100152", "wait 0.5");
+        }
+        Assert.True(Monster(100152).alive);
+        string screen = InGame.Show();
+        Assert.Contains("UIPlayerDieWnd", screen);
+        Assert.Equal("0 / 100", Bar(screen, "Hp"));
+
+        InGame.Do("click Monster_100150", "wait 1");
+        Assert.Equal(30, Monster(100150).hp);
+        Assert.Contains("Hp \"30/30\"", InGame.Show());
+
+        InGame.Do("wait " + (Player.regenForDeathTime + 5));
+        screen = InGame.Show();
+        Assert.DoesNotContain("UIPlayerDieWnd", screen);
+        Assert.Equal("100 / 100", Bar(screen, "Hp"));
+        Assert.Equal(1, Player.deathTimes);
+    }
+
+    /// <summary>
+    /// A physical hit deals (0.6 × the attacker's level + 13) × (1 + (atk - def) / (atk + def)),
+    /// give or take a tenth, and drops the fraction; a pure hit deals its value.
+    /// </summary>
+    [Fact]
+    public void DamageGrowsWithAttackOverDefenceAndWithTheAttackersLevel()
+    {
+        InGame.Play(NewGame);
+        TCCombatMonster ogre = Monster(100152).combat;
+        float hp = ogre.hp;
+        ogre.Hurt(ogre.def, TCCommon.AttackType.Physics, Player);
+        Assert.InRange(hp - ogre.hp, 12, 14);
+        hp = ogre.hp;
+        ogre.Hurt(ogre.def * 100, TCCommon.AttackType.Physics, Player);
+        Assert.InRange(hp - ogre.hp, 24, 29);
+        hp = ogre.hp;
+        ogre.Hurt(0, TCCommon.AttackType.Physics, Player);
+        Assert.Equal(hp, ogre.hp);
+        ogre.Hurt(7, TCCommon.AttackType.Pure, Player);
+        Assert.Equal(hp - 7, ogre.hp);
+
+        // The ogre is level 3: (0.6 × 3 + 13) × (1 + (20 - 5) / (20 + 5)) = 23.68.
+        ogre.Attack(Player, false);
+        Assert.InRange(Player.hp, 100 - 26, 100 - 21);
+    }
+
+    [Fact]
+    public void OnlyTheKillingHitReportsTheKillAndTheDeadTakeNoMoreHits()
+    {
+        InGame.Play(NewGame);
+        TCCombatMonster rat = Monster(100150).combat;
+        Assert.False(rat.Hurt(29, TCCommon.AttackType.Pure, Player));
+        Assert.True(rat.Hurt(1, TCCommon.AttackType.Pure, Player));
+        Assert.False(rat.alive);
+        Assert.False(rat.Hurt(1, TCCommon.AttackType.Pure, Player));
+        Assert.False(Player.Attack(rat, true));
+        Assert.Equal(0, rat.hp);
+        InGame.Do("wait 3");
+        Assert.Equal(2, ThrownImages(InGame.Show()));
+    }
+
+    /// <summary>
+    /// Level 1 needs more than 100 experience (Config/Role/Role_Attrib); the next level brings its
+    /// own hp and need, and five attribute points.
+    /// </summary>
+    [Fact]
+    public void ExperienceRaisesTheLevelOnlyPastItsNeed()
+    {
+        InGame.Play(NewGame);
+        Player.AddExp(100);
+        InGame.Do("wait 5");
+        Assert.Equal(1, Player.level);
+        Assert.Equal(100, Player.exp);
+        Player.AddExp(1);
+        InGame.Do("wait 5");
+        Assert.Equal(2, Player.level);
+        Assert.Equal(0, Player.exp);
+        Assert.Equal(200, Player.expMax);
+        Assert.Equal(120, Player.hpMax);
+        Assert.Equal(5, Player.attributePoint.leftPoint);
+        Assert.Equal(101, Player.totalExp);
+    }
+
+    [Fact]
+    public void EachResetCostsMoreAndNoneHappensWithoutTheGold()
+    {
+        InGame.Play(NewGame);
+        Player.attributePoint.AddTotalPoint(5);
+        Player.OnPickupMoney(599);
+        int[] costs = new[] { 50, 50, 100, 200 };
+        foreach (int cost in costs)
+        {
+            Assert.Equal(cost, Player.attributePoint.resetMoney);
+            Player.SetAttributePoint(TCCombatPlayer.AttributePointStruct.AttributePointType.Attack, 2);
+            int gold = Player.gold;
+            Player.ResetAttriubtePoint(true);
+            Assert.Equal(gold - cost, Player.gold);
+            Assert.Equal(5, Player.attributePoint.leftPoint);
+        }
+        Player.SetAttributePoint(TCCombatPlayer.AttributePointStruct.AttributePointType.Attack, 2);
+        Player.ResetAttriubtePoint(true);
+        Assert.Equal(599 - costs.Sum(), Player.gold);
+        Assert.Equal(2, Player.attributePoint.atkPoint);
+        Assert.Equal(costs.Length, Player.resetAttrCount);
+    }
+}
