@@ -119,15 +119,15 @@ namespace UnityEngine
                 () => Dispatch.Bubble<IPointerUpHandler>(target, h => h.OnPointerUp(e)));
         }
 
-        /// <summary>Down on from; begin-drag and drag half way; drag at to; then up, drop on to, end-drag
-        /// (events in Unity's order, the drag events going to from's nearest drag handler).</summary>
+        /// <summary>Hover and down on from; begin-drag and drag half way; hover and drag at to; then up, drop on to,
+        /// end-drag (events in Unity's order, the drag events going to from's nearest drag handler).</summary>
         public static void Drag(GameObject from, GameObject to)
         {
             pointerOver = to;
             PointerEventData e = Dispatch.Data(from, PointerEventData.InputButton.Left);
             Vector2 a = ScreenPoint(from), b = ScreenPoint(to), mid = (a + b) / 2f;
             e.pointerDrag = Dispatch.FindHandler<IDragHandler>(from);
-            Frame(() => { Input.mousePosition = a; Mouse(0, true, false); }, () => Dispatch.Press(from, e));
+            Frame(() => { Input.mousePosition = a; Mouse(0, true, false); }, () => { Dispatch.Hover(from); Dispatch.Press(from, e); });
             Frame(() => { Input.mousePosition = mid; Mouse(0, false, false); }, () =>
             {
                 e.position = mid; e.delta = mid - a; e.dragging = true;
@@ -137,6 +137,7 @@ namespace UnityEngine
             Frame(() => { Input.mousePosition = b; Mouse(0, false, false); }, () =>
             {
                 e.position = b; e.delta = b - mid;
+                Dispatch.Hover(to);
                 Dispatch.Send<IDragHandler>(e.pointerDrag, h => h.OnDrag(e));
             });
             Frame(() => Mouse(0, false, true), () =>
