@@ -151,7 +151,7 @@ public class TCPingingLairdAI_2 : TCMonsterAI, TCCombat.ICombatAction
             }
 
             //自身添加攻击被动技能
-            monster.CreateAIController(Singleton<TCActorManager>.Instance.CreateMonsterAI(monster, "TCChickenBoysAI"));
+            monster.CreateAIController(Singleton<TCActorManager>.Instance.CreateMonsterAI(monster, "TCChickenBoysAI"), true);
         }
     }
 
