@@ -510,7 +510,11 @@ public class TCActorManager : Singleton<TCActorManager>, TCActor.IActorAction
             // touched here.
             actor.UnregisterActionListener(this);
             actor.Destory();
-            m_ActorList.Remove(actor.config.id);
+            // A phantasm is not in m_ActorList; removing its id would drop the monster it copies.
+            if (!actor.phantasm)
+            {
+                m_ActorList.Remove(actor.config.id);
+            }
         }
     }
 

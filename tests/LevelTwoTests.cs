@@ -189,6 +189,12 @@ public class LevelTwoTests
         Assert.True(merchant.alive);
         Assert.Equal(0, cells.Count(c => c.actor != null && c.actor.phantasm));
         Assert.Contains("Text \"I am back.\"", InGame.Show());
+
+        Kill(101060);
+        InGame.Do("wait 3");
+        Kill(101060);
+        Assert.Null(Monster(101060));
+        Assert.Equal(0, cells.Count(c => c.actor != null));
     }
 
     /// <summary>
@@ -211,5 +217,141 @@ public class LevelTwoTests
         Assert.Null(Monster(101071));
         Assert.DoesNotContain("Monster_101071", InGame.Show());
         Assert.Equal(TCActor.ActorStatus.Unlock, Monster(101100).status);
+    }
+
+    /// <summary>Sets the monster's hp to the fraction, then the player hits it for one point.</summary>
+    static void Bite(TCMonster monster, float fraction)
+    {
+        monster.combat.SetHp(monster.combat.hpMax * fraction);
+        monster.combat.Hurt(1, TCCommon.AttackType.Pure, Player);
+        InGame.Do("wait 0.1");
+    }
+
+    static void FullHp(TCMonster monster)
+    {
+        monster.combat.SetHp(monster.combat.hpMax);
+        InGame.Do("wait 0.1");
+    }
+
+    static void TakeFood(params int[] ids)
+    {
+        foreach (int id in ids)
+        {
+            ((TCEasterEgg)TCActorManager.Instance.GetActorByConfigId(id)).TriggerEasterEgg();
+        }
+    }
+
+    /// <summary>
+    /// The glutton eats the first food left, mushroom before chicken before soup; the buff depends
+    /// on the meal before. With nothing eaten twice it is stunned; the third phase comes only
+    /// after exactly one meal; back at full hp it starts over with its foods and buffs gone.
+    /// </summary>
+    [Fact]
+    public void TheGluttonsMealsAndPhasesFollowItsScript()
+    {
+        AtLevelTwo();
+        Kill(101071, 101077);
+        TCMonster boss = Monster(101100);
+        Bite(boss, 0.9f);
+        TakeFood(101089, 101090, 101091);
+        Bite(boss, 0.8f);
+        Bite(boss, 0.6f);
+        TakeFood(101089, 101090, 101091);
+        Bite(boss, 0.5f);
+        Assert.Equal(new[] { 1008 }, Buffs(boss));
+        Bite(boss, 0.3f);
+        Assert.Null(TCActorManager.Instance.GetActorByConfigId(101091));
+
+        FullHp(boss);
+        Assert.Empty(Buffs(boss));
+        Bite(boss, 0.9f);
+        Bite(boss, 0.8f);
+        Assert.Equal(new[] { 1027 }, Buffs(boss));
+        Assert.Null(TCActorManager.Instance.GetActorByConfigId(101090));
+        Bite(boss, 0.6f);
+        Bite(boss, 0.5f);
+        Assert.Equal(new[] { 1011 }, Buffs(boss));
+        Bite(boss, 0.3f);
+        Assert.Null(TCActorManager.Instance.GetActorByConfigId(101091));
+
+        FullHp(boss);
+        Bite(boss, 0.9f);
+        Assert.NotNull(TCActorManager.Instance.GetActorByConfigId(101091));
+        FullHp(boss);
+        Assert.Null(TCActorManager.Instance.GetActorByConfigId(101091));
+        Bite(boss, 0.9f);
+        TakeFood(101089, 101090, 101091);
+        Bite(boss, 0.8f);
+        Bite(boss, 0.6f);
+        TakeFood(101090, 101091);
+        Bite(boss, 0.5f);
+        Assert.Equal(new[] { 1010 }, Buffs(boss));
+        Bite(boss, 0.3f);
+        TakeFood(101091);
+        Bite(boss, 0.2f);
+        Assert.Equal(new[] { 1031 }, Buffs(boss));
+    }
+
+    /// <summary>
+    /// Each spell of the witch replaces the one before; back at full hp she drops them and leaves
+    /// a new slime only when hers is dead. A herb does nothing to another monster and stays in
+    /// the bag.
+    /// </summary>
+    [Fact]
+    public void TheWitchsSpellsReplaceEachOtherAndStartOverAtFullHp()
+    {
+        AtLevelTwo();
+        Kill(101037);
+        TCMonster witch = Monster(101055);
+        TCMonster slime = Monster(101092);
+        var spells = new List<int>();
+        foreach (float hp in new[] { 0.7f, 0.5f, 0.2f })
+        {
+            Bite(witch, hp);
+            spells.AddRange(Buffs(witch));
+        }
+        Assert.Equal(new[] { 1032, 1033, 1034 }, spells);
+        FullHp(witch);
+        Assert.Empty(Buffs(witch));
+        Assert.Same(slime, Monster(101092));
+
+        Use(1023, "Monster_101092");
+        Assert.NotNull(TCItemQueue.Instance.GetItemInstanceByItemId(1023, TCItemQueue.ItemPosition.Bag));
+        Assert.Contains("Text \"This does nothing to me.\"", InGame.Show());
+
+        TCItemQueue.Instance.OnCancelUseItem();
+        Kill(101092);
+        Bite(witch, 0.7f);
+        FullHp(witch);
+        Assert.NotSame(slime, Monster(101092));
+        Assert.Same(Monster(101092).cell, TCChapterManager.Instance.curChapter.curLevel.GetCell(101037));
+    }
+
+    /// <summary>
+    /// Back at full hp the farmer drops his chicken AI; below 60% again he fills only the cells
+    /// whose chickens died, and once the carrot has been filled his chickens guard the coop.
+    /// </summary>
+    [Fact]
+    public void TheFarmerCallsAgainIntoEmptyCellsAndTheFilledCarrotGuardsHisChickens()
+    {
+        AtLevelTwo();
+        Kill(101041, 101042, 101047, 101049);
+        TCMonster farmer = Monster(101040);
+        Bite(farmer, 0.6f);
+        Assert.Equal(2, farmer.ais.Count);
+        TCMonster kept = Monster(101084);
+        Kill(101085);
+        Use(4301, "EasterEgg_101088");
+        Assert.Equal(TCActor.ActorStatus.Finish, TCActorManager.Instance.GetActorByConfigId(101088).status);
+
+        FullHp(farmer);
+        Assert.Single(farmer.ais);
+        Bite(farmer, 0.6f);
+        Assert.Same(kept, Monster(101084));
+        Assert.True(Monster(101085).alive);
+        foreach (int id in new[] { 101084, 101085, 101086, 101087 })
+        {
+            Assert.Contains(1007, Buffs(Monster(id)));
+        }
     }
 }
