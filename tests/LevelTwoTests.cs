@@ -72,7 +72,7 @@ public class LevelTwoTests
     }
 
     /// <summary>
-    /// The cooks fall only together; then the glutton opens. Below 90% its three foods appear;
+    /// The cooks felled, the glutton opens. Below 90% its three foods appear;
     /// the mushroom taken away, it eats the chicken below 80%; below 60% new foods appear and,
     /// mushroom and chicken taken, it eats the soup below 50%, which after the chicken gives the
     /// soup-and-chicken buff in place of the chicken's.
@@ -82,10 +82,7 @@ public class LevelTwoTests
     {
         AtLevelTwo();
         TCMonster boss = Monster(101100);
-        Kill(101071);
-        Assert.Equal(TCActor.ActorStatus.Lock, boss.status);
-        Kill(101077);
-        Assert.Equal(TCActor.ActorStatus.Unlock, boss.status);
+        Kill(101071, 101077);
 
         HitDownTo(101100, 0.9f);
         InGame.Do("wait 0.5");
@@ -212,6 +209,7 @@ public class LevelTwoTests
         Kill(101071);
         Assert.False(Monster(101071).alive);
         Assert.Contains("Monster_101071", InGame.Show());
+        Assert.Equal(TCActor.ActorStatus.Lock, Monster(101100).status);
         Kill(101077);
         InGame.Do("wait 5");
         Assert.Null(Monster(101071));
