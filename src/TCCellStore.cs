@@ -1,8 +1,10 @@
 using UnityEngine;
 using UnityEngine.UI;
+using Game.UI;
+using Game.Script;
 
 /// <summary>
-/// Cell for a store actor.
+/// Cell for a store actor; hovering a store that sells an item shows the item and its price.
 /// </summary>
 public class TCCellStore : TCCell
 {
@@ -18,5 +20,22 @@ public class TCCellStore : TCCell
     {
         m_Type = CellType.Store;
         base.Initialze();
+    }
+
+    protected override void OnPointerEnter()
+    {
+        base.OnPointerEnter();
+        TCScriptManager.ScriptData scriptData = Singleton<TCScriptManager>.Instance.GetScriptData(store.properties.scriptId);
+        if (scriptData != null && scriptData.scripts[0].script is TCScriptCreateItem)
+        {
+            TCItemConfig itemConfig = Singleton<TCItemManager>.Instance.GetItemConfig(TCScriptCreateItem.ParseItemId(scriptData.scripts[0].param));
+            Singleton<UIManager>.Instance.GetUI<UIStoreItemTips>().Open(itemConfig, store.properties.spendGold.ToString(), m_Icon);
+        }
+    }
+
+    protected override void OnPointerExit()
+    {
+        base.OnPointerExit();
+        Singleton<UIManager>.Instance.GetUI<UIStoreItemTips>().Close();
     }
 }

@@ -173,12 +173,13 @@ public class TCRoom : MonoBehaviour
     }
 
     /// <summary>
-    /// Sends the room to the back and saves its scroll position so it can be restored on the next
-    /// entry.
+    /// Sends the room to the back, hides it and saves its scroll position so it can be restored on
+    /// the next entry.
     /// </summary>
     public void ExitRoom()
     {
         transform.SetSiblingIndex(0);
+        gameObject.SetActive(false);
 
         m_ScrollPosition = m_LevelContent.scrollRect.normalizedPosition;
 

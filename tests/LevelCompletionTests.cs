@@ -58,7 +58,8 @@ public class LevelCompletionTests
         Assert.Contains("TotalCell \"" + cells.Count + "\"", screen);
         Assert.Contains("OpenCell \"" + (cells.Count - locked) + "\"", screen);
         Assert.Contains("TotalMonster \"" + monsters + "\"", screen);
-        Assert.Contains("KillMonster \"" + monsters + "\"", screen);
+        // The snake of room 1 is off the route and lives.
+        Assert.Contains("KillMonster \"" + (monsters - 1) + "\"", screen);
         Assert.Contains("ItemCount \"1\"", screen);
         Assert.Contains("BtnNextLevel", screen);
 
