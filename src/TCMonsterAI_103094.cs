@@ -20,6 +20,7 @@ public class TCMonsterAI_103094 : TCMonsterAI, TCCombat.ICombatAction
     public override void Initialize()
     {
         monster.feignDeath = true;
+        monster.combat.damageFixed += DamageFixed;
         monster.combat.RegisterActionListener(TCCombat.CombatAction.UnderAttack, this);
         monster.combat.RegisterActionListener(TCCombat.CombatAction.FeignDeath, this);
     }
