@@ -54,9 +54,8 @@ public class TCFuryAI : TCMonsterAI, TCCombat.ICombatAction
                 monster.combat.damageFixed -= DamageFixedDelegate;
                 ClearBuff();
                 // Clamps the hit so HP lands exactly on 5% of max. Example: hpMax 1000, hp 80
-                // gives damage -30 here, which is negative whenever HP is already above the 5%
-                // line.
-                damage = monster.combat.hpMax * 0.05f - monster.hp;
+                // gives damage 30 here.
+                damage = monster.hp - monster.combat.hpMax * 0.05f;
                 TCBuffInstance bi = Singleton<TCBuffManager>.Instance.CreateBuffInstance(1425/*无敌*/);
                 Singleton<TCBuffQueue>.Instance.AddMonsterBuff(monster, bi);
                 // Status_5 stops element rotation in OnCombatAction until BreakInvincible sets

@@ -454,7 +454,7 @@ public class TCPillarProcess_Level_4 : TCPillarProcess
                 // and the rest changes the picture.
                 if (curSelecMotifData.motifProcessHandle.Name == "Wind")
                 {
-                    spriteType = TCMagicCirclePicture.SpriteType.Water;
+                    spriteType = TCMagicCirclePicture.SpriteType.Wind;
                 }
                 else if (curSelecMotifData.motifProcessHandle.Name == "Fire")
                 {
