@@ -11,8 +11,8 @@ public class EngineCollection { }
 
 /// <summary>
 /// Plays the game inside the test process, as the host does: the engine stand-in and every static
-/// field of the game's code are first put back as they were before the first test, and the save
-/// goes to a folder of the test's own.
+/// field of the game's code (the items of a read-only list) are first put back as they were before
+/// the first test, and the save goes to a folder of the test's own.
 /// </summary>
 public static class InGame
 {
@@ -36,7 +36,7 @@ public static class InGame
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (!f.IsLiteral && !f.IsInitOnly)
+                    if (!f.IsLiteral && (!f.IsInitOnly || f.GetValue(null) is IList))
                     {
                         yield return f;
                     }
@@ -62,7 +62,20 @@ public static class InGame
         Player.Reset();
         foreach (var kv in s_Statics)
         {
-            kv.Key.SetValue(null, Copy(kv.Value));
+            if (kv.Key.IsInitOnly)
+            {
+                // A read-only list keeps its object and gets its first items back.
+                IList list = (IList)kv.Key.GetValue(null);
+                list.Clear();
+                foreach (object item in (IList)kv.Value)
+                {
+                    list.Add(item);
+                }
+            }
+            else
+            {
+                kv.Key.SetValue(null, Copy(kv.Value));
+            }
         }
         Program.LayOutScene();
         Do(commands);
