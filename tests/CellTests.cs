@@ -39,7 +39,7 @@ public class CellTests
         InGame.Play(NewGame);
         InGame.Do("enter Store_100250");
         Assert.Contains("UIStoreItemTips []\n      Icon [Icon/Item/4151]\n      Name \"Spring water\"\n      Gold \"15\"", InGame.Show());
-        InGame.Do("exit Store_100250", "click Store_100250", "wait 0.1");
+        InGame.Do("click Store_100250", "wait 0.1", "exit Store_100250");
         string screen = InGame.Show();
         Assert.DoesNotContain("UIStoreItemTips", screen);
         Assert.Contains("GoldEffect [UI/Main/Effect/gold_spend", screen);

@@ -77,7 +77,7 @@ namespace UnityEngine
         {
             s_ClickCount = ReferenceEquals(s_LastClick, target) ? s_ClickCount + 1 : 1;
             s_LastClick = target;
-            pointerOver = target;
+            MoveTo(target);
             int b = (int)button;
             PointerEventData e = Dispatch.Data(target, button);
             e.clickCount = s_ClickCount;
@@ -87,6 +87,12 @@ namespace UnityEngine
                 Dispatch.Bubble<IPointerUpHandler>(target, h => h.OnPointerUp(e));
                 Dispatch.Bubble<IPointerClickHandler>(target, h => h.OnPointerClick(e));
             });
+        }
+
+        /// <summary>A button is pressed where the pointer is: first it moves onto the object, unless it is there.</summary>
+        static void MoveTo(GameObject target)
+        {
+            if (Dispatch.hovered != target) Enter(target);
         }
 
         /// <summary>The pointer moves onto the object: exit for what it leaves, enter for what it enters.</summary>
@@ -106,7 +112,7 @@ namespace UnityEngine
         /// <summary>Left button down on the object, one frame.</summary>
         public static void Down(GameObject target)
         {
-            pointerOver = target;
+            MoveTo(target);
             PointerEventData e = Dispatch.Data(target, PointerEventData.InputButton.Left);
             Frame(() => { Input.mousePosition = e.position; Mouse(0, true, false); }, () => Dispatch.Press(target, e));
         }
