@@ -85,5 +85,6 @@ public class TCQueemOfDesertAI : TCMonsterAI
 		default:
 			break;
 		}
+		Singleton<TCBuffQueue>.Instance.AddMonsterBuff(monster,m_CurBuff);
 	}
 }
