@@ -442,13 +442,12 @@ public class TCLieBossAI : TCMonsterAI
     }
 
     /// <summary>
-    /// Draws a target from the whole cell list but indexes m_BallList with it, so this assumes all
-    /// seven orbs exist by then. Every orb is revived and given 3-6 HP again (Random.Range excludes
-    /// 7).
+    /// Draws a target among the orbs that have landed. Every orb is revived and given 3-6 HP again
+    /// (Random.Range excludes 7).
     /// </summary>
     private void SetBall()
     {
-        int index = Random.Range(0, m_BallCellList.Count);
+        int index = Random.Range(0, m_BallList.Count);
 
         monster.cell.SetIcon(m_TreeSpriteList[index], m_SoulPowerBuff.iconScale);
 
