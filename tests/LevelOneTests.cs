@@ -45,14 +45,10 @@ public class LevelOneTests
         return Regex.Match(screen.Substring(at), "Hp \"[^\n]*\n((              Buff.*\n)*)").Groups[1].Value;
     }
 
+    /// <summary>Sets a private field, e.g. the hand the snake has picked.</summary>
     static void Field(object target, string name, object value)
     {
         target.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(target, value);
-    }
-
-    static object Field(object target, string name)
-    {
-        return target.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(target);
     }
 
     /// <summary>The hands each round line of the snake allows: 0 hammer, 1 shield, 2 sword.</summary>
@@ -90,7 +86,8 @@ public class LevelOneTests
 
     /// <summary>
     /// Hammer beats shield, sword beats hammer and shield beats sword, whatever the snake said; a
-    /// win costs the snake 50 hp, a loss costs the player 50, and two wins end the game.
+    /// win costs the snake 50 hp and a loss costs the player 50. The win that kills the snake ends
+    /// the game: its pillars go and buff 14 is lifted.
     /// </summary>
     [Fact]
     public void EachPillarBeatsOneHandTiesOneAndLosesToOne()
@@ -248,6 +245,10 @@ public class LevelOneTests
         for (int id = 1000035; id <= 1000037; id++) Assert.Null(TCActorManager.Instance.GetActorByConfigId(id));
     }
 
+    /// <summary>
+    /// The demon (100004) tells a player under level 3 to come back stronger and calls him once
+    /// both tasks are done; the imp (100006) hands on its key as it dies.
+    /// </summary>
     [Fact]
     public void TheDemonAnswersAWeakPlayerAndTheFinishedTasksAndTheImpSpeaksAsItDies()
     {
@@ -266,6 +267,10 @@ public class LevelOneTests
         Assert.Equal("Take the key and go.", Bubble());
     }
 
+    /// <summary>
+    /// The desert queen carries her phase buff from her unlock, and a new phase under 66% of her hp
+    /// puts its buff in the old one's place.
+    /// </summary>
     [Fact]
     public void TheDesertQueenCarriesHerPhaseBuff()
     {
