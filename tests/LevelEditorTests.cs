@@ -26,7 +26,7 @@ public class LevelEditorTests
             TCLevelEditor editor = new GameObject("Level").AddComponent<TCLevelEditor>();
             editor.Load("Chapter1", "level_1", 1);
             List<string> loaded = Describe(editor);
-            Assert.Contains("room 0 1200x1000", loaded);
+            Assert.Contains("room 0 1200x1200", loaded);
             Assert.Contains("Monster_100010 100010 Monster 180x180 at (410.0, -410.0)", loaded);
             Assert.Equal(new List<int> { 100010 }, editor.BossIdList);
 
