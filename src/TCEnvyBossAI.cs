@@ -164,7 +164,9 @@ public class TCEnvyBossAI : TCMonsterAI, TCCombat.ICombatAction, TCActor.IActorA
 
     public void OnActorAction(TCActor cell, TCActor.ActionType type)
     {
-        if (type == TCActor.ActionType.Click)
+        // A boss that this click brought down no longer drives the cycle: its buff and eggs are
+        // gone.
+        if (type == TCActor.ActionType.Click && monster.alive)
         {
             // Thresholds use the pair's combined health, not this boss's own. With hpMax 1000
             // each, the first call happens once total hp is 1900 or less.

@@ -142,12 +142,10 @@ public class TCEnvyLairdAI_3 : TCMonsterAI, TCCombat.ICombatAction
                     TCCell cell = this.m_CellList[index];
                     if (cell.type != TCCell.CellType.Monster)
                     {
-                        // ChangeType returns a new cell. The old entry is replaced at the end of
-                        // the list, which shifts later cells forward; index still points at the
-                        // next unused cell.
+                        // ChangeType returns a new cell, which takes the old one's place in the
+                        // list.
                         cell = cell.ChangeType(TCCell.CellType.Monster);
-                        this.m_CellList.RemoveAt(index);
-                        this.m_CellList.Add(cell);
+                        this.m_CellList[index] = cell;
                     }
                     cell.DetachActor();
                     cell.AttachActor((TCActor)actor);

@@ -1,0 +1,390 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Game.BuffScript;
+using Xunit;
+
+/// <summary>
+/// Level 3 from a save at level 3: its curse, the gear laird (102120), the charm laird (102121),
+/// the envy laird (102053) with his six guards and their sceptre, the three brothers and the envy
+/// twins, each played as its script says.
+/// </summary>
+[Collection("engine")]
+public class LevelThreeTests
+{
+    const string Save = "RunFirstTime\tint\t1\ncreateTime\tstring\t-8584044079396362610\nlastSaveTime\tstring\t-8584044079396362610\nplayTime\tstring\t0\nchapterId\tint\t1\nlevelId\tint\t3\nchapterProgross\tint\t2\n";
+
+    static void AtLevelThree()
+    {
+        InGame.Play();
+        UnityEngine.PlayerPrefs.SetInt("RunFirstTime", 1);
+        foreach (string key in new[] { "createTime", "lastSaveTime", "playTime" })
+        {
+            UnityEngine.PlayerPrefs.SetString(key, "-8584044079396362610");
+        }
+        UnityEngine.PlayerPrefs.SetInt("chapterId", 1);
+        UnityEngine.PlayerPrefs.SetInt("levelId", 3);
+        InGame.Do("wait 30", "click BtnStartGame", "wait 10", "click level_3", "wait 30");
+    }
+
+    static TCMonster Monster(int id)
+    {
+        return TCActorManager.Instance.GetActorByConfigId(id) as TCMonster;
+    }
+
+    static TCCombatPlayer Player { get { return TCPlayerManager.Instance.player.combat; } }
+
+    static bool Has(TCMonster monster, int buffId)
+    {
+        return TCBuffQueue.Instance.GetMonsterBuff(monster, buffId) != null;
+    }
+
+    static int Envy(int id)
+    {
+        return ((TCJiHenZhiBuff)TCBuffQueue.Instance.GetMonsterBuff(Monster(id), 1237).buffScript).value;
+    }
+
+    static bool Says(string text)
+    {
+        InGame.Do("wait 1");
+        return InGame.Show().Contains("Text \"" + text + "\"");
+    }
+
+    /// <summary>Clicks the monster until it falls, resting between clicks.</summary>
+    static void Kill(int id)
+    {
+        for (int i = 0; i < 40 && Monster(id) != null && Monster(id).alive; i++)
+        {
+            InGame.Do("click Monster_" + id, "wait 4");
+        }
+    }
+
+    static void PickUp()
+    {
+        for (int i = 0; i < 10 && UnityEngine.Player.Find("ThrowImage") != null; i++)
+        {
+            InGame.Do("enter ThrowImage", "wait 2");
+        }
+    }
+
+    /// <summary>Counts the hits the combat takes from now on.</summary>
+    static List<TCCombat> Hits(TCCombat combat)
+    {
+        var hits = new List<TCCombat>();
+        combat.damageFixed += (ref float value, TCCommon.AttackType type, TCCombat enemy, TCItemInstance item, TCBuffInstance buff, out float damage) =>
+        {
+            damage = value;
+            hits.Add(enemy);
+        };
+        return hits;
+    }
+
+    static void KillTheBrothers()
+    {
+        Kill(102094);
+        Kill(102091);
+        Kill(102092);
+        InGame.Do("wait 2");
+    }
+
+    [Fact]
+    public void ASaveAtLevelThreeEntersItUnderItsCurse()
+    {
+        string save = HostRun.NewSave();
+        File.WriteAllText(Path.Combine(save, "PlayerPrefs.txt"), Save);
+        HostRun run = HostRun.Play(save, "wait 30", "click BtnStartGame", "wait 10", "click level_3", "wait 30", "show");
+        Assert.True(run.Clean, run.Log);
+        Assert.Contains("Buff1 []\n          Effect [UI/Main/Effect/buff_1]\n          HotKey\n          Item [Icon/Buff/1243]", run.LastShow);
+        foreach (int id in new[] { 102120, 102121, 102053, 102091, 102092, 102094 })
+        {
+            Assert.Contains("Monster_" + id, run.LastShow);
+        }
+    }
+
+    [Fact]
+    public void TheGearLairdAsksForTheWornWeaponAndGrowsWhenItIsKept()
+    {
+        AtLevelThree();
+        InGame.Do("click EasterEgg_102122", "wait 3");
+        PickUp();
+        InGame.Do("click BtnEquipTab", "wait 1", "rclick EquipBag/0", "wait 1");
+        Assert.True(TCItemQueue.Instance.IsExists(TCItemQueue.ItemPosition.Weapon));
+        TCMonster laird = Monster(102120);
+        for (int i = 0; i < 8; i++)
+        {
+            InGame.Do("click Monster_102120", "wait 2");
+        }
+        Assert.True(Says("Give me your weapon."));
+        for (int i = 0; i < 7; i++)
+        {
+            InGame.Do("click Monster_102120", "wait 2");
+        }
+        Assert.True(Says("You keep it? Then I grow stronger!"));
+        Assert.True(Has(laird, 1211));
+        Assert.Contains("Buff1 [Icon/Buff/1211]", InGame.Show());
+    }
+
+    /// <summary>
+    /// Rounds of the hurt gear laird: none is asked of a player who wears nothing, a piece taken
+    /// off in time is thanked for, and each kept piece swaps in the next of its three buffs, after
+    /// which it asks no more; back at full health it starts over.
+    /// </summary>
+    [Fact]
+    public void TheGearLairdThanksForAPieceTakenOffAndStopsAtItsThirdBuff()
+    {
+        AtLevelThree();
+        TCMonster laird = Monster(102120);
+        laird.combat.SetHp(200);
+        var ai = laird.GetAI<TCEnvyLairdAI_1>();
+        void Rounds(int n)
+        {
+            for (int i = 0; i < n; i++)
+            {
+                ai.OnCombatAction(TCCombat.CombatAction.Round, laird.combat, null);
+            }
+            InGame.Do("wait 0.1");
+        }
+        Rounds(8);
+        Assert.DoesNotContain("UITalkBubble", InGame.Show());
+        TCItemInstance sword = TCItemManager.Instance.CreateItemInstance(4350);
+        TCItemQueue.Instance.AddItemInstance(sword, TCItemQueue.ItemPosition.Bag);
+        TCItemQueue.Instance.PutOnEquipment(sword);
+        Rounds(8);
+        Assert.True(Says("Give me your weapon."));
+        TCItemQueue.Instance.UnloadEquipment(sword);
+        Rounds(7);
+        Assert.True(Says("Thank you."));
+        Assert.Empty(TCBuffQueue.Instance.GetMonsterBuffList(laird));
+
+        TCItemQueue.Instance.PutOnEquipment(sword);
+        Rounds(15);
+        Assert.Equal(new[] { 1211 }, TCBuffQueue.Instance.GetMonsterBuffList(laird).Select(b => b.config.id));
+        Rounds(30);
+        Assert.Equal(new[] { 1213 }, TCBuffQueue.Instance.GetMonsterBuffList(laird).Select(b => b.config.id));
+        InGame.Do("wait 10");
+        Rounds(8);
+        Assert.DoesNotContain("UITalkBubble", InGame.Show());
+
+        laird.combat.SetHp(laird.combat.hpMax);
+        InGame.Do("wait 0.1");
+        Assert.Empty(TCBuffQueue.Instance.GetMonsterBuffList(laird));
+        laird.combat.SetHp(200);
+        Rounds(8);
+        Assert.True(Says("Give me your weapon."));
+    }
+
+    [Fact]
+    public void TheCharmLairdEatsTheCharmLeftInTheBagWhenItFalls()
+    {
+        AtLevelThree();
+        InGame.Do("click EasterEgg_102123", "wait 3");
+        PickUp();
+        Assert.NotNull(TCItemQueue.Instance.GetItemInstanceByItemId(1055, TCItemQueue.ItemPosition.Bag));
+        Assert.NotNull(TCBuffQueue.Instance.GetPlayerBuff(1200));
+        Kill(102121);
+        Assert.True(Says("That charm is mine now!"));
+        Assert.Null(TCItemQueue.Instance.GetItemInstanceByItemId(1055, TCItemQueue.ItemPosition.Bag));
+        Assert.Null(TCBuffQueue.Instance.GetPlayerBuff(1200));
+    }
+
+    /// <summary>
+    /// With no charm in the bag the falling charm laird keeps quiet about its own envy (buff 1200)
+    /// and, without it, takes it back from every other monster.
+    /// </summary>
+    [Fact]
+    public void TheCharmLairdKeepsItsOwnEnvyOrTakesItBackFromTheOthers()
+    {
+        AtLevelThree();
+        TCMonster laird = Monster(102121);
+        TCMonster other = Monster(102120);
+        InGame.Do("click EasterEgg_102123", "wait 3");
+        PickUp();
+        InGame.Do("enter Bag", "rclick ItemBag/0", "exit Bag", "click Monster_102120", "wait 1");
+        Assert.True(Has(other, 1200));
+        TCBuffQueue.Instance.AddMonsterBuff(laird, TCBuffManager.Instance.CreateBuffInstance(1200));
+        laird.GetAI<TCEnvyLairdAI_2>().OnMonsterDie();
+        InGame.Do("wait 0.1");
+        Assert.True(Says("I already have everything."));
+        Assert.True(Has(other, 1200));
+
+        TCBuffQueue.Instance.RemoveMonsterBuff(laird, 1200, true);
+        InGame.Do("wait 8");
+        laird.GetAI<TCEnvyLairdAI_2>().OnMonsterDie();
+        InGame.Do("wait 0.1");
+        Assert.True(Says("Give that back!"));
+        Assert.False(Has(other, 1200));
+    }
+
+    [Fact]
+    public void TheEnvyLairdCallsSixGuardsAndTheSceptreGivesTheBuffTheirCountNames()
+    {
+        AtLevelThree();
+        Kill(102053);
+        InGame.Do("wait 10");
+        int[] cells = { 102054, 102057, 102061, 102064, 102067, 102073 };
+        for (int i = 0; i < 6; i++)
+        {
+            TCActor guard = TCChapterManager.Instance.curChapter.curLevel.GetCell(cells[i]).actor;
+            Assert.Equal(102103 + i, guard.config.id);
+            Assert.True(Has((TCMonster)guard, 1223));
+        }
+        Assert.True(Monster(102053).feignDeath);
+        Assert.NotNull(TCItemQueue.Instance.GetItemInstanceByItemId(1056, TCItemQueue.ItemPosition.Bag));
+        Assert.NotNull(TCItemQueue.Instance.GetItemInstanceByItemId(1057, TCItemQueue.ItemPosition.Bag));
+
+        Kill(102103);
+        InGame.Do("enter Bag", "rclick ItemBag/0", "exit Bag", "click Monster_102104", "wait 1");
+        Assert.True(Has(Monster(102104), 1232));
+        Assert.True(Says("I will guard the laird."));
+        for (int id = 102104; id <= 102108; id++)
+        {
+            Kill(id);
+        }
+        InGame.Do("wait 3");
+        Assert.Null(Monster(102053));
+        Assert.Null(TCItemQueue.Instance.GetItemInstanceByItemId(1057, TCItemQueue.ItemPosition.Bag));
+    }
+
+    /// <summary>
+    /// Below 70% the envy laird calms (1224) and names one guard his slayer; each guard that falls
+    /// while he stands raises his rage one step (1225, 1226).
+    /// </summary>
+    [Fact]
+    public void GuardsFallingBeforeTheEnvyLairdRaiseHisRage()
+    {
+        AtLevelThree();
+        TCMonster laird = Monster(102053);
+        for (int i = 0; i < 10 && laird.hp > laird.combat.hpMax * 0.7f; i++)
+        {
+            InGame.Do("click Monster_102053", "wait 4");
+        }
+        InGame.Do("wait 0.1");
+        Assert.True(Has(laird, 1224));
+        Assert.Single(Enumerable.Range(102103, 6), id => Monster(id).GetAI<TCEnvyLaird3_MonsterAI>().slayer);
+        Kill(102103);
+        Assert.Equal(new[] { 1225 }, TCBuffQueue.Instance.GetMonsterBuffList(laird).Select(b => b.config.id));
+        Kill(102104);
+        Assert.Equal(new[] { 1226 }, TCBuffQueue.Instance.GetMonsterBuffList(laird).Select(b => b.config.id));
+    }
+
+    [Fact]
+    public void TheBrothersShareHitsJoinInAndFallTogether()
+    {
+        AtLevelThree();
+        List<TCCombat> onPlayer = Hits(Player);
+        InGame.Do("click Monster_102092", "wait 1");
+        Assert.Equal(100 - Monster(102092).hp, 100 - Monster(102091).hp);
+        Assert.InRange(Monster(102091).hp, 1, 99);
+        Assert.Equal(new TCCombat[] { Monster(102092).combat }, onPlayer);
+
+        onPlayer.Clear();
+        InGame.Do("click Monster_102091", "wait 1");
+        Assert.Equal(new[] { 102091, 102092, 102094 }, onPlayer.Select(c => ((TCCombatMonster)c).monster.config.id).OrderBy(id => id));
+        Assert.Equal(100, Monster(102094).hp);
+
+        KillTheBrothers();
+        Assert.All(new[] { 102091, 102092, 102094 }, id => Assert.Null(Monster(id)));
+        foreach (int id in new[] { 102095, 102096 })
+        {
+            Assert.Equal(TCActor.ActorStatus.Unlock, Monster(id).status);
+            Assert.Equal(0, Envy(id));
+        }
+        Assert.Contains("Buff1 [Icon/Buff/1237]", InGame.Show().Substring(InGame.Show().IndexOf("Monster_102095")));
+    }
+
+    [Fact]
+    public void TheTwinWhoseFoodIsTakenGrowsEnviousAndLetsItsPartnerFall()
+    {
+        AtLevelThree();
+        KillTheBrothers();
+        TCMonster first = Monster(102095);
+        for (int cycle = 1; cycle <= 2; cycle++)
+        {
+            InGame.Do("click Monster_102096", "wait 5");
+            Assert.Equal(new[] { 102111, 102112, 102109, 102110 }, new[] { 102097, 102098, 102099, 102100 }.Select(c => TCChapterManager.Instance.curChapter.curLevel.GetCell(c).actor.config.id));
+            InGame.Do("click EasterEgg_102109", "wait 1", "click EasterEgg_102110", "wait 1", "click Monster_102096", "wait 5");
+            Assert.Null(TCActorManager.Instance.GetActorByConfigId(102111));
+            Assert.Equal(5 * cycle, Envy(102095));
+            Assert.Equal(0, Envy(102096));
+        }
+        Assert.Equal(200, first.combat.hpMax);
+        Assert.Equal(12, first.combat.properties.atk);
+
+        Player.AddExternProperties(new TCCombatProperty { atk = 60, def = 40, hpMax = 300 });
+        InGame.Do("wait 10");
+        Kill(102096);
+        Assert.True(Monster(102096).feignDeath);
+        Kill(102095);
+        InGame.Do("wait 20");
+        Assert.Null(Monster(102095));
+        Assert.Null(Monster(102096));
+        Assert.Contains("UIStatisticsWnd", InGame.Show());
+    }
+
+    /// <summary>
+    /// A twin with little envy joins the attack on the player, one with more than 15 strikes its
+    /// partner instead, and one under 10 raises its fallen partner once it is below 70%. Envy
+    /// adds 5 max hp and 1 attack, defence and regen a point, and goes back to nothing.
+    /// </summary>
+    [Fact]
+    public void EnvyDecidesWhetherATwinHelpsStrikesOrRaisesItsPartner()
+    {
+        AtLevelThree();
+        KillTheBrothers();
+        TCMonster first = Monster(102095);
+        TCMonster second = Monster(102096);
+        List<TCCombat> onPlayer = Hits(Player);
+        InGame.Do("click Monster_102096", "wait 1");
+        Assert.Equal(new TCCombat[] { first.combat, second.combat }, onPlayer);
+        Assert.True(Says("Let us beat the stranger together."));
+        InGame.Do("wait 8");
+
+        var envy = (TCJiHenZhiBuff)TCBuffQueue.Instance.GetMonsterBuff(first, 1237).buffScript;
+        envy.AddValue(16);
+        Assert.Equal(new[] { 230, 18, 21, 16 }, new[] { first.combat.properties.hpMax, first.combat.properties.atk, first.combat.properties.def, first.combat.properties.regen });
+        onPlayer.Clear();
+        List<TCCombat> onSecond = Hits(second.combat);
+        InGame.Do("click Monster_102096", "wait 1");
+        Assert.Equal(new TCCombat[] { second.combat }, onPlayer);
+        Assert.Equal(new TCCombat[] { Player, first.combat }, onSecond);
+        Assert.True(Says("Why do they always look at you?"));
+
+        envy.ReduceValue(20);
+        Assert.Equal(0, envy.value);
+        Assert.Equal(150, first.combat.properties.hpMax);
+        Player.AddExternProperties(new TCCombatProperty { atk = 60, def = 40, hpMax = 300 });
+        InGame.Do("wait 10");
+        Kill(102096);
+        first.combat.SetHp(90);
+        InGame.Do("click Monster_102095", "wait 1");
+        Assert.True(second.alive);
+        Assert.True(Says("Get up. I am not done with you."));
+    }
+
+    /// <summary>
+    /// The 5% bands of the pair's total hp call food and feed it in turn; a twin brought down by
+    /// the click that reaches a feeding band feeds nobody, and its partner eats when it is clicked.
+    /// </summary>
+    [Fact]
+    public void ATwinFallingToTheClickThatFeedsLeavesThePartnersFoodToItsOwnClick()
+    {
+        AtLevelThree();
+        KillTheBrothers();
+        TCMonster first = Monster(102095);
+        foreach (int hp in new[] { 128, 113, 98, 83, 68, 53, 38 })
+        {
+            first.combat.SetHp(hp);
+            first.GetAI<TCEnvyBossAI>().OnActorAction(first, TCActor.ActionType.Click);
+        }
+        Assert.All(new[] { 102109, 102110, 102111, 102112 }, id => Assert.NotNull(TCActorManager.Instance.GetActorByConfigId(id)));
+        first.combat.SetHp(1);
+        InGame.Do("click Monster_102095", "wait 1");
+        Assert.False(first.alive);
+        Assert.Null(TCActorManager.Instance.GetActorByConfigId(102109));
+        Assert.NotNull(TCActorManager.Instance.GetActorByConfigId(102111));
+        InGame.Do("click Monster_102096", "wait 1");
+        Assert.Null(TCActorManager.Instance.GetActorByConfigId(102111));
+        Assert.Equal(0, Envy(102096));
+        Assert.False(first.alive);
+    }
+}
