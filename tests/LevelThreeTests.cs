@@ -313,9 +313,12 @@ public class LevelThreeTests
         Player.AddExternProperties(new TCCombatProperty { atk = 60, def = 40, hpMax = 300 });
         InGame.Do("wait 10");
         Kill(102096);
+        InGame.Do("wait 10");
         Assert.True(Monster(102096).feignDeath);
+        Assert.NotNull(TCItemQueue.Instance.GetItemInstanceByItemId(1058, TCItemQueue.ItemPosition.Bag));
         Kill(102095);
         InGame.Do("wait 20");
+        Assert.Null(TCItemQueue.Instance.GetItemInstanceByItemId(1058, TCItemQueue.ItemPosition.Bag));
         Assert.Null(Monster(102095));
         Assert.Null(Monster(102096));
         Assert.Contains("UIStatisticsWnd", InGame.Show());
