@@ -12,8 +12,6 @@ using Xunit;
 [Collection("engine")]
 public class BoardTests
 {
-    static readonly string[] NewGame = { "wait 30", "click BtnStartGame", "wait 30" };
-
     /// <summary>The lines that `show` prints for one cell and its children.</summary>
     static string Cell(string screen, string name)
     {
@@ -31,7 +29,7 @@ public class BoardTests
     [Fact]
     public void HoverClickAndKeysRevealAndUnlockCells()
     {
-        InGame.Play(NewGame);
+        InGame.Play(InGame.NewGame);
         InGame.Do("enter EasterEgg_100101", "click EasterEgg_100101", "wait 1");
         string screen = InGame.Show();
         Assert.StartsWith("UIRoot cursor [Icon/Cursor/keyDisable]\n", screen);
@@ -90,7 +88,7 @@ public class BoardTests
     [Fact]
     public void KeyOpensOnlyWithItsKeyAndTakesOneManualNever()
     {
-        InGame.Play(NewGame);
+        InGame.Play(InGame.NewGame);
         TCActor gold = Actor(100101), manual = Actor(100104);
         ToBag(2001);
         ToBag(2001);
@@ -118,7 +116,7 @@ public class BoardTests
     [Fact]
     public void ActorUnlockAndItemConditionsFireWhenMet()
     {
-        InGame.Play(NewGame);
+        InGame.Play(InGame.NewGame);
         int single = 0, all = 0, any = 0, used = 0, other = 0;
         TCUnlockConditionManager conditions = TCUnlockConditionManager.Instance;
         TCActor owner = Actor(100010);
@@ -149,7 +147,7 @@ public class BoardTests
     [Fact]
     public void MonsterDeadConditionFiresOnARealDeath()
     {
-        InGame.Play(NewGame);
+        InGame.Play(InGame.NewGame);
         int demonDead = 0, impDead = 0;
         TCUnlockConditionManager conditions = TCUnlockConditionManager.Instance;
         TCMonster demon = (TCMonster)Actor(100004), imp = (TCMonster)Actor(100006);

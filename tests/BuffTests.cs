@@ -12,14 +12,7 @@ using Xunit;
 [Collection("engine")]
 public class BuffTests
 {
-    static readonly string[] NewGame = { "wait 30", "click BtnStartGame", "wait 30" };
-
     static TCCombatPlayer Player { get { return TCPlayerManager.Instance.player.combat; } }
-
-    static TCMonster Monster(int id)
-    {
-        return TCActorManager.Instance.GetActorByConfigId(id) as TCMonster;
-    }
 
     static TCBuffInstance AddToPlayer(int id)
     {
@@ -38,7 +31,7 @@ public class BuffTests
     [Fact]
     public void TheToadsPoisonLowersHpEachRoundUntilItEndsAndItsTipShowsTheRoundsLeft()
     {
-        InGame.Play(NewGame);
+        InGame.Play(InGame.NewGame);
         InGame.Do("click Monster_100300", "wait 1", "click Monster_100300", "wait 3", "enter Buff1", "wait 1");
         string screen = InGame.Show();
         Assert.Contains("Item [Icon/Buff/5003]", screen);
@@ -64,7 +57,7 @@ public class BuffTests
     [Fact]
     public void TheToadsBuffsShowOnItsCellAndTheirTipOpensOnHover()
     {
-        InGame.Play(NewGame);
+        InGame.Play(InGame.NewGame);
         InGame.Do("enter Monster_100300/Buff2", "wait 1");
         string screen = InGame.Show();
         Assert.Contains("Hp \"40/40\"\n              Buff1 [Icon/Buff/5004]\n              Buff2 [Icon/Buff/5005]", screen);
@@ -81,7 +74,7 @@ public class BuffTests
     [Fact]
     public void EveryBuffScriptHasARowAndEveryRowBuilds()
     {
-        InGame.Play(NewGame);
+        InGame.Play(InGame.NewGame);
         var rows = TCBuffManager.Instance.GetType().GetField("m_BuffConfigDict", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
         var configs = ((Dictionary<int, TCBuffConfig>)rows.GetValue(TCBuffManager.Instance)).Values.ToList();
         foreach (Type type in typeof(TCBuffScript).Assembly.GetTypes().Where(t => t.IsSubclassOf(typeof(TCBuffScript))))
@@ -94,7 +87,7 @@ public class BuffTests
     [Fact]
     public void ABuffEndsAfterItsRoundsAndAPermanentOneStays()
     {
-        InGame.Play(NewGame);
+        InGame.Play(InGame.NewGame);
         TCBuffInstance strength = AddToPlayer(5006);
         TCBuffInstance guard = AddToPlayer(2);
         Assert.Equal(13, Player.properties.atk);
@@ -115,7 +108,7 @@ public class BuffTests
     [Fact]
     public void TheSameBuffReplacesTheOldAndSevenAreTheMost()
     {
-        InGame.Play(NewGame);
+        InGame.Play(InGame.NewGame);
         TCBuffInstance first = AddToPlayer(5006);
         TCBuffInstance second = AddToPlayer(5006);
         Assert.Same(second, TCBuffQueue.Instance.GetPlayerBuff(5006));
@@ -127,7 +120,7 @@ public class BuffTests
             AddToPlayer(id);
         }
         Assert.False(TCBuffQueue.Instance.AddPlayerBuff(TCBuffManager.Instance.CreateBuffInstance(8), TCPlayerManager.Instance.player));
-        TCMonster toad = Monster(100300);
+        TCMonster toad = InGame.Monster(100300);
         foreach (int id in new[] { 1, 2, 3, 5, 6 })
         {
             AddToMonster(toad, id);
@@ -139,7 +132,7 @@ public class BuffTests
     [Fact]
     public void RemovingAndClearingKeepBuffsThatCannotBeClearedUnlessForced()
     {
-        InGame.Play(NewGame);
+        InGame.Play(InGame.NewGame);
         TCBuffInstance poison = AddToPlayer(5003);
         TCBuffInstance set = AddToPlayer(1400);
         TCBuffQueue.Instance.RemovePlayerBuff(set, false);
@@ -150,7 +143,7 @@ public class BuffTests
         TCBuffQueue.Instance.Update();
         Assert.Empty(TCBuffQueue.Instance.playerBuffList);
 
-        TCMonster toad = Monster(100300);
+        TCMonster toad = InGame.Monster(100300);
         TCBuffInstance weak = AddToMonster(toad, 5001);
         TCBuffQueue.Instance.ClearMonsterBuff(toad, false);
         TCBuffQueue.Instance.Update();
@@ -163,7 +156,7 @@ public class BuffTests
     [Fact]
     public void StatBuffsChangeThePropertiesAndGiveThemBackWhenTheyEnd()
     {
-        InGame.Play(NewGame);
+        InGame.Play(InGame.NewGame);
         var buffs = new[] { AddToPlayer(5006), AddToPlayer(5013), AddToPlayer(1409), AddToPlayer(1033), AddToPlayer(1439) };
         TCCombatProperty p = Player.properties;
         Assert.Equal(new[] { 16, 4, 17, 120 }, new[] { p.atk, p.def, p.regen, p.hpMax });
@@ -175,7 +168,7 @@ public class BuffTests
         p = Player.properties;
         Assert.Equal(new[] { 10, 5, 10, 100 }, new[] { p.atk, p.def, p.regen, p.hpMax });
         Assert.Equal(100, Player.hp);
-        TCMonster beetle = Monster(100301);
+        TCMonster beetle = InGame.Monster(100301);
         AddToMonster(beetle, 1012);
         Assert.Equal(4, beetle.combat.properties.def);
     }
@@ -183,8 +176,8 @@ public class BuffTests
     [Fact]
     public void PoisonHurtsItsHolderWhenItAttacksAndBurningWhenItIsHit()
     {
-        InGame.Play(NewGame);
-        TCMonster demon = Monster(100004);
+        InGame.Play(InGame.NewGame);
+        TCMonster demon = InGame.Monster(100004);
         AddToMonster(demon, 1025);
         var hits = new List<float>();
         demon.combat.damageFixed += (ref float value, TCCommon.AttackType type, TCCombat enemy, TCItemInstance item, TCBuffInstance buff, out float damage) =>

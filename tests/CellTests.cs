@@ -7,8 +7,6 @@ using Xunit;
 [Collection("engine")]
 public class CellTests
 {
-    static readonly string[] NewGame = { "wait 30", "click BtnStartGame", "wait 30" };
-
     static TCCombatPlayer Player
     {
         get { return TCPlayerManager.Instance.player.combat; }
@@ -36,7 +34,7 @@ public class CellTests
     [Fact]
     public void StoreShowsItsPriceSellsForItAndGoesAtItsMaxLevel()
     {
-        InGame.Play(NewGame);
+        InGame.Play(InGame.NewGame);
         InGame.Do("enter Store_100250");
         Assert.Contains("UIStoreItemTips []\n      Icon [Icon/Item/4151]\n      Name \"Spring water\"\n      Gold \"15\"", InGame.Show());
         InGame.Do("click Store_100250", "wait 0.1", "exit Store_100250");
@@ -66,7 +64,7 @@ public class CellTests
     [Fact]
     public void LotteryButtonPaysStartsAndStopsTheSpinAndGivesThePrize()
     {
-        InGame.Play(NewGame);
+        InGame.Play(InGame.NewGame);
         Player.OnPickupMoney(25);
         InGame.Do("click Lottery_100252/Button", "wait 6");
         var cell = (TCCellLottery)Cell(100252);
@@ -94,7 +92,7 @@ public class CellTests
     [Fact]
     public void TaskClicksSpendStaminaAddProgressAndPayAtTheEnd()
     {
-        InGame.Play(NewGame);
+        InGame.Play(InGame.NewGame);
         var task = (TCTask)Actor(100001);
         for (int i = 1; i <= 4; i++)
         {
@@ -125,7 +123,7 @@ public class CellTests
     [Fact]
     public void EasterEggsGiveTheirAwardOnAClickAgainIfMulTriggerOrForTheirItem()
     {
-        InGame.Play(NewGame);
+        InGame.Play(InGame.NewGame);
         InGame.Do("click EasterEgg_100013");
         PickAll();
         Assert.Equal(10, Player.gold);
@@ -155,7 +153,7 @@ public class CellTests
     [Fact]
     public void TaskRefusesAClickWithoutStaminaAndShowsOnlyTheLowestArea()
     {
-        InGame.Play(NewGame);
+        InGame.Play(InGame.NewGame);
         Assert.Equal(TCActor.ActorStatus.Unknow, Actor(100002).status);
         Assert.Equal(TCActor.ActorStatus.Unknow, Actor(100257).status);
         Player.SetSta(1, false);
@@ -167,7 +165,7 @@ public class CellTests
     [Fact]
     public void GateShowsTheOtherRoomAndItsGateBringsTheFirstBack()
     {
-        InGame.Play(NewGame);
+        InGame.Play(InGame.NewGame);
         InGame.Do("click Gate_100251", "wait 5");
         string screen = InGame.Show();
         Assert.Contains("Room_1\n            Gate_100258", screen);
@@ -188,7 +186,7 @@ public class CellTests
     [Fact]
     public void StatStoreRaisesTheStatTellsItAndRefusesPastItsMaxLevel()
     {
-        InGame.Play(NewGame);
+        InGame.Play(InGame.NewGame);
         var healer = (TCStore)Actor(102007);
         healer.UnlockActor();
         Player.OnPickupMoney(100);
@@ -214,7 +212,7 @@ public class CellTests
     [Fact]
     public void ScriptWeightsShareOneRollBesideEntriesThatAlwaysRun()
     {
-        InGame.Play(NewGame);
+        InGame.Play(InGame.NewGame);
         var data = new TCScriptManager.ScriptData { scriptManager = TCScriptManager.Instance };
         Assert.True(data.AddScripte("CreateProperty:2|5|5"));
         Assert.True(data.AddScripte("CreateProperty:3|1|1:1"));
@@ -250,7 +248,7 @@ public class CellTests
     [Fact]
     public void LotteryRollsByWeightAndItsMonsterTakesThePlayersLevel()
     {
-        InGame.Play(NewGame);
+        InGame.Play(InGame.NewGame);
         var cell = (TCCellLottery)Cell(100252);
         int[] counts = new int[8];
         for (int i = 0; i < 5300; i++)

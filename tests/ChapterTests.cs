@@ -3,8 +3,6 @@ using Xunit;
 
 public class ChapterTests
 {
-    static readonly string[] NewGame = { "wait 30", "click BtnStartGame", "wait 30" };
-
     [Fact]
     public void NewGameSavesAndLoadsLevelOneWithTheHud()
     {
@@ -35,7 +33,7 @@ public class ChapterTests
     public void ContinueOpensTheMapWhereOnlyReachedLevelsCanBeLoaded()
     {
         string save = HostRun.NewSave();
-        HostRun.Play(save, NewGame);
+        HostRun.Play(save, InGame.NewGame);
         HostRun run = HostRun.Play(save, "wait 30", "click BtnStartGame", "wait 10", "show",
             "enter level_2", "wait 1", "show", "exit level_2",
             "click level_2", "wait 10", "show",

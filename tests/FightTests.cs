@@ -9,16 +9,9 @@ using Xunit;
 [Collection("engine")]
 public class FightTests
 {
-    static readonly string[] NewGame = { "wait 30", "click BtnStartGame", "wait 30" };
-
     static TCCombatPlayer Player
     {
         get { return Singleton<TCPlayerManager>.Instance.player.combat; }
-    }
-
-    static TCMonster Monster(int id)
-    {
-        return Singleton<TCActorManager>.Instance.GetActorByConfigId(id) as TCMonster;
     }
 
     static int ThrownImages(string screen)
@@ -35,7 +28,7 @@ public class FightTests
     /// <summary>Clicks the monster until it dies; returns what the screen shows once its loot has landed.</summary>
     static string Kill(int id)
     {
-        TCMonster monster = Monster(id);
+        TCMonster monster = InGame.Monster(id);
         while (monster.alive)
         {
             InGame.Do("click Monster_" + id, "wait 1");
@@ -60,11 +53,11 @@ public class FightTests
     [Fact]
     public void ClicksFightAMonsterWhoseLootRaisesGoldExperienceAndLevel()
     {
-        InGame.Play(NewGame);
+        InGame.Play(InGame.NewGame);
         InGame.Do("click Monster_100151", "wait 0.5");
         string screen = InGame.Show();
-        Assert.InRange(Monster(100151).hp, 1, 59);
-        Assert.Contains("Hp \"" + (int)Monster(100151).hp + "/60\"", screen);
+        Assert.InRange(InGame.Monster(100151).hp, 1, 59);
+        Assert.Contains("Hp \"" + (int)InGame.Monster(100151).hp + "/60\"", screen);
         Assert.InRange(Player.hp, 1, 99);
         Assert.Equal((int)Player.hp + " / 100", Bar(screen, "Hp"));
 
@@ -89,7 +82,7 @@ public class FightTests
     [Fact]
     public void AttributeButtonsSpendPointsAndTheResetGivesThemBackForGold()
     {
-        InGame.Play(NewGame);
+        InGame.Play(InGame.NewGame);
         Kill(100150);
         PickUp();
         Kill(100151);
@@ -119,18 +112,18 @@ public class FightTests
     [Fact]
     public void TheTooStrongMonsterKillsThePlayerWhoRevivesWithFullHp()
     {
-        InGame.Play(NewGame);
+        InGame.Play(InGame.NewGame);
         while (Player.alive)
         {
             InGame.Do("click Monster_100152", "wait 0.5");
         }
-        Assert.True(Monster(100152).alive);
+        Assert.True(InGame.Monster(100152).alive);
         string screen = InGame.Show();
         Assert.Contains("UIPlayerDieWnd", screen);
         Assert.Equal("0 / 100", Bar(screen, "Hp"));
 
         InGame.Do("click Monster_100150", "wait 1");
-        Assert.Equal(30, Monster(100150).hp);
+        Assert.Equal(30, InGame.Monster(100150).hp);
         Assert.Contains("Hp \"30/30\"", InGame.Show());
 
         InGame.Do("wait " + (Player.regenForDeathTime + 5));
@@ -147,8 +140,8 @@ public class FightTests
     [Fact]
     public void DamageGrowsWithAttackOverDefenceAndWithTheAttackersLevel()
     {
-        InGame.Play(NewGame);
-        TCCombatMonster ogre = Monster(100152).combat;
+        InGame.Play(InGame.NewGame);
+        TCCombatMonster ogre = InGame.Monster(100152).combat;
         float hp = ogre.hp;
         ogre.Hurt(ogre.def, TCCommon.AttackType.Physics, Player);
         Assert.InRange(hp - ogre.hp, 12, 14);
@@ -169,8 +162,8 @@ public class FightTests
     [Fact]
     public void OnlyTheKillingHitReportsTheKillAndTheDeadTakeNoMoreHits()
     {
-        InGame.Play(NewGame);
-        TCCombatMonster rat = Monster(100150).combat;
+        InGame.Play(InGame.NewGame);
+        TCCombatMonster rat = InGame.Monster(100150).combat;
         Assert.False(rat.Hurt(29, TCCommon.AttackType.Pure, Player));
         Assert.True(rat.Hurt(1, TCCommon.AttackType.Pure, Player));
         Assert.False(rat.alive);
@@ -188,7 +181,7 @@ public class FightTests
     [Fact]
     public void ExperienceRaisesTheLevelOnlyPastItsNeed()
     {
-        InGame.Play(NewGame);
+        InGame.Play(InGame.NewGame);
         Player.AddExp(100);
         InGame.Do("wait 5");
         Assert.Equal(1, Player.level);
@@ -206,7 +199,7 @@ public class FightTests
     [Fact]
     public void EachResetCostsMoreAndNoneHappensWithoutTheGold()
     {
-        InGame.Play(NewGame);
+        InGame.Play(InGame.NewGame);
         Player.attributePoint.AddTotalPoint(5);
         Player.OnPickupMoney(599);
         int[] costs = new[] { 50, 50, 100, 200 };

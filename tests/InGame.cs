@@ -18,6 +18,9 @@ public static class InGame
 {
     static List<KeyValuePair<FieldInfo, object>> s_Statics;
 
+    /// <summary>The commands that start a new game, which loads level 1.</summary>
+    public static readonly string[] NewGame = { "wait 30", "click BtnStartGame", "wait 30" };
+
     static IEnumerable<FieldInfo> StaticFields()
     {
         foreach (Type type in typeof(TCCell).Assembly.GetTypes())
@@ -79,6 +82,28 @@ public static class InGame
         }
         Program.LayOutScene();
         Do(commands);
+    }
+
+    /// <summary>Starts the game on a save that has reached the level, opens it from the chapter map
+    /// and runs the commands.</summary>
+    public static void PlayAtLevel(int level, params string[] commands)
+    {
+        Play();
+        PlayerPrefs.SetInt("RunFirstTime", 1);
+        foreach (string key in new[] { "createTime", "lastSaveTime", "playTime" })
+        {
+            PlayerPrefs.SetString(key, "-8584044079396362610");
+        }
+        PlayerPrefs.SetInt("chapterId", 1);
+        PlayerPrefs.SetInt("levelId", level);
+        PlayerPrefs.SetInt("chapterProgross", level - 1);
+        Do("wait 30", "click BtnStartGame", "wait 10", "click level_" + level, "wait 30");
+        Do(commands);
+    }
+
+    public static TCMonster Monster(int id)
+    {
+        return TCActorManager.Instance.GetActorByConfigId(id) as TCMonster;
     }
 
     /// <summary>Runs host commands, as typed on the start command's stdin.</summary>

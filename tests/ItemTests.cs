@@ -13,8 +13,6 @@ using Pos = TCItemQueue.ItemPosition;
 [Collection("engine")]
 public class ItemTests
 {
-    static readonly string[] NewGame = { "wait 30", "click BtnStartGame", "wait 30" };
-
     static TCItemInstance[] In(Pos pos)
     {
         return TCItemQueue.Instance.GetItemInstancesByPos(pos) ?? new TCItemInstance[0];
@@ -36,17 +34,12 @@ public class ItemTests
         return TCPlayerManager.Instance.player.combat;
     }
 
-    static TCMonster Monster(int id)
-    {
-        return TCActorManager.Instance.GetActorByConfigId(id) as TCMonster;
-    }
-
     /// <summary>A new game; the rat comes out of its nest and is killed, and its potion lies on the board.</summary>
     static void KillTheRat()
     {
-        InGame.Play(NewGame);
+        InGame.Play(InGame.NewGame);
         InGame.Do("click EasterEgg_100200", "wait 3");
-        for (int i = 0; i < 20 && Monster(100201)?.alive == true; i++)
+        for (int i = 0; i < 20 && InGame.Monster(100201)?.alive == true; i++)
         {
             InGame.Do("click Monster_100201", "wait 0.5");
         }
@@ -102,9 +95,9 @@ public class ItemTests
         Assert.Equal("ItemBag/0", Slot(4051));
         InGame.Do("key Q", "wait 0.2");
         Assert.True(TCItemQueue.Instance.IsUsingItem);
-        float demonHp = Monster(100004).combat.hp;
+        float demonHp = InGame.Monster(100004).combat.hp;
         InGame.Do("enter Monster_100004", "click Monster_100004", "wait 0.2");
-        Assert.True(Monster(100004).combat.hp <= demonHp - 35, demonHp + " -> " + Monster(100004).combat.hp);
+        Assert.True(InGame.Monster(100004).combat.hp <= demonHp - 35, demonHp + " -> " + InGame.Monster(100004).combat.hp);
         Assert.Null(Held(4051));
         Assert.False(TCItemQueue.Instance.IsUsingItem);
     }
@@ -112,7 +105,7 @@ public class ItemTests
     [Fact]
     public void AWeaponDraggedOnItsSlotRaisesAttackAndTheWholeSetGivesItsBuff()
     {
-        InGame.Play(NewGame);
+        InGame.Play(InGame.NewGame);
         InGame.Do("click EasterEgg_100202", "wait 10", "click BtnEquipTab");
         float atk = Player().atk;
         InGame.Do("drag " + Slot(4090) + " EquipWeapon", "wait 0.2");
@@ -138,7 +131,7 @@ public class ItemTests
     [Fact]
     public void FourBubblesBecomeARedGem()
     {
-        InGame.Play(NewGame);
+        InGame.Play(InGame.NewGame);
         InGame.Do("click EasterEgg_100203", "wait 10");
         Assert.Null(Held(4062));
         Assert.Equal(1, Held(1119).count);
@@ -148,7 +141,7 @@ public class ItemTests
     [Fact]
     public void AnItemDraggedOutOfTheHudLeavesTheBag()
     {
-        InGame.Play(NewGame);
+        InGame.Play(InGame.NewGame);
         InGame.Do("click EasterEgg_100202", "wait 10");
         string slot = Slot(4051);
         InGame.Do("drag " + slot + " Monster_100004", "wait 0.2");
@@ -163,7 +156,7 @@ public class ItemTests
     [Fact]
     public void StacksUniqueItemsAndConsumption()
     {
-        InGame.Play(NewGame);
+        InGame.Play(InGame.NewGame);
         TCItemInstance potion = Add(4050);
         for (int i = 0; i < 8; i++)
         {
@@ -188,7 +181,7 @@ public class ItemTests
     [Fact]
     public void EquipSlotsAndSetDetection()
     {
-        InGame.Play(NewGame);
+        InGame.Play(InGame.NewGame);
         TCItemInstance guard = Add(4090), thorn = Add(4094);
         TCItemQueue.Instance.PreUseItem(guard);
         int thornSlot = thorn.index;
@@ -214,7 +207,7 @@ public class ItemTests
     [Fact]
     public void ComposingNeedsFourOrFiveOfAKind()
     {
-        InGame.Play(NewGame);
+        InGame.Play(InGame.NewGame);
         for (int i = 0; i < 4; i++)
         {
             Add(4071);

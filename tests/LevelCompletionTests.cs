@@ -112,16 +112,7 @@ public class LevelCompletionTests
     [Fact]
     public void AfterTheLastLevelOnlyTheChapterMapComesBack()
     {
-        InGame.Play();
-        UnityEngine.PlayerPrefs.SetInt("RunFirstTime", 1);
-        foreach (string key in new[] { "createTime", "lastSaveTime", "playTime" })
-        {
-            UnityEngine.PlayerPrefs.SetString(key, "-8584044079396362610");
-        }
-        UnityEngine.PlayerPrefs.SetInt("chapterId", 1);
-        UnityEngine.PlayerPrefs.SetInt("levelId", 4);
-        UnityEngine.PlayerPrefs.SetInt("chapterProgross", 3);
-        InGame.Do("wait 30", "click BtnStartGame", "wait 10", "click level_4", "wait 30");
+        InGame.PlayAtLevel(4);
         KillTheBoss();
         string screen = InGame.Show();
         Assert.Contains("BtnBackToChapter", screen);

@@ -19,17 +19,7 @@ public class LevelFourTests
     /// <summary>A save at level 4, then the map's level 4, as a player who reached it.</summary>
     static void AtLevelFour(params string[] commands)
     {
-        InGame.Play();
-        PlayerPrefs.SetInt("RunFirstTime", 1);
-        foreach (string key in new[] { "createTime", "lastSaveTime", "playTime" })
-        {
-            PlayerPrefs.SetString(key, "-8584044079396362610");
-        }
-        PlayerPrefs.SetInt("chapterId", 1);
-        PlayerPrefs.SetInt("levelId", 4);
-        PlayerPrefs.SetInt("chapterProgross", 3);
-        InGame.Do("wait 30", "click BtnStartGame", "wait 10", "click level_4", "wait 30");
-        InGame.Do(commands);
+        InGame.PlayAtLevel(4, commands);
     }
 
     /// <summary>Three hits on one guard share its hurt with all, then each of the others falls.</summary>
@@ -42,11 +32,6 @@ public class LevelFourTests
         }
         c.Add("wait 2");
         return c.ToArray();
-    }
-
-    static TCMonster Monster(int id)
-    {
-        return TCActorManager.Instance.GetActorByConfigId(id) as TCMonster;
     }
 
     static string Cell(string screen, string name)
@@ -112,13 +97,13 @@ public class LevelFourTests
         AtLevelFour("click Monster_103094", "wait 1");
         string screen = InGame.Show();
         Assert.Contains("Item [Icon/Buff/1451]", screen);
-        float hp = Monster(Guards[0]).hp;
+        float hp = InGame.Monster(Guards[0]).hp;
         Assert.InRange(hp, 1, 11);
-        Assert.All(Guards, id => Assert.Equal(hp, Monster(id).hp));
+        Assert.All(Guards, id => Assert.Equal(hp, InGame.Monster(id).hp));
 
         InGame.Do(KillTheGuards());
         screen = InGame.Show();
-        Assert.All(Guards, id => Assert.Null(Monster(id)));
+        Assert.All(Guards, id => Assert.Null(InGame.Monster(id)));
         Assert.Contains("Lock [Icon/Common/1002]", Cell(screen, "Monster_103117"));
         Assert.Contains("Icon [Icon/Actor/1031180]", Cell(screen, "Pillar_103118"));
 
@@ -131,7 +116,7 @@ public class LevelFourTests
         screen = InGame.Show();
         Assert.DoesNotContain("Lock [", Cell(screen, "Monster_103117"));
         Assert.Contains("Hp \"600/600\"", Cell(screen, "Monster_103117"));
-        Assert.Equal(TCActor.ActorStatus.Unlock, Monster(103117).status);
+        Assert.Equal(TCActor.ActorStatus.Unlock, InGame.Monster(103117).status);
     }
 
     /// <summary>
@@ -147,7 +132,7 @@ public class LevelFourTests
         InGame.Do(Trace(wind.Concat(new[] { wind[0] })));
         Assert.Contains("MagicCirclePicture [Effect/MagicCircle/wind]", InGame.Show());
         InGame.Do("wait 2");
-        Assert.Equal(TCActor.ActorStatus.Lock, Monster(103117).status);
+        Assert.Equal(TCActor.ActorStatus.Lock, InGame.Monster(103117).status);
 
         List<int> dark = Shape("Unblocking");
         InGame.Do(Trace(new[] { dark[0], dark[2], dark[1] }.Concat(dark.Skip(3)).Concat(new[] { dark[0] })));
@@ -155,13 +140,13 @@ public class LevelFourTests
         InGame.Do(Trace(new[] { dark[0], dark[1], dark[0] }));
         Assert.DoesNotContain("MagicCirclePicture", InGame.Show());
         InGame.Do("wait 2");
-        Assert.Equal(TCActor.ActorStatus.Lock, Monster(103117).status);
+        Assert.Equal(TCActor.ActorStatus.Lock, InGame.Monster(103117).status);
 
         var back = dark.Skip(1).Concat(dark.Take(1)).Reverse().ToList();
         InGame.Do(Trace(back.Concat(new[] { back[0] })));
         Assert.Contains("MagicCirclePicture", InGame.Show());
         InGame.Do("wait 2");
-        Assert.Equal(TCActor.ActorStatus.Unlock, Monster(103117).status);
+        Assert.Equal(TCActor.ActorStatus.Unlock, InGame.Monster(103117).status);
     }
 
     /// <summary>
@@ -200,7 +185,7 @@ public class LevelFourTests
         player.AddExternProperties(new TCCombatProperty { hpMax = 100000, def = 1000 });
         player.SetHp(player.hpMax);
         InGame.Do(KillTheGuards());
-        TCMonster beast = Monster(103117);
+        TCMonster beast = InGame.Monster(103117);
         beast.UnlockActor();
         TCFuryAI fury = beast.GetAI<TCFuryAI>();
         for (int i = 0; i < 10; i++)
@@ -218,7 +203,7 @@ public class LevelFourTests
         List<int> shape = Shape(counter);
         InGame.Do(Trace(shape.Concat(new[] { shape[0] })));
         InGame.Do("wait 2");
-        Assert.All(minions, id => Assert.Equal("1430", Buffs(Monster(id))));
+        Assert.All(minions, id => Assert.Equal("1430", Buffs(InGame.Monster(id))));
 
         beast.combat.SetHp(beast.combat.hpMax * 0.06f);
         InGame.Do("click Monster_103117", "wait 1");

@@ -11,14 +11,7 @@ using Xunit;
 [Collection("engine")]
 public class LevelOneTests
 {
-    static readonly string[] NewGame = { "wait 30", "click BtnStartGame", "wait 30" };
-
     static TCCombatPlayer Player { get { return TCPlayerManager.Instance.player.combat; } }
-
-    static TCMonster Monster(int id)
-    {
-        return TCActorManager.Instance.GetActorByConfigId(id) as TCMonster;
-    }
 
     /// <summary>Runs the commands again and again until done holds, at most 100 times.</summary>
     static void Until(System.Func<bool> done, params string[] commands)
@@ -61,7 +54,7 @@ public class LevelOneTests
     [Fact]
     public void APillarPlaysARoundAgainstTheSnakeWhoseBubbleTellsItsHand()
     {
-        InGame.Play(NewGame);
+        InGame.Play(InGame.NewGame);
         InGame.Do("click Gate_100251", "wait 5");
         Assert.Equal("Let us play hammer shield sword.", Bubble());
         Assert.NotNull(TCBuffQueue.Instance.GetPlayerBuff(14));
@@ -80,7 +73,7 @@ public class LevelOneTests
         InGame.Do("wait 3");
         string[] results = { "A tie. Again!", "You win this round.", "I win this round!" };
         Assert.Equal(results[hand], Bubble());
-        Assert.Equal(hand == 1 ? 50 : 100, Monster(100041).combat.hp);
+        Assert.Equal(hand == 1 ? 50 : 100, InGame.Monster(100041).combat.hp);
         Assert.Equal(hand == 2 ? hp - 50 : hp, Player.hp, 0);
     }
 
@@ -92,9 +85,9 @@ public class LevelOneTests
     [Fact]
     public void EachPillarBeatsOneHandTiesOneAndLosesToOne()
     {
-        InGame.Play(NewGame);
+        InGame.Play(InGame.NewGame);
         InGame.Do("click Gate_100251", "wait 5", "click Monster_100041", "wait 1");
-        TCFingerGuessingGameAI snake = Monster(100041).GetAI<TCFingerGuessingGameAI>();
+        TCFingerGuessingGameAI snake = InGame.Monster(100041).GetAI<TCFingerGuessingGameAI>();
         string[] pillars = { "Pillar_100049", "Pillar_100050", "Pillar_100051" };
         var beats = new HashSet<string> { "0-1", "2-0", "1-2" };
         for (int pillar = 0; pillar < 3; pillar++)
@@ -103,10 +96,10 @@ public class LevelOneTests
             {
                 Field(snake, "m_Result", (TCFingerGuessingGameAI.FingerGuessingGame)hand);
                 Player.SetHp(Player.hpMax);
-                Monster(100041).combat.SetHp(100);
+                InGame.Monster(100041).combat.SetHp(100);
                 InGame.Do("click " + pillars[pillar], "wait 3.5");
                 string result = pillar == hand ? "tie" : beats.Contains(pillar + "-" + hand) ? "win" : "lost";
-                Assert.Equal(result == "win" ? 50 : 100, Monster(100041).combat.hp);
+                Assert.Equal(result == "win" ? 50 : 100, InGame.Monster(100041).combat.hp);
                 Assert.Equal(result == "lost" ? Player.hpMax - 50 : Player.hpMax, Player.hp, 0);
                 Assert.Equal(result == "win" ? "10031" : result == "tie" ? "10030" : "10029", Icon(pillars[pillar]));
                 InGame.Do("wait 2.5");
@@ -142,7 +135,7 @@ public class LevelOneTests
     [Fact]
     public void AStoneOnARootMarkedByBuffTenIsJudgedRightOrWrong()
     {
-        InGame.Play(NewGame);
+        InGame.Play(InGame.NewGame);
         InGame.Do(ToTheTree);
         Assert.Equal("Buff1 [Icon/Buff/10]\n              Buff2 [Icon/Buff/11]\n", BuffsOf("Monster_100018").Trim(' '));
         Assert.Contains("Monster_100400 [Icon/Actor/background]\n              BorderBg [Icon/Actor/border]\n              Lock", InGame.Show());
@@ -158,7 +151,7 @@ public class LevelOneTests
             UseOn(truth == right ? 902 : 903, "Monster_" + root);
             Assert.Contains("Icon/Buff/" + (right ? 12 : 13), BuffsOf("Monster_" + root));
             Assert.DoesNotContain("Icon/Buff/11", BuffsOf("Monster_" + root));
-            Assert.Equal(right ? 20 : 0, ((TCCombatMonster)Monster(root).combat).exp);
+            Assert.Equal(right ? 20 : 0, ((TCCombatMonster)InGame.Monster(root).combat).exp);
             InGame.Do("wait 8");
         }
     }
@@ -173,18 +166,18 @@ public class LevelOneTests
     [Fact]
     public void TheLyingTreeCallsHelpersAtItsHpBandsThenTakesTheShapeOfAnOrb()
     {
-        InGame.Play(NewGame);
+        InGame.Play(InGame.NewGame);
         var faults = new List<string>();
         UnityEngine.Application.LogCallback onLog = (text, trace, type) => { if (type == UnityEngine.LogType.Exception) faults.Add(text); };
         UnityEngine.Application.logMessageReceived += onLog;
         InGame.Do(ToTheTree);
-        Monster(100018).combat.ForceDie();
-        Monster(100040).combat.ForceDie();
+        InGame.Monster(100018).combat.ForceDie();
+        InGame.Monster(100040).combat.ForceDie();
         InGame.Do("wait 3");
-        TCMonster tree = Monster(100400);
+        TCMonster tree = InGame.Monster(100400);
         Assert.Equal(TCActor.ActorStatus.Unlock, tree.status);
         Assert.Contains("Icon/Buff/4", BuffsOf("Monster_100400"));
-        Until(() => tree.combat.hp <= 270 || Monster(100055) != null, "click Monster_100400", "wait 1");
+        Until(() => tree.combat.hp <= 270 || InGame.Monster(100055) != null, "click Monster_100400", "wait 1");
         Assert.True(tree.combat.hp <= 270);
         InGame.Do("wait 2");
         Assert.Matches("Icon/Buff/[67]", BuffsOf("Monster_100055"));
@@ -192,7 +185,7 @@ public class LevelOneTests
         float hp = tree.combat.hp;
         InGame.Do("click Monster_100400", "wait 1");
         Assert.Equal(hp, tree.combat.hp);
-        TCMonster first = Monster(100055);
+        TCMonster first = InGame.Monster(100055);
         Assert.Equal(44, first.combat.hpMax);
         Until(() => !first.alive, "click Monster_100055", "wait 1");
         Assert.Equal(hp - 30, tree.combat.hp);
@@ -201,14 +194,14 @@ public class LevelOneTests
         for (int i = 0; i < 200 && !Icon("Monster_100400").StartsWith("1003"); i++)
         {
             Player.SetHp(Player.hpMax);
-            TCMonster good = Monster(100055), evil = Monster(100056);
+            TCMonster good = InGame.Monster(100055), evil = InGame.Monster(100056);
             pair |= good != null && good.alive && evil != null && evil.alive;
             TCMonster helper = good != null && good.alive ? good : evil != null && evil.alive ? evil : tree;
             InGame.Do("click " + helper.cell.name, "wait 0.5");
         }
         Assert.True(pair);
         var orbs = new List<TCMonster>();
-        for (int id = 100057; id <= 100063; id++) if (Monster(id) != null) orbs.Add(Monster(id));
+        for (int id = 100057; id <= 100063; id++) if (InGame.Monster(id) != null) orbs.Add(InGame.Monster(id));
         TCMonster target = orbs.Find(o => Icon("Monster_" + o.config.id) == Icon("Monster_100400"));
         hp = tree.combat.hp;
         InGame.Do("click Monster_100400", "wait 0.1");
@@ -232,8 +225,8 @@ public class LevelOneTests
     [Fact]
     public void TheTwinFaceSwapsBuffOneForBuffTwoAtItsSeventhRoundAndItsStoneFacesFallWithIt()
     {
-        InGame.Play(NewGame);
-        Monster(100004).combat.ForceDie();
+        InGame.Play(InGame.NewGame);
+        InGame.Monster(100004).combat.ForceDie();
         InGame.Do("wait 3");
         for (int i = 0; i < 4; i++) InGame.Do("click Monster_100010", "wait 1");
         Assert.Equal("Buff1 [Icon/Buff/1]\n", BuffsOf("Monster_100010").Trim(' '));
@@ -241,7 +234,7 @@ public class LevelOneTests
         for (int i = 0; i < 3; i++) InGame.Do("click Monster_100010", "wait 1");
         Assert.Equal("Buff1 [Icon/Buff/2]\n", BuffsOf("Monster_100010").Trim(' '));
         Assert.NotNull(TCActorManager.Instance.GetActorByConfigId(1000035));
-        Monster(100010).combat.ForceDie();
+        InGame.Monster(100010).combat.ForceDie();
         for (int id = 1000035; id <= 1000037; id++) Assert.Null(TCActorManager.Instance.GetActorByConfigId(id));
     }
 
@@ -252,7 +245,7 @@ public class LevelOneTests
     [Fact]
     public void TheDemonAnswersAWeakPlayerAndTheFinishedTasksAndTheImpSpeaksAsItDies()
     {
-        InGame.Play(NewGame);
+        InGame.Play(InGame.NewGame);
         InGame.Do("click Monster_100004", "wait 1");
         Assert.Equal("Come back when you are stronger.", Bubble());
         InGame.Do("wait 8");
@@ -262,7 +255,7 @@ public class LevelOneTests
         }
         Assert.Equal("Your work is done. Now face me.", Bubble());
         InGame.Do("wait 8");
-        TCMonster imp = Monster(100006);
+        TCMonster imp = InGame.Monster(100006);
         Until(() => !imp.alive, "click Monster_100006", "wait 1");
         Assert.Equal("Take the key and go.", Bubble());
     }
@@ -274,10 +267,10 @@ public class LevelOneTests
     [Fact]
     public void TheDesertQueenCarriesHerPhaseBuff()
     {
-        InGame.Play(NewGame);
+        InGame.Play(InGame.NewGame);
         InGame.Do("click Gate_100251", "wait 5");
         Assert.Equal("Buff1 [Icon/Buff/1]\n", BuffsOf("Monster_100402").Trim(' '));
-        Monster(100402).combat.SetHp(150);
+        InGame.Monster(100402).combat.SetHp(150);
         InGame.Do("wait 1");
         Assert.Equal("Buff1 [Icon/Buff/1]\n", BuffsOf("Monster_100402").Trim(' '));
     }
@@ -288,7 +281,7 @@ public class LevelOneTests
     [Fact]
     public void ThePlayersDeathBringsTheTauntOfTheMonsterThatKilledHim()
     {
-        InGame.Play(NewGame);
+        InGame.Play(InGame.NewGame);
         Until(() => !Player.alive, "click Monster_100004", "wait 1");
         Assert.Equal("Finish your tasks first.", Bubble());
     }
@@ -300,19 +293,19 @@ public class LevelOneTests
     [Fact]
     public void TauntsFollowTheDeathCountAndNoBossTaunts()
     {
-        InGame.Play(NewGame);
+        InGame.Play(InGame.NewGame);
         TCLevelModel model = TCChapterManager.Instance.curChapter.curLevel.levelModel;
-        model.OnPlayerDie(Monster(100006));
+        model.OnPlayerDie(InGame.Monster(100006));
         InGame.Do("wait 1");
         Assert.Equal("Finish your tasks first.", Bubble());
         model.OnPlayerDie(null);
         InGame.Do("wait 1");
         Assert.Equal("Too weak!", Bubble());
-        model.OnPlayerDie(Monster(100006));
+        model.OnPlayerDie(InGame.Monster(100006));
         InGame.Do("wait 1");
         Assert.Equal("Try again.", Bubble());
         InGame.Do("wait 15");
-        model.OnPlayerDie(Monster(100010));
+        model.OnPlayerDie(InGame.Monster(100010));
         InGame.Do("wait 1");
         Assert.Equal("", Bubble());
     }

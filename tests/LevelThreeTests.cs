@@ -14,24 +14,6 @@ public class LevelThreeTests
 {
     const string Save = "RunFirstTime\tint\t1\ncreateTime\tstring\t-8584044079396362610\nlastSaveTime\tstring\t-8584044079396362610\nplayTime\tstring\t0\nchapterId\tint\t1\nlevelId\tint\t3\nchapterProgross\tint\t2\n";
 
-    static void AtLevelThree()
-    {
-        InGame.Play();
-        UnityEngine.PlayerPrefs.SetInt("RunFirstTime", 1);
-        foreach (string key in new[] { "createTime", "lastSaveTime", "playTime" })
-        {
-            UnityEngine.PlayerPrefs.SetString(key, "-8584044079396362610");
-        }
-        UnityEngine.PlayerPrefs.SetInt("chapterId", 1);
-        UnityEngine.PlayerPrefs.SetInt("levelId", 3);
-        InGame.Do("wait 30", "click BtnStartGame", "wait 10", "click level_3", "wait 30");
-    }
-
-    static TCMonster Monster(int id)
-    {
-        return TCActorManager.Instance.GetActorByConfigId(id) as TCMonster;
-    }
-
     static TCCombatPlayer Player { get { return TCPlayerManager.Instance.player.combat; } }
 
     static bool Has(TCMonster monster, int buffId)
@@ -41,7 +23,7 @@ public class LevelThreeTests
 
     static int Envy(int id)
     {
-        return ((TCJiHenZhiBuff)TCBuffQueue.Instance.GetMonsterBuff(Monster(id), 1237).buffScript).value;
+        return ((TCJiHenZhiBuff)TCBuffQueue.Instance.GetMonsterBuff(InGame.Monster(id), 1237).buffScript).value;
     }
 
     static bool Says(string text)
@@ -53,7 +35,7 @@ public class LevelThreeTests
     /// <summary>Clicks the monster until it falls, resting between clicks.</summary>
     static void Kill(int id)
     {
-        for (int i = 0; i < 40 && Monster(id) != null && Monster(id).alive; i++)
+        for (int i = 0; i < 40 && InGame.Monster(id) != null && InGame.Monster(id).alive; i++)
         {
             InGame.Do("click Monster_" + id, "wait 4");
         }
@@ -104,12 +86,12 @@ public class LevelThreeTests
     [Fact]
     public void TheGearLairdAsksForTheWornWeaponAndGrowsWhenItIsKept()
     {
-        AtLevelThree();
+        InGame.PlayAtLevel(3);
         InGame.Do("click EasterEgg_102122", "wait 3");
         PickUp();
         InGame.Do("click BtnEquipTab", "wait 1", "rclick EquipBag/0", "wait 1");
         Assert.True(TCItemQueue.Instance.IsExists(TCItemQueue.ItemPosition.Weapon));
-        TCMonster laird = Monster(102120);
+        TCMonster laird = InGame.Monster(102120);
         for (int i = 0; i < 8; i++)
         {
             InGame.Do("click Monster_102120", "wait 2");
@@ -132,8 +114,8 @@ public class LevelThreeTests
     [Fact]
     public void TheGearLairdThanksForAPieceTakenOffAndStopsAtItsThirdBuff()
     {
-        AtLevelThree();
-        TCMonster laird = Monster(102120);
+        InGame.PlayAtLevel(3);
+        TCMonster laird = InGame.Monster(102120);
         laird.combat.SetHp(200);
         var ai = laird.GetAI<TCEnvyLairdAI_1>();
         void Rounds(int n)
@@ -176,7 +158,7 @@ public class LevelThreeTests
     [Fact]
     public void TheCharmLairdEatsTheCharmLeftInTheBagWhenItFalls()
     {
-        AtLevelThree();
+        InGame.PlayAtLevel(3);
         InGame.Do("click EasterEgg_102123", "wait 3");
         PickUp();
         Assert.NotNull(TCItemQueue.Instance.GetItemInstanceByItemId(1055, TCItemQueue.ItemPosition.Bag));
@@ -194,9 +176,9 @@ public class LevelThreeTests
     [Fact]
     public void TheCharmLairdKeepsItsOwnEnvyOrTakesItBackFromTheOthers()
     {
-        AtLevelThree();
-        TCMonster laird = Monster(102121);
-        TCMonster other = Monster(102120);
+        InGame.PlayAtLevel(3);
+        TCMonster laird = InGame.Monster(102121);
+        TCMonster other = InGame.Monster(102120);
         InGame.Do("click EasterEgg_102123", "wait 3");
         PickUp();
         InGame.Do("enter Bag", "rclick ItemBag/0", "exit Bag", "click Monster_102120", "wait 1");
@@ -218,7 +200,7 @@ public class LevelThreeTests
     [Fact]
     public void TheEnvyLairdCallsSixGuardsAndTheSceptreGivesTheBuffTheirCountNames()
     {
-        AtLevelThree();
+        InGame.PlayAtLevel(3);
         Kill(102053);
         InGame.Do("wait 10");
         int[] cells = { 102054, 102057, 102061, 102064, 102067, 102073 };
@@ -228,20 +210,20 @@ public class LevelThreeTests
             Assert.Equal(102103 + i, guard.config.id);
             Assert.True(Has((TCMonster)guard, 1223));
         }
-        Assert.True(Monster(102053).feignDeath);
+        Assert.True(InGame.Monster(102053).feignDeath);
         Assert.NotNull(TCItemQueue.Instance.GetItemInstanceByItemId(1056, TCItemQueue.ItemPosition.Bag));
         Assert.NotNull(TCItemQueue.Instance.GetItemInstanceByItemId(1057, TCItemQueue.ItemPosition.Bag));
 
         Kill(102103);
         InGame.Do("enter Bag", "rclick ItemBag/0", "exit Bag", "click Monster_102104", "wait 1");
-        Assert.True(Has(Monster(102104), 1232));
+        Assert.True(Has(InGame.Monster(102104), 1232));
         Assert.True(Says("I will guard the laird."));
         for (int id = 102104; id <= 102108; id++)
         {
             Kill(id);
         }
         InGame.Do("wait 3");
-        Assert.Null(Monster(102053));
+        Assert.Null(InGame.Monster(102053));
         Assert.Null(TCItemQueue.Instance.GetItemInstanceByItemId(1057, TCItemQueue.ItemPosition.Bag));
     }
 
@@ -252,15 +234,15 @@ public class LevelThreeTests
     [Fact]
     public void GuardsFallingBeforeTheEnvyLairdRaiseHisRage()
     {
-        AtLevelThree();
-        TCMonster laird = Monster(102053);
+        InGame.PlayAtLevel(3);
+        TCMonster laird = InGame.Monster(102053);
         for (int i = 0; i < 10 && laird.hp > laird.combat.hpMax * 0.7f; i++)
         {
             InGame.Do("click Monster_102053", "wait 4");
         }
         InGame.Do("wait 0.1");
         Assert.True(Has(laird, 1224));
-        Assert.Single(Enumerable.Range(102103, 6), id => Monster(id).GetAI<TCEnvyLaird3_MonsterAI>().slayer);
+        Assert.Single(Enumerable.Range(102103, 6), id => InGame.Monster(id).GetAI<TCEnvyLaird3_MonsterAI>().slayer);
         Kill(102103);
         Assert.Equal(new[] { 1225 }, TCBuffQueue.Instance.GetMonsterBuffList(laird).Select(b => b.config.id));
         Kill(102104);
@@ -270,23 +252,23 @@ public class LevelThreeTests
     [Fact]
     public void TheBrothersShareHitsJoinInAndFallTogether()
     {
-        AtLevelThree();
+        InGame.PlayAtLevel(3);
         List<TCCombat> onPlayer = Hits(Player);
         InGame.Do("click Monster_102092", "wait 1");
-        Assert.Equal(100 - Monster(102092).hp, 100 - Monster(102091).hp);
-        Assert.InRange(Monster(102091).hp, 1, 99);
-        Assert.Equal(new TCCombat[] { Monster(102092).combat }, onPlayer);
+        Assert.Equal(100 - InGame.Monster(102092).hp, 100 - InGame.Monster(102091).hp);
+        Assert.InRange(InGame.Monster(102091).hp, 1, 99);
+        Assert.Equal(new TCCombat[] { InGame.Monster(102092).combat }, onPlayer);
 
         onPlayer.Clear();
         InGame.Do("click Monster_102091", "wait 1");
         Assert.Equal(new[] { 102091, 102092, 102094 }, onPlayer.Select(c => ((TCCombatMonster)c).monster.config.id).OrderBy(id => id));
-        Assert.Equal(100, Monster(102094).hp);
+        Assert.Equal(100, InGame.Monster(102094).hp);
 
         KillTheBrothers();
-        Assert.All(new[] { 102091, 102092, 102094 }, id => Assert.Null(Monster(id)));
+        Assert.All(new[] { 102091, 102092, 102094 }, id => Assert.Null(InGame.Monster(id)));
         foreach (int id in new[] { 102095, 102096 })
         {
-            Assert.Equal(TCActor.ActorStatus.Unlock, Monster(id).status);
+            Assert.Equal(TCActor.ActorStatus.Unlock, InGame.Monster(id).status);
             Assert.Equal(0, Envy(id));
         }
         Assert.Contains("Buff1 [Icon/Buff/1237]", InGame.Show().Substring(InGame.Show().IndexOf("Monster_102095")));
@@ -295,9 +277,9 @@ public class LevelThreeTests
     [Fact]
     public void TheTwinWhoseFoodIsTakenGrowsEnviousAndLetsItsPartnerFall()
     {
-        AtLevelThree();
+        InGame.PlayAtLevel(3);
         KillTheBrothers();
-        TCMonster first = Monster(102095);
+        TCMonster first = InGame.Monster(102095);
         for (int cycle = 1; cycle <= 2; cycle++)
         {
             InGame.Do("click Monster_102096", "wait 5");
@@ -314,13 +296,13 @@ public class LevelThreeTests
         InGame.Do("wait 10");
         Kill(102096);
         InGame.Do("wait 10");
-        Assert.True(Monster(102096).feignDeath);
+        Assert.True(InGame.Monster(102096).feignDeath);
         Assert.NotNull(TCItemQueue.Instance.GetItemInstanceByItemId(1058, TCItemQueue.ItemPosition.Bag));
         Kill(102095);
         InGame.Do("wait 20");
         Assert.Null(TCItemQueue.Instance.GetItemInstanceByItemId(1058, TCItemQueue.ItemPosition.Bag));
-        Assert.Null(Monster(102095));
-        Assert.Null(Monster(102096));
+        Assert.Null(InGame.Monster(102095));
+        Assert.Null(InGame.Monster(102096));
         Assert.Contains("UIStatisticsWnd", InGame.Show());
     }
 
@@ -332,10 +314,10 @@ public class LevelThreeTests
     [Fact]
     public void EnvyDecidesWhetherATwinHelpsStrikesOrRaisesItsPartner()
     {
-        AtLevelThree();
+        InGame.PlayAtLevel(3);
         KillTheBrothers();
-        TCMonster first = Monster(102095);
-        TCMonster second = Monster(102096);
+        TCMonster first = InGame.Monster(102095);
+        TCMonster second = InGame.Monster(102096);
         List<TCCombat> onPlayer = Hits(Player);
         InGame.Do("click Monster_102096", "wait 1");
         Assert.Equal(new TCCombat[] { first.combat, second.combat }, onPlayer);
@@ -371,9 +353,9 @@ public class LevelThreeTests
     [Fact]
     public void ATwinFallingToTheClickThatFeedsLeavesThePartnersFoodToItsOwnClick()
     {
-        AtLevelThree();
+        InGame.PlayAtLevel(3);
         KillTheBrothers();
-        TCMonster first = Monster(102095);
+        TCMonster first = InGame.Monster(102095);
         foreach (int hp in new[] { 128, 113, 98, 83, 68, 53, 38 })
         {
             first.combat.SetHp(hp);

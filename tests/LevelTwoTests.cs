@@ -10,26 +10,7 @@ using Xunit;
 [Collection("engine")]
 public class LevelTwoTests
 {
-    static void AtLevelTwo()
-    {
-        InGame.Play();
-        UnityEngine.PlayerPrefs.SetInt("RunFirstTime", 1);
-        foreach (string key in new[] { "createTime", "lastSaveTime", "playTime" })
-        {
-            UnityEngine.PlayerPrefs.SetString(key, "-8584044079396362610");
-        }
-        UnityEngine.PlayerPrefs.SetInt("chapterId", 1);
-        UnityEngine.PlayerPrefs.SetInt("levelId", 2);
-        UnityEngine.PlayerPrefs.SetInt("chapterProgross", 1);
-        InGame.Do("wait 30", "click BtnStartGame", "wait 10", "click level_2", "wait 30");
-    }
-
     static TCCombatPlayer Player { get { return TCPlayerManager.Instance.player.combat; } }
-
-    static TCMonster Monster(int id)
-    {
-        return TCActorManager.Instance.GetActorByConfigId(id) as TCMonster;
-    }
 
     static List<int> Buffs(TCMonster monster)
     {
@@ -39,7 +20,7 @@ public class LevelTwoTests
     /// <summary>Clicks the monster, with the player healed before each click, until its hp is at most the fraction.</summary>
     static void HitDownTo(int id, float fraction)
     {
-        TCMonster monster = Monster(id);
+        TCMonster monster = InGame.Monster(id);
         for (int i = 0; i < 30 && monster.alive && monster.combat.hp > monster.combat.hpMax * fraction; i++)
         {
             Player.SetHp(Player.hpMax);
@@ -66,7 +47,7 @@ public class LevelTwoTests
     [Fact]
     public void EnteringLevelTwoPutsItsCurseOnThePlayer()
     {
-        AtLevelTwo();
+        InGame.PlayAtLevel(2);
         Assert.NotNull(TCBuffQueue.Instance.GetPlayerBuff(1037));
         Assert.Contains("Buff1 []\n          Effect [UI/Main/Effect/buff_1]\n          HotKey\n          Item [Icon/Buff/1037]", InGame.Show());
     }
@@ -80,8 +61,8 @@ public class LevelTwoTests
     [Fact]
     public void TheGluttonEatsTheFoodLeftToItAndItsBuffsChange()
     {
-        AtLevelTwo();
-        TCMonster boss = Monster(101100);
+        InGame.PlayAtLevel(2);
+        TCMonster boss = InGame.Monster(101100);
         Kill(101071, 101077);
 
         HitDownTo(101100, 0.9f);
@@ -111,11 +92,11 @@ public class LevelTwoTests
     [Fact]
     public void TheWitchsSpellEndsWithItsOwnHerb()
     {
-        AtLevelTwo();
+        InGame.PlayAtLevel(2);
         Kill(101037);
         Assert.Contains("Monster_101092", InGame.Show());
-        Assert.Same(Monster(101092).cell, TCChapterManager.Instance.curChapter.curLevel.GetCell(101037));
-        TCMonster witch = Monster(101055);
+        Assert.Same(InGame.Monster(101092).cell, TCChapterManager.Instance.curChapter.curLevel.GetCell(101037));
+        TCMonster witch = InGame.Monster(101055);
         HitDownTo(101055, 0.7f);
         InGame.Do("wait 0.5");
         Assert.Equal(new[] { 1032 }, Buffs(witch));
@@ -137,7 +118,7 @@ public class LevelTwoTests
     [Fact]
     public void TheChickenFarmersChickensStrikeBackTogether()
     {
-        AtLevelTwo();
+        InGame.PlayAtLevel(2);
         Kill(101041, 101042, 101047, 101049);
         HitDownTo(101040, 0.6f);
         InGame.Do("wait 0.5");
@@ -166,7 +147,7 @@ public class LevelTwoTests
     [Fact]
     public void TheMerchantRisesAmongHisPhantasms()
     {
-        AtLevelTwo();
+        InGame.PlayAtLevel(2);
         Kill(101061, 101063, 101065, 101068);
         Kill(101060);
         InGame.Do("wait 3");
@@ -175,7 +156,7 @@ public class LevelTwoTests
         Assert.Contains("Text \"Which one of us is real?\"", screen);
         TCLevel level = TCChapterManager.Instance.curChapter.curLevel;
         TCCell[] cells = new[] { 101060, 101061, 101063, 101065, 101068 }.Select(id => level.GetCell(id)).ToArray();
-        TCMonster merchant = Monster(101060);
+        TCMonster merchant = InGame.Monster(101060);
         Assert.Contains(merchant.cell, cells);
         Assert.Equal(4, cells.Count(c => c.actor != null && c.actor.phantasm));
 
@@ -190,7 +171,7 @@ public class LevelTwoTests
         Kill(101060);
         InGame.Do("wait 3");
         Kill(101060);
-        Assert.Null(Monster(101060));
+        Assert.Null(InGame.Monster(101060));
         Assert.Equal(0, cells.Count(c => c.actor != null));
     }
 
@@ -201,20 +182,20 @@ public class LevelTwoTests
     [Fact]
     public void TheSoupIsServedWithTheLadleAndTheCooksFallTogether()
     {
-        AtLevelTwo();
+        InGame.PlayAtLevel(2);
         Use(4300, "EasterEgg_101070");
         Assert.Null(TCActorManager.Instance.GetActorByConfigId(101070));
         Assert.Equal(3, InGame.Show().Split("ThrowImage \"10\"").Length - 1);
 
         Kill(101071);
-        Assert.False(Monster(101071).alive);
+        Assert.False(InGame.Monster(101071).alive);
         Assert.Contains("Monster_101071", InGame.Show());
-        Assert.Equal(TCActor.ActorStatus.Lock, Monster(101100).status);
+        Assert.Equal(TCActor.ActorStatus.Lock, InGame.Monster(101100).status);
         Kill(101077);
         InGame.Do("wait 5");
-        Assert.Null(Monster(101071));
+        Assert.Null(InGame.Monster(101071));
         Assert.DoesNotContain("Monster_101071", InGame.Show());
-        Assert.Equal(TCActor.ActorStatus.Unlock, Monster(101100).status);
+        Assert.Equal(TCActor.ActorStatus.Unlock, InGame.Monster(101100).status);
     }
 
     /// <summary>Sets the monster's hp to the fraction, then the player hits it for one point.</summary>
@@ -247,9 +228,9 @@ public class LevelTwoTests
     [Fact]
     public void TheGluttonsMealsAndPhasesFollowItsScript()
     {
-        AtLevelTwo();
+        InGame.PlayAtLevel(2);
         Kill(101071, 101077);
-        TCMonster boss = Monster(101100);
+        TCMonster boss = InGame.Monster(101100);
         Bite(boss, 0.9f);
         TakeFood(101089, 101090, 101091);
         Bite(boss, 0.8f);
@@ -298,10 +279,10 @@ public class LevelTwoTests
     [Fact]
     public void TheWitchsSpellsReplaceEachOtherAndStartOverAtFullHp()
     {
-        AtLevelTwo();
+        InGame.PlayAtLevel(2);
         Kill(101037);
-        TCMonster witch = Monster(101055);
-        TCMonster slime = Monster(101092);
+        TCMonster witch = InGame.Monster(101055);
+        TCMonster slime = InGame.Monster(101092);
         var spells = new List<int>();
         foreach (float hp in new[] { 0.7f, 0.5f, 0.2f })
         {
@@ -311,7 +292,7 @@ public class LevelTwoTests
         Assert.Equal(new[] { 1032, 1033, 1034 }, spells);
         FullHp(witch);
         Assert.Empty(Buffs(witch));
-        Assert.Same(slime, Monster(101092));
+        Assert.Same(slime, InGame.Monster(101092));
 
         Use(1023, "Monster_101092");
         Assert.NotNull(TCItemQueue.Instance.GetItemInstanceByItemId(1023, TCItemQueue.ItemPosition.Bag));
@@ -321,8 +302,8 @@ public class LevelTwoTests
         Kill(101092);
         Bite(witch, 0.7f);
         FullHp(witch);
-        Assert.NotSame(slime, Monster(101092));
-        Assert.Same(Monster(101092).cell, TCChapterManager.Instance.curChapter.curLevel.GetCell(101037));
+        Assert.NotSame(slime, InGame.Monster(101092));
+        Assert.Same(InGame.Monster(101092).cell, TCChapterManager.Instance.curChapter.curLevel.GetCell(101037));
     }
 
     /// <summary>
@@ -332,12 +313,12 @@ public class LevelTwoTests
     [Fact]
     public void TheFarmerCallsAgainIntoEmptyCellsAndTheFilledCarrotGuardsHisChickens()
     {
-        AtLevelTwo();
+        InGame.PlayAtLevel(2);
         Kill(101041, 101042, 101047, 101049);
-        TCMonster farmer = Monster(101040);
+        TCMonster farmer = InGame.Monster(101040);
         Bite(farmer, 0.6f);
         Assert.Equal(2, farmer.ais.Count);
-        TCMonster kept = Monster(101084);
+        TCMonster kept = InGame.Monster(101084);
         Kill(101085);
         Use(4301, "EasterEgg_101088");
         Assert.Equal(TCActor.ActorStatus.Finish, TCActorManager.Instance.GetActorByConfigId(101088).status);
@@ -345,11 +326,11 @@ public class LevelTwoTests
         FullHp(farmer);
         Assert.Single(farmer.ais);
         Bite(farmer, 0.6f);
-        Assert.Same(kept, Monster(101084));
-        Assert.True(Monster(101085).alive);
+        Assert.Same(kept, InGame.Monster(101084));
+        Assert.True(InGame.Monster(101085).alive);
         foreach (int id in new[] { 101084, 101085, 101086, 101087 })
         {
-            Assert.Contains(1007, Buffs(Monster(id)));
+            Assert.Contains(1007, Buffs(InGame.Monster(id)));
         }
     }
 }
