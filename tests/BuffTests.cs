@@ -12,8 +12,6 @@ using Xunit;
 [Collection("engine")]
 public class BuffTests
 {
-    static TCCombatPlayer Player { get { return TCPlayerManager.Instance.player.combat; } }
-
     static TCBuffInstance AddToPlayer(int id)
     {
         TCBuffInstance buff = TCBuffManager.Instance.CreateBuffInstance(id);
@@ -37,7 +35,7 @@ public class BuffTests
         Assert.Contains("Item [Icon/Buff/5003]", screen);
         Assert.Contains("UIPlayerBuffTips []\n      Icon [Icon/Buff/5003]\n      Name \"Toad poison\"\n      Value \"Rounds left:2\"\n      Desc \"Loses 5 hp on each attack.\"", screen);
         var poison = new List<float>();
-        Player.damageFixed += (ref float value, TCCommon.AttackType type, TCCombat enemy, TCItemInstance item, TCBuffInstance buff, out float damage) =>
+        InGame.Player.damageFixed += (ref float value, TCCommon.AttackType type, TCCombat enemy, TCItemInstance item, TCBuffInstance buff, out float damage) =>
         {
             damage = value;
             if (buff != null && buff.config.id == 5003)
@@ -90,7 +88,7 @@ public class BuffTests
         InGame.Play(InGame.NewGame);
         TCBuffInstance strength = AddToPlayer(5006);
         TCBuffInstance guard = AddToPlayer(2);
-        Assert.Equal(13, Player.properties.atk);
+        Assert.Equal(13, InGame.Player.properties.atk);
         var left = new List<int>();
         for (int i = 0; i < 5; i++)
         {
@@ -99,7 +97,7 @@ public class BuffTests
         }
         Assert.Equal(new[] { 5, 4, 3, 2, 1 }, left);
         Assert.True(strength.invalid);
-        Assert.Equal(10, Player.properties.atk);
+        Assert.Equal(10, InGame.Player.properties.atk);
         TCBuffQueue.Instance.Update();
         Assert.Equal(new[] { guard }, TCBuffQueue.Instance.playerBuffList);
         Assert.Equal(-1, guard.leftRound);
@@ -114,7 +112,7 @@ public class BuffTests
         Assert.Same(second, TCBuffQueue.Instance.GetPlayerBuff(5006));
         TCBuffQueue.Instance.Update();
         Assert.Single(TCBuffQueue.Instance.playerBuffList);
-        Assert.Equal(13, Player.properties.atk);
+        Assert.Equal(13, InGame.Player.properties.atk);
         foreach (int id in new[] { 1, 2, 3, 5, 6, 7 })
         {
             AddToPlayer(id);
@@ -158,16 +156,16 @@ public class BuffTests
     {
         InGame.Play(InGame.NewGame);
         var buffs = new[] { AddToPlayer(5006), AddToPlayer(5013), AddToPlayer(1409), AddToPlayer(1033), AddToPlayer(1439) };
-        TCCombatProperty p = Player.properties;
+        TCCombatProperty p = InGame.Player.properties;
         Assert.Equal(new[] { 16, 4, 17, 120 }, new[] { p.atk, p.def, p.regen, p.hpMax });
-        Assert.Equal(120, Player.hp);
+        Assert.Equal(120, InGame.Player.hp);
         foreach (TCBuffInstance buff in buffs)
         {
             TCBuffQueue.Instance.RemovePlayerBuff(buff, true);
         }
-        p = Player.properties;
+        p = InGame.Player.properties;
         Assert.Equal(new[] { 10, 5, 10, 100 }, new[] { p.atk, p.def, p.regen, p.hpMax });
-        Assert.Equal(100, Player.hp);
+        Assert.Equal(100, InGame.Player.hp);
         TCMonster beetle = InGame.Monster(100301);
         AddToMonster(beetle, 1012);
         Assert.Equal(4, beetle.combat.properties.def);

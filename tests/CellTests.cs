@@ -7,11 +7,6 @@ using Xunit;
 [Collection("engine")]
 public class CellTests
 {
-    static TCCombatPlayer Player
-    {
-        get { return TCPlayerManager.Instance.player.combat; }
-    }
-
     static TCActor Actor(int id)
     {
         return TCActorManager.Instance.GetActorByConfigId(id);
@@ -41,15 +36,15 @@ public class CellTests
         string screen = InGame.Show();
         Assert.DoesNotContain("UIStoreItemTips", screen);
         Assert.Contains("GoldEffect [UI/Main/Effect/gold_spend", screen);
-        Assert.Equal(0, Player.gold);
+        Assert.Equal(0, InGame.Player.gold);
         Assert.Null(TCItemQueue.Instance.GetItemInstanceByItemId(4151, TCItemQueue.ItemPosition.Bag));
 
-        Player.OnPickupMoney(50);
+        InGame.Player.OnPickupMoney(50);
         InGame.Do("click Store_100250", "wait 10");
-        Assert.Equal(35, Player.gold);
+        Assert.Equal(35, InGame.Player.gold);
         Assert.Contains("Item [Icon/Item/4151]", InGame.Show());
         InGame.Do("click Store_100250", "wait 1", "click Store_100250", "wait 1", "click Store_100250", "wait 10");
-        Assert.Equal(5, Player.gold);
+        Assert.Equal(5, InGame.Player.gold);
         Assert.Equal(3, TCItemQueue.Instance.GetItemInstanceByItemId(4151, TCItemQueue.ItemPosition.Bag).count);
         Assert.Equal(TCActor.ActorStatus.Invalid, Cell(100250).status);
 
@@ -65,10 +60,10 @@ public class CellTests
     public void LotteryButtonPaysStartsAndStopsTheSpinAndGivesThePrize()
     {
         InGame.Play(InGame.NewGame);
-        Player.OnPickupMoney(25);
+        InGame.Player.OnPickupMoney(25);
         InGame.Do("click Lottery_100252/Button", "wait 6");
         var cell = (TCCellLottery)Cell(100252);
-        Assert.Equal(15, Player.gold);
+        Assert.Equal(15, InGame.Player.gold);
         Assert.Equal(TCCellLottery.LotteryStatus.Rolling, cell.lotteryStatus);
         Assert.Contains("Button [Icon/Actor/Lottery/Stop_", InGame.Show());
 
@@ -81,7 +76,7 @@ public class CellTests
             _ => "ThrowImage",
         };
         Assert.Contains(shown, InGame.Show());
-        Assert.Equal(15, Player.gold);
+        Assert.Equal(15, InGame.Player.gold);
     }
 
     /// <summary>
@@ -96,16 +91,16 @@ public class CellTests
         var task = (TCTask)Actor(100001);
         for (int i = 1; i <= 4; i++)
         {
-            float sta = Player.sta;
+            float sta = InGame.Player.sta;
             InGame.Do("click Task_100001");
-            Assert.Equal(sta - 2, Player.sta, 1);
+            Assert.Equal(sta - 2, InGame.Player.sta, 1);
             Assert.Equal(25 * i, task.propress);
             PickAll();
         }
         string screen = InGame.Show();
         Assert.Equal(TCActor.ActorStatus.Invalid, task.status);
-        Assert.True(Player.gold > 0 && Player.totalExp > 0);
-        Assert.Contains("Gold \"" + Player.gold + "\"", screen);
+        Assert.True(InGame.Player.gold > 0 && InGame.Player.totalExp > 0);
+        Assert.Contains("Gold \"" + InGame.Player.gold + "\"", screen);
         Assert.Contains("Icon [Icon/Actor/100257]", screen);
 
         InGame.Do("click Task_100257");
@@ -126,23 +121,23 @@ public class CellTests
         InGame.Play(InGame.NewGame);
         InGame.Do("click EasterEgg_100013");
         PickAll();
-        Assert.Equal(10, Player.gold);
+        Assert.Equal(10, InGame.Player.gold);
         Assert.Equal(TCActor.ActorStatus.Invalid, Cell(100013).status);
 
         InGame.Do("click EasterEgg_100255");
         PickAll();
         InGame.Do("click EasterEgg_100255");
         PickAll();
-        Assert.Equal(12, Player.gold);
+        Assert.Equal(12, InGame.Player.gold);
         Assert.Contains("EasterEgg_100255 [Icon/Actor/background]", InGame.Show());
 
         InGame.Do("click EasterEgg_100256");
         PickAll();
-        Assert.Equal(12, Player.gold);
+        Assert.Equal(12, InGame.Player.gold);
         TCItemQueue.Instance.AddItemInstance(TCItemManager.Instance.CreateItemInstance(4151), TCItemQueue.ItemPosition.Bag);
         InGame.Do("wait 1", "rclick ItemBag/0");
         PickAll();
-        Assert.Equal(42, Player.gold);
+        Assert.Equal(42, InGame.Player.gold);
         Assert.Equal(TCActor.ActorStatus.Invalid, Cell(100256).status);
     }
 
@@ -156,7 +151,7 @@ public class CellTests
         InGame.Play(InGame.NewGame);
         Assert.Equal(TCActor.ActorStatus.Unknow, Actor(100002).status);
         Assert.Equal(TCActor.ActorStatus.Unknow, Actor(100257).status);
-        Player.SetSta(1, false);
+        InGame.Player.SetSta(1, false);
         InGame.Do("click Task_100001", "wait 0.1");
         Assert.Equal(0, ((TCTask)Actor(100001)).propress);
         Assert.Contains("Sta\n          Fill [UI/Main/sta_fill]\n          Text \"1 / 20\"\n          Effect [UI/Main/Effect/", InGame.Show());
@@ -189,18 +184,18 @@ public class CellTests
         InGame.Play(InGame.NewGame);
         var healer = (TCStore)Actor(102007);
         healer.UnlockActor();
-        Player.OnPickupMoney(100);
+        InGame.Player.OnPickupMoney(100);
         for (int i = 1; i <= 3; i++)
         {
-            float hpMax = Player.hpMax;
+            float hpMax = InGame.Player.hpMax;
             Assert.True(healer.Clicked());
-            Assert.InRange(Player.hpMax - hpMax, 16, 20);
-            Assert.Equal(100 - 20 * i, Player.gold);
+            Assert.InRange(InGame.Player.hpMax - hpMax, 16, 20);
+            Assert.Equal(100 - 20 * i, InGame.Player.gold);
             Assert.Equal(i, healer.properties.level);
         }
         Assert.Contains("Message \"购买了生命：", InGame.Show());
-        Assert.False(Player.player.TriggerStore(healer));
-        Assert.Equal(40, Player.gold);
+        Assert.False(InGame.Player.player.TriggerStore(healer));
+        Assert.Equal(40, InGame.Player.gold);
         Assert.Equal(TCActor.ActorStatus.Invalid, Cell(102007).status);
     }
 
@@ -229,13 +224,13 @@ public class CellTests
         Refused("Nothing:1");
         Refused("CreateGold:1:x");
 
-        TCCombatProperty stats = Player.properties;
+        TCCombatProperty stats = InGame.Player.properties;
         float atk = stats.atk, def = stats.def, regen = stats.regen;
         for (int i = 0; i < 40; i++)
         {
             Assert.True(data.ExcuteScript(Actor(100250)));
         }
-        stats = Player.properties;
+        stats = InGame.Player.properties;
         Assert.Equal(atk + 200, stats.atk);
         Assert.Equal(def + regen + 40, stats.def + stats.regen);
         Assert.InRange(stats.def - def, 4, 16);
@@ -261,13 +256,13 @@ public class CellTests
             Assert.InRange(counts[i], weights[i] * 70, weights[i] * 130);
         }
 
-        Player.AddExp(150);
+        InGame.Player.AddExp(150);
         InGame.Do("wait 5");
         int monster = cell.lottery.lotteryDetailConfig.scriptList.FindIndex(d => d.scriptId == 204);
         cell.GetTriggerDetail(monster).ExcuteAwardScript();
         InGame.Do("wait 1");
         Assert.Contains("Monster_100253 [Icon/Actor/background]", InGame.Show());
         Assert.Equal(2, ((TCMonster)Actor(100253)).combat.level);
-        Assert.Equal(Player.level, ((TCMonster)Actor(100253)).combat.level);
+        Assert.Equal(InGame.Player.level, ((TCMonster)Actor(100253)).combat.level);
     }
 }

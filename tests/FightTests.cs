@@ -9,11 +9,6 @@ using Xunit;
 [Collection("engine")]
 public class FightTests
 {
-    static TCCombatPlayer Player
-    {
-        get { return Singleton<TCPlayerManager>.Instance.player.combat; }
-    }
-
     static int ThrownImages(string screen)
     {
         return Regex.Matches(screen, "\n *ThrowImage\\b").Count;
@@ -58,8 +53,8 @@ public class FightTests
         string screen = InGame.Show();
         Assert.InRange(InGame.Monster(100151).hp, 1, 59);
         Assert.Contains("Hp \"" + (int)InGame.Monster(100151).hp + "/60\"", screen);
-        Assert.InRange(Player.hp, 1, 99);
-        Assert.Equal((int)Player.hp + " / 100", Bar(screen, "Hp"));
+        Assert.InRange(InGame.Player.hp, 1, 99);
+        Assert.Equal((int)InGame.Player.hp + " / 100", Bar(screen, "Hp"));
 
         screen = Kill(100151);
         Assert.Equal(2, Regex.Matches(screen, "ThrowImage \"50\"|ThrowImage \"100\"").Count);
@@ -113,7 +108,7 @@ public class FightTests
     public void TheTooStrongMonsterKillsThePlayerWhoRevivesWithFullHp()
     {
         InGame.Play(InGame.NewGame);
-        while (Player.alive)
+        while (InGame.Player.alive)
         {
             InGame.Do("click Monster_100152", "wait 0.5");
         }
@@ -126,11 +121,11 @@ public class FightTests
         Assert.Equal(30, InGame.Monster(100150).hp);
         Assert.Contains("Hp \"30/30\"", InGame.Show());
 
-        InGame.Do("wait " + (Player.regenForDeathTime + 5));
+        InGame.Do("wait " + (InGame.Player.regenForDeathTime + 5));
         screen = InGame.Show();
         Assert.DoesNotContain("UIPlayerDieWnd", screen);
         Assert.Equal("100 / 100", Bar(screen, "Hp"));
-        Assert.Equal(1, Player.deathTimes);
+        Assert.Equal(1, InGame.Player.deathTimes);
     }
 
     /// <summary>
@@ -143,20 +138,20 @@ public class FightTests
         InGame.Play(InGame.NewGame);
         TCCombatMonster ogre = InGame.Monster(100152).combat;
         float hp = ogre.hp;
-        ogre.Hurt(ogre.def, TCCommon.AttackType.Physics, Player);
+        ogre.Hurt(ogre.def, TCCommon.AttackType.Physics, InGame.Player);
         Assert.InRange(hp - ogre.hp, 12, 14);
         hp = ogre.hp;
-        ogre.Hurt(ogre.def * 100, TCCommon.AttackType.Physics, Player);
+        ogre.Hurt(ogre.def * 100, TCCommon.AttackType.Physics, InGame.Player);
         Assert.InRange(hp - ogre.hp, 24, 29);
         hp = ogre.hp;
-        ogre.Hurt(0, TCCommon.AttackType.Physics, Player);
+        ogre.Hurt(0, TCCommon.AttackType.Physics, InGame.Player);
         Assert.Equal(hp, ogre.hp);
-        ogre.Hurt(7, TCCommon.AttackType.Pure, Player);
+        ogre.Hurt(7, TCCommon.AttackType.Pure, InGame.Player);
         Assert.Equal(hp - 7, ogre.hp);
 
         // The ogre is level 3: (0.6 × 3 + 13) × (1 + (20 - 5) / (20 + 5)) = 23.68.
-        ogre.Attack(Player, false);
-        Assert.InRange(Player.hp, 100 - 26, 100 - 21);
+        ogre.Attack(InGame.Player, false);
+        Assert.InRange(InGame.Player.hp, 100 - 26, 100 - 21);
     }
 
     [Fact]
@@ -164,11 +159,11 @@ public class FightTests
     {
         InGame.Play(InGame.NewGame);
         TCCombatMonster rat = InGame.Monster(100150).combat;
-        Assert.False(rat.Hurt(29, TCCommon.AttackType.Pure, Player));
-        Assert.True(rat.Hurt(1, TCCommon.AttackType.Pure, Player));
+        Assert.False(rat.Hurt(29, TCCommon.AttackType.Pure, InGame.Player));
+        Assert.True(rat.Hurt(1, TCCommon.AttackType.Pure, InGame.Player));
         Assert.False(rat.alive);
-        Assert.False(rat.Hurt(1, TCCommon.AttackType.Pure, Player));
-        Assert.False(Player.Attack(rat, true));
+        Assert.False(rat.Hurt(1, TCCommon.AttackType.Pure, InGame.Player));
+        Assert.False(InGame.Player.Attack(rat, true));
         Assert.Equal(0, rat.hp);
         InGame.Do("wait 3");
         Assert.Equal(2, ThrownImages(InGame.Show()));
@@ -182,40 +177,40 @@ public class FightTests
     public void ExperienceRaisesTheLevelOnlyPastItsNeed()
     {
         InGame.Play(InGame.NewGame);
-        Player.AddExp(100);
+        InGame.Player.AddExp(100);
         InGame.Do("wait 5");
-        Assert.Equal(1, Player.level);
-        Assert.Equal(100, Player.exp);
-        Player.AddExp(1);
+        Assert.Equal(1, InGame.Player.level);
+        Assert.Equal(100, InGame.Player.exp);
+        InGame.Player.AddExp(1);
         InGame.Do("wait 5");
-        Assert.Equal(2, Player.level);
-        Assert.Equal(0, Player.exp);
-        Assert.Equal(200, Player.expMax);
-        Assert.Equal(120, Player.hpMax);
-        Assert.Equal(5, Player.attributePoint.leftPoint);
-        Assert.Equal(101, Player.totalExp);
+        Assert.Equal(2, InGame.Player.level);
+        Assert.Equal(0, InGame.Player.exp);
+        Assert.Equal(200, InGame.Player.expMax);
+        Assert.Equal(120, InGame.Player.hpMax);
+        Assert.Equal(5, InGame.Player.attributePoint.leftPoint);
+        Assert.Equal(101, InGame.Player.totalExp);
     }
 
     [Fact]
     public void EachResetCostsMoreAndNoneHappensWithoutTheGold()
     {
         InGame.Play(InGame.NewGame);
-        Player.attributePoint.AddTotalPoint(5);
-        Player.OnPickupMoney(599);
+        InGame.Player.attributePoint.AddTotalPoint(5);
+        InGame.Player.OnPickupMoney(599);
         int[] costs = new[] { 50, 50, 100, 200 };
         foreach (int cost in costs)
         {
-            Assert.Equal(cost, Player.attributePoint.resetMoney);
-            Player.SetAttributePoint(TCCombatPlayer.AttributePointStruct.AttributePointType.Attack, 2);
-            int gold = Player.gold;
-            Player.ResetAttriubtePoint(true);
-            Assert.Equal(gold - cost, Player.gold);
-            Assert.Equal(5, Player.attributePoint.leftPoint);
+            Assert.Equal(cost, InGame.Player.attributePoint.resetMoney);
+            InGame.Player.SetAttributePoint(TCCombatPlayer.AttributePointStruct.AttributePointType.Attack, 2);
+            int gold = InGame.Player.gold;
+            InGame.Player.ResetAttriubtePoint(true);
+            Assert.Equal(gold - cost, InGame.Player.gold);
+            Assert.Equal(5, InGame.Player.attributePoint.leftPoint);
         }
-        Player.SetAttributePoint(TCCombatPlayer.AttributePointStruct.AttributePointType.Attack, 2);
-        Player.ResetAttriubtePoint(true);
-        Assert.Equal(599 - costs.Sum(), Player.gold);
-        Assert.Equal(2, Player.attributePoint.atkPoint);
-        Assert.Equal(costs.Length, Player.resetAttrCount);
+        InGame.Player.SetAttributePoint(TCCombatPlayer.AttributePointStruct.AttributePointType.Attack, 2);
+        InGame.Player.ResetAttriubtePoint(true);
+        Assert.Equal(599 - costs.Sum(), InGame.Player.gold);
+        Assert.Equal(2, InGame.Player.attributePoint.atkPoint);
+        Assert.Equal(costs.Length, InGame.Player.resetAttrCount);
     }
 }

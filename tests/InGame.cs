@@ -62,7 +62,7 @@ public static class InGame
         {
             s_Statics = StaticFields().Select(f => new KeyValuePair<FieldInfo, object>(f, Copy(f.GetValue(null)))).ToList();
         }
-        Player.Reset();
+        UnityEngine.Player.Reset();
         foreach (var kv in s_Statics)
         {
             if (kv.Key.IsInitOnly)
@@ -101,6 +101,11 @@ public static class InGame
         Do(commands);
     }
 
+    public static TCCombatPlayer Player
+    {
+        get { return TCPlayerManager.Instance.player.combat; }
+    }
+
     public static TCMonster Monster(int id)
     {
         return TCActorManager.Instance.GetActorByConfigId(id) as TCMonster;
@@ -118,6 +123,6 @@ public static class InGame
     /// <summary>What `show` prints now.</summary>
     public static string Show()
     {
-        return Player.Show(GameObject.Find("UIRoot"));
+        return UnityEngine.Player.Show(GameObject.Find("UIRoot"));
     }
 }

@@ -29,11 +29,6 @@ public class ItemTests
         return (item.config.IsEquip ? "EquipBag/" : "ItemBag/") + item.index;
     }
 
-    static TCCombatPlayer Player()
-    {
-        return TCPlayerManager.Instance.player.combat;
-    }
-
     /// <summary>A new game; the rat comes out of its nest and is killed, and its potion lies on the board.</summary>
     static void KillTheRat()
     {
@@ -79,9 +74,9 @@ public class ItemTests
     {
         KillTheRat();
         InGame.Do("enter ThrowImage", "wait 2.5");
-        float hp = Player().hp;
+        float hp = InGame.Player.hp;
         InGame.Do("rclick ItemBag/0", "wait 3");
-        Assert.True(Player().hp > hp + 20, hp + " -> " + Player().hp);
+        Assert.True(InGame.Player.hp > hp + 20, hp + " -> " + InGame.Player.hp);
         Assert.Null(Held(4050));
 
         InGame.Do("click EasterEgg_100202", "wait 10");
@@ -107,13 +102,13 @@ public class ItemTests
     {
         InGame.Play(InGame.NewGame);
         InGame.Do("click EasterEgg_100202", "wait 10", "click BtnEquipTab");
-        float atk = Player().atk;
+        float atk = InGame.Player.atk;
         InGame.Do("drag " + Slot(4090) + " EquipWeapon", "wait 0.2");
         Assert.Equal(Pos.Weapon, Held(4090).position);
-        Assert.True(Player().atk > atk);
+        Assert.True(InGame.Player.atk > atk);
         InGame.Do("key Alpha1", "wait 0.2");
         Assert.Equal(Pos.Bag, Held(4090).position);
-        Assert.Equal(atk, Player().atk);
+        Assert.Equal(atk, InGame.Player.atk);
 
         foreach (int id in new[] { 4090, 4091, 4092 })
         {
@@ -169,7 +164,7 @@ public class ItemTests
 
         TCItemQueue.Instance.PreUseItem(potion);
         Assert.Equal(8, potion.count);
-        Player().SetHp(Player().hp - 50, false);
+        InGame.Player.SetHp(InGame.Player.hp - 50, false);
         TCItemQueue.Instance.PreUseItem(potion);
         Assert.Equal(7, potion.count);
     }

@@ -11,8 +11,6 @@ using Xunit;
 [Collection("engine")]
 public class LevelOneTests
 {
-    static TCCombatPlayer Player { get { return TCPlayerManager.Instance.player.combat; } }
-
     /// <summary>Runs the commands again and again until done holds, at most 100 times.</summary>
     static void Until(System.Func<bool> done, params string[] commands)
     {
@@ -69,12 +67,12 @@ public class LevelOneTests
         int hand = int.Parse(Icon("Pillar_100047")) - 10020;
         Assert.Contains(hand.ToString(), LineHands[line]);
 
-        float hp = Player.hp;
+        float hp = InGame.Player.hp;
         InGame.Do("wait 3");
         string[] results = { "A tie. Again!", "You win this round.", "I win this round!" };
         Assert.Equal(results[hand], Bubble());
         Assert.Equal(hand == 1 ? 50 : 100, InGame.Monster(100041).combat.hp);
-        Assert.Equal(hand == 2 ? hp - 50 : hp, Player.hp, 0);
+        Assert.Equal(hand == 2 ? hp - 50 : hp, InGame.Player.hp, 0);
     }
 
     /// <summary>
@@ -95,12 +93,12 @@ public class LevelOneTests
             for (int hand = 0; hand < 3; hand++)
             {
                 Field(snake, "m_Result", (TCFingerGuessingGameAI.FingerGuessingGame)hand);
-                Player.SetHp(Player.hpMax);
+                InGame.Player.SetHp(InGame.Player.hpMax);
                 InGame.Monster(100041).combat.SetHp(100);
                 InGame.Do("click " + pillars[pillar], "wait 3.5");
                 string result = pillar == hand ? "tie" : beats.Contains(pillar + "-" + hand) ? "win" : "lost";
                 Assert.Equal(result == "win" ? 50 : 100, InGame.Monster(100041).combat.hp);
-                Assert.Equal(result == "lost" ? Player.hpMax - 50 : Player.hpMax, Player.hp, 0);
+                Assert.Equal(result == "lost" ? InGame.Player.hpMax - 50 : InGame.Player.hpMax, InGame.Player.hp, 0);
                 Assert.Equal(result == "win" ? "10031" : result == "tie" ? "10030" : "10029", Icon(pillars[pillar]));
                 InGame.Do("wait 2.5");
             }
@@ -193,7 +191,7 @@ public class LevelOneTests
         bool pair = false;
         for (int i = 0; i < 200 && !Icon("Monster_100400").StartsWith("1003"); i++)
         {
-            Player.SetHp(Player.hpMax);
+            InGame.Player.SetHp(InGame.Player.hpMax);
             TCMonster good = InGame.Monster(100055), evil = InGame.Monster(100056);
             pair |= good != null && good.alive && evil != null && evil.alive;
             TCMonster helper = good != null && good.alive ? good : evil != null && evil.alive ? evil : tree;
@@ -282,7 +280,7 @@ public class LevelOneTests
     public void ThePlayersDeathBringsTheTauntOfTheMonsterThatKilledHim()
     {
         InGame.Play(InGame.NewGame);
-        Until(() => !Player.alive, "click Monster_100004", "wait 1");
+        Until(() => !InGame.Player.alive, "click Monster_100004", "wait 1");
         Assert.Equal("Finish your tasks first.", Bubble());
     }
 

@@ -14,8 +14,6 @@ public class LevelThreeTests
 {
     const string Save = "RunFirstTime\tint\t1\ncreateTime\tstring\t-8584044079396362610\nlastSaveTime\tstring\t-8584044079396362610\nplayTime\tstring\t0\nchapterId\tint\t1\nlevelId\tint\t3\nchapterProgross\tint\t2\n";
 
-    static TCCombatPlayer Player { get { return TCPlayerManager.Instance.player.combat; } }
-
     static bool Has(TCMonster monster, int buffId)
     {
         return TCBuffQueue.Instance.GetMonsterBuff(monster, buffId) != null;
@@ -253,7 +251,7 @@ public class LevelThreeTests
     public void TheBrothersShareHitsJoinInAndFallTogether()
     {
         InGame.PlayAtLevel(3);
-        List<TCCombat> onPlayer = Hits(Player);
+        List<TCCombat> onPlayer = Hits(InGame.Player);
         InGame.Do("click Monster_102092", "wait 1");
         Assert.Equal(100 - InGame.Monster(102092).hp, 100 - InGame.Monster(102091).hp);
         Assert.InRange(InGame.Monster(102091).hp, 1, 99);
@@ -292,7 +290,7 @@ public class LevelThreeTests
         Assert.Equal(200, first.combat.hpMax);
         Assert.Equal(12, first.combat.properties.atk);
 
-        Player.AddExternProperties(new TCCombatProperty { atk = 60, def = 40, hpMax = 300 });
+        InGame.Player.AddExternProperties(new TCCombatProperty { atk = 60, def = 40, hpMax = 300 });
         InGame.Do("wait 10");
         Kill(102096);
         InGame.Do("wait 10");
@@ -318,7 +316,7 @@ public class LevelThreeTests
         KillTheBrothers();
         TCMonster first = InGame.Monster(102095);
         TCMonster second = InGame.Monster(102096);
-        List<TCCombat> onPlayer = Hits(Player);
+        List<TCCombat> onPlayer = Hits(InGame.Player);
         InGame.Do("click Monster_102096", "wait 1");
         Assert.Equal(new TCCombat[] { first.combat, second.combat }, onPlayer);
         Assert.True(Says("Let us beat the stranger together."));
@@ -331,13 +329,13 @@ public class LevelThreeTests
         List<TCCombat> onSecond = Hits(second.combat);
         InGame.Do("click Monster_102096", "wait 1");
         Assert.Equal(new TCCombat[] { second.combat }, onPlayer);
-        Assert.Equal(new TCCombat[] { Player, first.combat }, onSecond);
+        Assert.Equal(new TCCombat[] { InGame.Player, first.combat }, onSecond);
         Assert.True(Says("Why do they always look at you?"));
 
         envy.ReduceValue(20);
         Assert.Equal(0, envy.value);
         Assert.Equal(150, first.combat.properties.hpMax);
-        Player.AddExternProperties(new TCCombatProperty { atk = 60, def = 40, hpMax = 300 });
+        InGame.Player.AddExternProperties(new TCCombatProperty { atk = 60, def = 40, hpMax = 300 });
         InGame.Do("wait 10");
         Kill(102096);
         first.combat.SetHp(90);

@@ -10,8 +10,6 @@ using Xunit;
 [Collection("engine")]
 public class LevelTwoTests
 {
-    static TCCombatPlayer Player { get { return TCPlayerManager.Instance.player.combat; } }
-
     static List<int> Buffs(TCMonster monster)
     {
         return TCBuffQueue.Instance.GetMonsterBuffList(monster).Where(b => !b.invalid).Select(b => b.config.id).ToList();
@@ -23,7 +21,7 @@ public class LevelTwoTests
         TCMonster monster = InGame.Monster(id);
         for (int i = 0; i < 30 && monster.alive && monster.combat.hp > monster.combat.hpMax * fraction; i++)
         {
-            Player.SetHp(Player.hpMax);
+            InGame.Player.SetHp(InGame.Player.hpMax);
             InGame.Do("click Monster_" + id, "wait 0.5");
         }
     }
@@ -128,7 +126,7 @@ public class LevelTwoTests
         Assert.Contains("Text \"My chickens will protect me.\"", InGame.Show());
 
         var strikers = new List<int>();
-        Player.damageFixed += (ref float value, TCCommon.AttackType type, TCCombat enemy, TCItemInstance item, TCBuffInstance buff, out float damage) =>
+        InGame.Player.damageFixed += (ref float value, TCCommon.AttackType type, TCCombat enemy, TCItemInstance item, TCBuffInstance buff, out float damage) =>
         {
             damage = 0;
             strikers.Add(((TCCombatMonster)enemy).monster.config.id);
@@ -161,7 +159,7 @@ public class LevelTwoTests
         Assert.Equal(4, cells.Count(c => c.actor != null && c.actor.phantasm));
 
         TCMonster copy = (TCMonster)cells.First(c => c.actor != merchant).actor;
-        copy.combat.Hurt(copy.combat.hp * 10, TCCommon.AttackType.Pure, Player);
+        copy.combat.Hurt(copy.combat.hp * 10, TCCommon.AttackType.Pure, InGame.Player);
         InGame.Do("wait 1");
         Assert.Same(cells[0], merchant.cell);
         Assert.True(merchant.alive);
@@ -202,7 +200,7 @@ public class LevelTwoTests
     static void Bite(TCMonster monster, float fraction)
     {
         monster.combat.SetHp(monster.combat.hpMax * fraction);
-        monster.combat.Hurt(1, TCCommon.AttackType.Pure, Player);
+        monster.combat.Hurt(1, TCCommon.AttackType.Pure, InGame.Player);
         InGame.Do("wait 0.1");
     }
 
