@@ -61,7 +61,7 @@ public static class Program
                 Console.Error.WriteLine("unknown command: " + string.Join(" ", words));
                 return;
         }
-        GameObject target = words.Length > 1 ? Player.Find(words[1]) : null;
+        GameObject target = words.Length > 1 ? Player.Target(words[0], words[1]) : null;
         GameObject to = words.Length > 2 ? Player.Find(words[2]) : null;
         float value = 0;
         if (target == null || (words[0] == "drag" && to == null)

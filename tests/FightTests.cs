@@ -75,6 +75,20 @@ public class FightTests
     }
 
     [Fact]
+    public void EachPopUpOfAKillIsReachedByEnterBeforeAnyFades()
+    {
+        InGame.Play(InGame.NewGame);
+        string screen = Kill(100006);
+        Assert.Equal(4, ThrownImages(screen));
+        int thrown = Regex.Matches(screen, "ThrowImage \"(\\d+)\"").Sum(m => int.Parse(m.Groups[1].Value));
+        InGame.Do("enter ThrowImage", "enter ThrowImage", "enter ThrowImage", "enter ThrowImage", "wait 4");
+        screen = InGame.Show();
+        int gold = int.Parse(Regex.Match(screen, "Gold \"(\\d+)\"").Groups[1].Value);
+        Assert.Equal(thrown, gold + int.Parse(Bar(screen, "Exp").Split(' ')[0]));
+        Assert.Contains("Item [Icon/Item/2001]", screen);
+    }
+
+    [Fact]
     public void AttributeButtonsSpendPointsAndTheResetGivesThemBackForGold()
     {
         InGame.Play(InGame.NewGame);

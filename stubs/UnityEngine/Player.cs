@@ -2,6 +2,7 @@
 // frames of simulated time, turns commands into Input and pointer events, finds command targets and prints
 // the screen.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Text;
 using UnityEngine.EventSystems;
@@ -46,30 +47,45 @@ namespace UnityEngine
         /// <summary>The topmost active object with that name ("a/b/c": then b below a, c below b, at any depth).</summary>
         public static GameObject Find(string nameOrPath)
         {
-            GameObject found = null;
+            List<GameObject> all = FindAll(nameOrPath);
+            return all.Count > 0 ? all[0] : null;
+        }
+
+        /// <summary>The object a command names: the topmost of that name; but while the pointer is on one of them,
+        /// `exit` takes that one and `enter` the next below it (after the last, the topmost again), so that each
+        /// of several objects sharing a name is reached, as a mouse reaches each.</summary>
+        public static GameObject Target(string command, string nameOrPath)
+        {
+            List<GameObject> all = FindAll(nameOrPath);
+            int i = all.IndexOf(Dispatch.hovered);
+            if (i >= 0 && command == "enter") return all[(i + 1) % all.Count];
+            if (i >= 0 && command == "exit") return all[i];
+            return all.Count > 0 ? all[0] : null;
+        }
+
+        /// <summary>Every active object with that name (with a path: below the topmost of its parents), topmost first.</summary>
+        static List<GameObject> FindAll(string nameOrPath)
+        {
+            var found = new List<GameObject>();
             foreach (string part in nameOrPath.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries))
             {
-                GameObject next = null;
-                if (found == null)
-                    for (int i = Engine.roots.Count - 1; i >= 0 && next == null; i--) next = Topmost(Engine.roots[i], part, true);
-                else next = Topmost(found, part, false);
-                if (next == null) return null;
+                var next = new List<GameObject>();
+                if (found.Count == 0)
+                    for (int i = Engine.roots.Count - 1; i >= 0; i--) Collect(Engine.roots[i], part, true, next);
+                else Collect(found[0], part, false, next);
+                if (next.Count == 0) return next;
                 found = next;
             }
             return found;
         }
 
-        // Later siblings are drawn over earlier ones and children over their parent, so they are tried first.
-        static GameObject Topmost(GameObject go, string name, bool includeSelf)
+        // Later siblings are drawn over earlier ones and children over their parent, so they come first.
+        static void Collect(GameObject go, string name, bool includeSelf, List<GameObject> into)
         {
-            if (!go.activeSelf || go.m_Destroyed) return null;
+            if (!go.activeSelf || go.m_Destroyed) return;
             var kids = go.transform.m_Children;
-            for (int i = kids.Count - 1; i >= 0; i--)
-            {
-                GameObject f = Topmost(kids[i].m_GameObject, name, true);
-                if (f != null) return f;
-            }
-            return includeSelf && go.name == name ? go : null;
+            for (int i = kids.Count - 1; i >= 0; i--) Collect(kids[i].m_GameObject, name, true, into);
+            if (includeSelf && go.name == name) into.Add(go);
         }
 
         /// <summary>Left or right click: pointer-down in one frame, pointer-up and click in the next.</summary>
