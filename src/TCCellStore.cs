@@ -25,6 +25,11 @@ public class TCCellStore : TCCell
     protected override void OnPointerEnter()
     {
         base.OnPointerEnter();
+        if (UIImageItem.dragImageData != null)
+        {
+            // A dragged item dropped while over this cell is offered to the store.
+            UIImageItem.dragImageData.store = this;
+        }
         TCScriptManager.ScriptData scriptData = Singleton<TCScriptManager>.Instance.GetScriptData(store.properties.scriptId);
         if (scriptData != null && scriptData.scripts[0].script is TCScriptCreateItem)
         {
@@ -36,6 +41,17 @@ public class TCCellStore : TCCell
     protected override void OnPointerExit()
     {
         base.OnPointerExit();
+        if (UIImageItem.dragImageData != null)
+        {
+            UIImageItem.dragImageData.store = null;
+        }
+        Singleton<UIManager>.Instance.GetUI<UIStoreItemTips>().Close();
+    }
+
+    public override void Invalid()
+    {
+        base.Invalid();
+        // The store is gone, so the pointer never leaves it: its tip closes here.
         Singleton<UIManager>.Instance.GetUI<UIStoreItemTips>().Close();
     }
 }

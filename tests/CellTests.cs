@@ -44,6 +44,7 @@ public class CellTests
         Assert.Equal(35, InGame.Player.gold);
         Assert.Contains("Item [Icon/Item/4151]", InGame.Show());
         InGame.Do("click Store_100250", "wait 1", "click Store_100250", "wait 1", "click Store_100250", "wait 10");
+        Assert.DoesNotContain("UIStoreItemTips", InGame.Show());
         Assert.Equal(5, InGame.Player.gold);
         Assert.Equal(3, TCItemQueue.Instance.GetItemInstanceByItemId(4151, TCItemQueue.ItemPosition.Bag).count);
         Assert.Equal(TCActor.ActorStatus.Invalid, Cell(100250).status);

@@ -98,6 +98,20 @@ public class ItemTests
     }
 
     [Fact]
+    public void EquipmentDraggedOntoAStoreIsSoldForTheGoldOfItsQualityAConsumableIsNot()
+    {
+        InGame.Play(InGame.NewGame);
+        InGame.Do("click EasterEgg_100202", "wait 10", "click BtnEquipTab");
+        InGame.Do("drag " + Slot(4090) + " Store_100250", "wait 3", "enter ThrowImage", "enter ThrowImage", "wait 3");
+        Assert.Null(Held(4090));
+        Assert.Contains("Gold \"60\"", InGame.Show());
+
+        InGame.Do("click BtnItemTab", "drag " + Slot(4051) + " Store_100250", "wait 3");
+        Assert.DoesNotContain("ThrowImage \"", InGame.Show());
+        Assert.Equal(60, InGame.Player.gold);
+    }
+
+    [Fact]
     public void AWeaponDraggedOnItsSlotRaisesAttackAndTheWholeSetGivesItsBuff()
     {
         InGame.Play(InGame.NewGame);
