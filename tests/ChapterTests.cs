@@ -3,14 +3,26 @@ using Xunit;
 
 public class ChapterTests
 {
+    /// <summary>
+    /// A new game shows level 1's story page: its name, picture and open text, then its second
+    /// picture; a click before loading is done leaves it open, a click after it closes it.
+    /// </summary>
     [Fact]
-    public void NewGameSavesAndLoadsLevelOneWithTheHud()
+    public void NewGameShowsLevelOnesStoryPageThenSavesAndLoadsLevelOneWithTheHud()
     {
         string save = HostRun.NewSave();
-        HostRun run = HostRun.Play(save, "wait 30", "click BtnStartGame", "wait 30", "show");
+        HostRun run = HostRun.Play(save, "wait 30", "click BtnStartGame", "wait 8", "show", "click UILoading", "wait 1", "show",
+            "wait 6", "show", "wait 20", "show", "click UILoading", "wait 5", "show");
         Assert.True(run.Clean, run.Log);
         Assert.Contains("加载成功：level_1", run.Log);
+        string[] shows = run.Shows;
+        Assert.Contains("UILoading []\n      background []\n      Story [UI/Story/level_1_open]\n      Text \"The road into the valley", shows[1]);
+        Assert.Contains("LevelName \"Level 1\"", shows[1]);
+        Assert.Contains("Story [UI/Story/level_1_open]", shows[2]);
+        Assert.Contains("Story [UI/Story/level_1_open_ex]", shows[3]);
+        Assert.Contains("ClickTips \"Click to continue\"", shows[4]);
         string screen = run.LastShow;
+        Assert.DoesNotContain("UILoading", screen);
         Assert.Contains("UIMain", screen);
         Assert.Contains("Level \"1\"", screen);
         Assert.Contains("Gold \"0\"", screen);
@@ -73,9 +85,9 @@ public class ChapterTests
     [Fact]
     public void ExitLeavesTheLevelForTheMapAndResumeStartsItAgain()
     {
-        HostRun run = HostRun.Play(HostRun.NewSave(), "wait 30", "click BtnStartGame", "wait 30",
+        HostRun run = HostRun.Play(HostRun.NewSave(), "wait 30", "click BtnStartGame", "wait 30", "click UILoading", "wait 5",
             "enter SystemButton", "wait 2", "click BtnExit", "wait 10", "show",
-            "click level_1", "wait 30", "enter SystemButton", "wait 2", "click BtnResume", "wait 30", "show");
+            "click level_1", "wait 30", "click UILoading", "wait 5", "enter SystemButton", "wait 2", "click BtnResume", "wait 30", "show");
         Assert.True(run.Clean, run.Log);
         string[] shows = run.Shows;
         Assert.Contains("level_1 [Icon/LevelBackground/level_1]\n          Select", shows[1]);
@@ -83,6 +95,7 @@ public class ChapterTests
         Assert.DoesNotContain("Room_0", shows[1]);
         Assert.Contains("UIMain", shows[2]);
         Assert.Contains("Monster_100010", shows[2]);
+        Assert.Contains("Story [UI/Story/level_1_open_ex]\n      Text \"The road into the valley", shows[2]);
         Assert.Equal(3, run.Log.Split("加载成功：level_1").Length - 1);
     }
 }

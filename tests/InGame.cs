@@ -18,8 +18,8 @@ public static class InGame
 {
     static List<KeyValuePair<FieldInfo, object>> s_Statics;
 
-    /// <summary>The commands that start a new game, which loads level 1.</summary>
-    public static readonly string[] NewGame = { "wait 30", "click BtnStartGame", "wait 30" };
+    /// <summary>The commands that start a new game, which loads level 1, and close its story page.</summary>
+    public static readonly string[] NewGame = { "wait 30", "click BtnStartGame", "wait 30", "click UILoading", "wait 5" };
 
     static IEnumerable<FieldInfo> StaticFields()
     {
@@ -97,7 +97,7 @@ public static class InGame
         PlayerPrefs.SetInt("chapterId", 1);
         PlayerPrefs.SetInt("levelId", level);
         PlayerPrefs.SetInt("chapterProgross", level - 1);
-        Do("wait 30", "click BtnStartGame", "wait 10", "click level_" + level, "wait 30");
+        Do("wait 30", "click BtnStartGame", "wait 10", "click level_" + level, "wait 30", "click UILoading", "wait 5");
         Do(commands);
     }
 

@@ -13,7 +13,7 @@ public class LevelCompletionTests
     /// </summary>
     static string[] ToLevelOnesBoss()
     {
-        var c = new List<string> { "wait 30", "click BtnStartGame", "wait 30" };
+        var c = new List<string>(InGame.NewGame);
         void Do(int times, params string[] commands) { for (int i = 0; i < times; i++) c.AddRange(commands); }
         void Pick() { c.Add("wait 2.5"); Do(5, "enter ThrowImage", "wait 1.2"); }
         foreach (string task in new[] { "Task_100001", "Task_100002" })
@@ -64,6 +64,8 @@ public class LevelCompletionTests
         Assert.Contains("BtnNextLevel", screen);
 
         InGame.Do("click BtnNextLevel", "wait 30");
+        Assert.Contains("Story [UI/Story/level_1_close]\n      Text \"The first gate is open. The road goes on.\"", InGame.Show());
+        InGame.Do("click UILoading", "wait 5");
         screen = InGame.Show();
         Assert.DoesNotContain("UIStatisticsWnd", screen);
         Assert.Contains("Monster_101100", screen);
@@ -129,7 +131,7 @@ public class LevelCompletionTests
     public void VolumeSetInALevelIsKeptAndShownByTheTitleSettings()
     {
         string save = HostRun.NewSave();
-        HostRun first = HostRun.Play(save, "wait 30", "click BtnStartGame", "wait 30",
+        HostRun first = HostRun.Play(save, "wait 30", "click BtnStartGame", "wait 30", "click UILoading", "wait 5",
             "enter SystemButton", "wait 2", "click BtnSetting", "wait 2", "slide BgmVolumn 0.3", "click MuteEffect", "show",
             "click BtnBack", "wait 2", "show");
         Assert.True(first.Clean, first.Log);
