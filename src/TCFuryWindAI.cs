@@ -86,7 +86,7 @@ public class TCFuryWindAI : TCMonsterAI, TCCombat.ICombatAction
         m_CellList.Add(cell);
 
         monster.combat.RegisterActionListener(TCCombat.CombatAction.Round, this);
-
+        monster.combat.damageFixed += DamageFixedDelegate;
     }
 
     public override void OnMonsterDie()
@@ -94,8 +94,8 @@ public class TCFuryWindAI : TCMonsterAI, TCCombat.ICombatAction
 	}
 
     /// <summary>
-    /// Only attached after ResetStatus. A hit that would leave 5% of max health or less is cut so
-    /// health ends at exactly 5%; the delegate then removes itself so this happens once.
+    /// Attached in Initialize. A hit that would leave 5% of max health or less is cut so health
+    /// ends at exactly 5%; the delegate then removes itself so this happens once.
     /// </summary>
     public void DamageFixedDelegate(ref float value, TCCommon.AttackType attakcType, TCCombat enemy, TCItemInstance item, TCBuffInstance buff, out float damage)
     {

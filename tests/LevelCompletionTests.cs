@@ -105,26 +105,6 @@ public class LevelCompletionTests
         Assert.Contains("加载成功：level_2", second.Log);
     }
 
-    /// <summary>
-    /// Level 4 is the chapter's last: its statistics offer only the way back, which leads to the
-    /// map with every level available.
-    /// </summary>
-    [Fact]
-    public void AfterTheLastLevelOnlyTheChapterMapComesBack()
-    {
-        InGame.PlayAtLevel(4);
-        KillTheBoss();
-        string screen = InGame.Show();
-        Assert.Contains("BtnBackToChapter", screen);
-        Assert.DoesNotContain("BtnNextLevel", screen);
-
-        InGame.Do("click BtnBackToChapter", "wait 30");
-        screen = InGame.Show();
-        Assert.Contains("UIChapterMap", screen);
-        Assert.DoesNotContain("Lock", screen.Substring(screen.IndexOf("UIChapterMap")));
-        Assert.Equal(4, TCChapterManager.Instance.curChapter.chapterProgress);
-    }
-
     [Fact]
     public void VolumeSetInALevelIsKeptAndShownByTheTitleSettings()
     {

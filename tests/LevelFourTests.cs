@@ -115,7 +115,7 @@ public class LevelFourTests
         InGame.Do("wait 2");
         screen = InGame.Show();
         Assert.DoesNotContain("Lock [", Cell(screen, "Monster_103117"));
-        Assert.Contains("Hp \"600/600\"", Cell(screen, "Monster_103117"));
+        Assert.Contains("Hp \"300/300\"", Cell(screen, "Monster_103117"));
         Assert.Equal(TCActor.ActorStatus.Unlock, InGame.Monster(103117).status);
     }
 
@@ -172,56 +172,101 @@ public class LevelFourTests
         Assert.Contains("Item [Icon/Buff/1436]", InGame.Show());
     }
 
+    /// <summary>Clicks the monster once, after resting to full health when below 60%.</summary>
+    static void Hit(string name)
+    {
+        if (InGame.Player.hp < InGame.Player.hpMax * 0.6f)
+        {
+            InGame.Do("wait 15");
+        }
+        InGame.Do("click " + name, "wait 1");
+    }
+
     /// <summary>
-    /// After ten of its rounds the unsealed beast takes an element: its fury buff and six minions in
-    /// the guards' cells. The countering shape seals the minions; at 5% of its hp the beast turns
-    /// invincible until the light shape breaks it.
+    /// A new player's way through the level: the wind room's lit pillar strengthens the room's
+    /// monsters; the storm caller shields itself at 5%; after the guards and the dark shape the
+    /// beast takes an element after ten of its rounds, whose countering shape seals the minions
+    /// (the fire and earth minions are then struck down); at 5% the beast turns invincible until
+    /// the light shape breaks it, then falls, and the last level's statistics lead back to the map
+    /// with every level open.
     /// </summary>
     [Fact]
-    public void TheBeastsElementPhaseAndItsInvincibilityAnswerTheShapes()
+    public void ANewPlayerBeatsTheBeastThroughItsShapesAndTheChapterMapOpens()
     {
-        AtLevelFour();
-        TCCombatPlayer player = TCPlayerManager.Instance.player.combat;
-        player.AddExternProperties(new TCCombatProperty { hpMax = 100000, def = 1000 });
-        player.SetHp(player.hpMax);
-        InGame.Do(KillTheGuards());
-        TCMonster beast = InGame.Monster(103117);
-        beast.UnlockActor();
-        TCFuryAI fury = beast.GetAI<TCFuryAI>();
-        for (int i = 0; i < 10; i++)
+        AtLevelFour("click Gate_103170", "wait 5", "click EasterEgg_103181", "wait 10",
+            "enter ItemBag/0", "rclick ItemBag/0", "exit ItemBag/0", "wait 0.5", "click Pillar_103151", "wait 1", "click Pillar_103151", "wait 1");
+        Assert.All(new[] { 103003, 103005, 103010, 103012, 103015 }, id => Assert.Equal("1442", Buffs(InGame.Monster(id))));
+        Assert.Contains("Buff1 [Icon/Buff/1442]", Cell(InGame.Show(), "Monster_103003"));
+        InGame.Do("click Gate_103174", "wait 5");
+
+        TCMonster caller = InGame.Monster(103190);
+        for (int i = 0; i < 9 && Buffs(caller) == ""; i++)
         {
-            InGame.Do("click Monster_103117", "wait 1");
+            Hit("Monster_103190");
         }
-        int element = (int)fury.status;
-        Assert.InRange(element, 1, 4);
-        Assert.Equal((1425 + element).ToString(), Buffs(beast));
-        int[] minions = Enumerable.Range(103125 + 6 * (element - 1), 6).ToArray();
+        float hp = caller.hp;
+        Hit("Monster_103190");
+        Assert.Equal("1425", Buffs(caller));
+        Assert.Equal(hp, caller.hp);
+        Assert.InRange(hp, 1, caller.combat.hpMax * 0.2f);
+
+        InGame.Do("wait 15");
+        InGame.Do(KillTheGuards());
+        InGame.Do("wait 15");
+        List<int> dark = Shape("Unblocking");
+        InGame.Do(Trace(dark.Concat(new[] { dark[0] })));
+        InGame.Do("wait 2");
+        TCMonster beast = InGame.Monster(103117);
+        TCFuryAI fury = beast.GetAI<TCFuryAI>();
+        Assert.Equal(TCActor.ActorStatus.Unlock, beast.status);
+        bool sealedOnce = false;
+        for (int i = 0; i < 60 && beast.alive; i++)
+        {
+            Hit("Monster_103117");
+            int element = (int)fury.status;
+            if (element >= 1 && element <= 4 && !sealedOnce)
+            {
+                Assert.True(i >= 9);
+                Assert.Equal((1425 + element).ToString(), Buffs(beast));
+                int[] minions = Enumerable.Range(103125 + 6 * (element - 1), 6).ToArray();
+                List<int> shape = Shape(new[] { "Fire", "Water", "Earth", "Wind" }[element - 1]);
+                InGame.Do(Trace(shape.Concat(new[] { shape[0] })));
+                InGame.Do("wait 2");
+                Assert.All(minions, id => Assert.Equal("1430", Buffs(InGame.Monster(id))));
+                sealedOnce = true;
+                if (element == 2 || element == 4)
+                {
+                    foreach (int id in minions)
+                    {
+                        Hit("Monster_" + id);
+                    }
+                }
+            }
+            if (fury.status == TCFuryAI.Status.Status_5)
+            {
+                Assert.Equal("1425", Buffs(beast));
+                hp = beast.hp;
+                Hit("Monster_103117");
+                Assert.Equal(hp, beast.hp);
+                List<int> light = Shape("Invincible");
+                InGame.Do(Trace(light.Concat(new[] { light[0] })));
+                InGame.Do("wait 2");
+                Assert.Equal(TCFuryAI.Status.Status_0, fury.status);
+                Assert.Equal("", Buffs(beast));
+            }
+        }
+        Assert.True(sealedOnce);
+        InGame.Do("wait 10");
         string screen = InGame.Show();
-        Assert.All(minions, id => Assert.Contains("Monster_" + id + " ", screen));
+        Assert.Contains("DeadCount \"0\"", screen);
+        Assert.Contains("BtnBackToChapter", screen);
+        Assert.DoesNotContain("BtnNextLevel", screen);
 
-        string counter = new[] { "Fire", "Water", "Earth", "Wind" }[element - 1];
-        List<int> shape = Shape(counter);
-        InGame.Do(Trace(shape.Concat(new[] { shape[0] })));
-        InGame.Do("wait 2");
-        Assert.All(minions, id => Assert.Equal("1430", Buffs(InGame.Monster(id))));
-
-        beast.combat.SetHp(beast.combat.hpMax * 0.06f);
-        InGame.Do("click Monster_103117", "wait 1");
-        Assert.Equal(TCFuryAI.Status.Status_5, fury.status);
-        Assert.InRange(beast.hp, beast.combat.hpMax * 0.05f, beast.combat.hpMax * 0.06f - 1);
-        Assert.Equal("1425", Buffs(beast));
-        float hp = beast.hp;
-        InGame.Do("click Monster_103117", "wait 1");
-        Assert.True(beast.hp >= hp);
-
-        List<int> light = Shape("Invincible");
-        InGame.Do(Trace(light.Concat(new[] { light[0] })));
-        InGame.Do("wait 2");
-        Assert.Equal(TCFuryAI.Status.Status_0, fury.status);
-        Assert.Equal("", Buffs(beast));
-        hp = beast.hp;
-        InGame.Do("click Monster_103117", "wait 1");
-        Assert.True(beast.hp < hp);
+        InGame.Do("click BtnBackToChapter", "wait 30");
+        screen = InGame.Show();
+        Assert.Contains("UIChapterMap", screen);
+        Assert.DoesNotContain("Lock", screen.Substring(screen.IndexOf("UIChapterMap")));
+        Assert.Equal(4, TCChapterManager.Instance.curChapter.chapterProgress);
     }
 
     /// <summary>The magic picture shows this run's picture of the shapes; Escape closes it.</summary>

@@ -41,10 +41,26 @@ public class LevelThreeTests
 
     static void PickUp()
     {
-        for (int i = 0; i < 10 && UnityEngine.Player.Find("ThrowImage") != null; i++)
+        for (int i = 0; i < 30 && UnityEngine.Player.Find("ThrowImage") != null; i++)
         {
-            InGame.Do("enter ThrowImage", "wait 2");
+            InGame.Do("enter ThrowImage", "wait 0.2");
         }
+    }
+
+    /// <summary>Clicks the monster until it falls, every few seconds, resting first when below half
+    /// health, and picks up what it throws.</summary>
+    static void Fight(int id, float wait)
+    {
+        for (int i = 0; i < 80 && InGame.Monster(id) != null && InGame.Monster(id).alive; i++)
+        {
+            if (InGame.Player.hp < InGame.Player.hpMax / 2)
+            {
+                InGame.Do("wait 15");
+            }
+            InGame.Do("click Monster_" + id, "wait " + wait);
+        }
+        InGame.Do("wait 2.5");
+        PickUp();
     }
 
     /// <summary>Counts the hits the combat takes from now on.</summary>
@@ -272,36 +288,52 @@ public class LevelThreeTests
         Assert.Contains("Buff1 [Icon/Buff/1237]", InGame.Show().Substring(InGame.Show().IndexOf("Monster_102095")));
     }
 
+    /// <summary>
+    /// A new player clears the level, the brothers, the lairds and the guards, to level 3 and
+    /// spends the points and the gold on defence. Taking one twin's food twice makes that twin
+    /// envious enough to let its partner fall; then it falls itself, and the next level follows.
+    /// </summary>
     [Fact]
-    public void TheTwinWhoseFoodIsTakenGrowsEnviousAndLetsItsPartnerFall()
+    public void ANewPlayerClearsTheLevelAndBeatsTheTwinsThroughTheirEnvy()
     {
         InGame.PlayAtLevel(3);
-        KillTheBrothers();
-        TCMonster first = InGame.Monster(102095);
-        for (int cycle = 1; cycle <= 2; cycle++)
+        foreach (int id in new[] { 102094, 102091, 102092, 102121, 102120, 102053, 102103, 102104, 102105, 102106, 102107, 102108 })
         {
-            InGame.Do("click Monster_102096", "wait 5");
-            Assert.Equal(new[] { 102111, 102112, 102109, 102110 }, new[] { 102097, 102098, 102099, 102100 }.Select(c => TCChapterManager.Instance.curChapter.curLevel.GetCell(c).actor.config.id));
-            InGame.Do("click EasterEgg_102109", "wait 1", "click EasterEgg_102110", "wait 1", "click Monster_102096", "wait 5");
-            Assert.Null(TCActorManager.Instance.GetActorByConfigId(102111));
-            Assert.Equal(5 * cycle, Envy(102095));
-            Assert.Equal(0, Envy(102096));
+            Fight(id, 1);
         }
-        Assert.Equal(200, first.combat.hpMax);
-        Assert.Equal(12, first.combat.properties.atk);
+        InGame.Do("click Store_102022", "wait 2", "click Store_102022", "wait 2", "click Store_102022", "wait 15");
+        for (int i = 0; i < 10 && InGame.Player.attributePoint.leftPoint > 0; i++)
+        {
+            InGame.Do("click BtnDefAdd", "wait 0.5");
+        }
+        Assert.Contains("Level \"3\"", InGame.Show());
 
-        InGame.Player.AddExternProperties(new TCCombatProperty { atk = 60, def = 40, hpMax = 300 });
-        InGame.Do("wait 10");
-        Kill(102096);
-        InGame.Do("wait 10");
+        TCMonster first = InGame.Monster(102095);
+        for (int i = 0; i < 12 && Envy(102095) < 10; i++)
+        {
+            InGame.Do("click Monster_102096", "wait 1");
+            if (TCActorManager.Instance.GetActorByConfigId(102109) != null)
+            {
+                Assert.Equal(new[] { 102111, 102112, 102109, 102110 }, new[] { 102097, 102098, 102099, 102100 }.Select(c => TCChapterManager.Instance.curChapter.curLevel.GetCell(c).actor.config.id));
+                InGame.Do("click EasterEgg_102109", "wait 0.5", "click EasterEgg_102110", "wait 0.5");
+            }
+        }
+        Assert.Equal(new[] { 10, 0 }, new[] { Envy(102095), Envy(102096) });
+        Assert.Equal(new[] { 290f, 11f }, new[] { first.combat.hpMax, first.combat.properties.atk });
+
+        Fight(102096, 1);
         Assert.True(InGame.Monster(102096).feignDeath);
         Assert.NotNull(TCItemQueue.Instance.GetItemInstanceByItemId(1058, TCItemQueue.ItemPosition.Bag));
-        Kill(102095);
-        InGame.Do("wait 20");
+        Fight(102095, 3);
+        InGame.Do("wait 10");
         Assert.Null(TCItemQueue.Instance.GetItemInstanceByItemId(1058, TCItemQueue.ItemPosition.Bag));
         Assert.Null(InGame.Monster(102095));
         Assert.Null(InGame.Monster(102096));
         Assert.Contains("UIStatisticsWnd", InGame.Show());
+
+        InGame.Do("click BtnNextLevel", "wait 30");
+        Assert.Equal(4, TCChapterManager.Instance.curChapter.curLevel.id);
+        Assert.Contains("Monster_103117", InGame.Show());
     }
 
     /// <summary>
@@ -324,7 +356,7 @@ public class LevelThreeTests
 
         var envy = (TCJiHenZhiBuff)TCBuffQueue.Instance.GetMonsterBuff(first, 1237).buffScript;
         envy.AddValue(16);
-        Assert.Equal(new[] { 230, 18, 21, 16 }, new[] { first.combat.properties.hpMax, first.combat.properties.atk, first.combat.properties.def, first.combat.properties.regen });
+        Assert.Equal(new[] { 320, 17, 21, 16 }, new[] { first.combat.properties.hpMax, first.combat.properties.atk, first.combat.properties.def, first.combat.properties.regen });
         onPlayer.Clear();
         List<TCCombat> onSecond = Hits(second.combat);
         InGame.Do("click Monster_102096", "wait 1");
@@ -334,9 +366,7 @@ public class LevelThreeTests
 
         envy.ReduceValue(20);
         Assert.Equal(0, envy.value);
-        Assert.Equal(150, first.combat.properties.hpMax);
-        InGame.Player.AddExternProperties(new TCCombatProperty { atk = 60, def = 40, hpMax = 300 });
-        InGame.Do("wait 10");
+        Assert.Equal(240, first.combat.properties.hpMax);
         Kill(102096);
         first.combat.SetHp(90);
         InGame.Do("click Monster_102095", "wait 1");
@@ -354,7 +384,7 @@ public class LevelThreeTests
         InGame.PlayAtLevel(3);
         KillTheBrothers();
         TCMonster first = InGame.Monster(102095);
-        foreach (int hp in new[] { 128, 113, 98, 83, 68, 53, 38 })
+        foreach (int hp in new[] { 204, 180, 156, 132, 108, 84, 60 })
         {
             first.combat.SetHp(hp);
             first.GetAI<TCEnvyBossAI>().OnActorAction(first, TCActor.ActionType.Click);
