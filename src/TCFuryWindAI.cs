@@ -86,7 +86,7 @@ public class TCFuryWindAI : TCMonsterAI, TCCombat.ICombatAction
         m_CellList.Add(cell);
 
         monster.combat.RegisterActionListener(TCCombat.CombatAction.Round, this);
-
+        monster.combat.damageFixed += DamageFixedDelegate;
     }
 
     public override void OnMonsterDie()
@@ -94,8 +94,8 @@ public class TCFuryWindAI : TCMonsterAI, TCCombat.ICombatAction
 	}
 
     /// <summary>
-    /// Only attached after ResetStatus. A hit that would leave 5% of max health or less is cut so
-    /// health ends at exactly 5%; the delegate then removes itself so this happens once.
+    /// Attached in Initialize. A hit that would leave 5% of max health or less is cut so health
+    /// ends at exactly 5%; the delegate then removes itself so this happens once.
     /// </summary>
     public void DamageFixedDelegate(ref float value, TCCommon.AttackType attakcType, TCCombat enemy, TCItemInstance item, TCBuffInstance buff, out float damage)
     {
@@ -105,9 +105,8 @@ public class TCFuryWindAI : TCMonsterAI, TCCombat.ICombatAction
             {
                 monster.combat.damageFixed -= DamageFixedDelegate;
 
-                // Example: max 1000, hp 80, hit 100 gives 1000*0.05-80 = -30. It is negative
-                // because it is hp minus the final health, not damage dealt.
-                damage = monster.combat.hpMax * 0.05f - monster.hp;
+                // Example: max 1000, hp 80, hit 100 gives 80-1000*0.05 = 30, so health ends at 50.
+                damage = monster.hp - monster.combat.hpMax * 0.05f;
                 TCBuffInstance buffInst = TCBuffManager.Instance.CreateBuffInstance(1425);
                 TCBuffQueue.Instance.AddMonsterBuff(monster, buffInst);
                 m_Status = Status.Status_5;
