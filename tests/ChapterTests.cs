@@ -70,8 +70,7 @@ public class ChapterTests
     public void SavedLevelUnlocksEveryLevelUpToIt()
     {
         string save = HostRun.NewSave();
-        File.WriteAllText(Path.Combine(save, "PlayerPrefs.txt"),
-            "RunFirstTime\tint\t1\ncreateTime\tstring\t-8584044079396362610\nlastSaveTime\tstring\t-8584044079396362610\nplayTime\tstring\t0\nchapterId\tint\t1\nlevelId\tint\t3\nchapterProgross\tint\t2\n");
+        File.WriteAllText(Path.Combine(save, "PlayerPrefs.txt"), HostRun.SaveAtLevelThree);
         HostRun run = HostRun.Play(save, "wait 30", "show", "click BtnStartGame", "wait 10", "show", "click level_3", "wait 30", "show");
         Assert.True(run.Clean, run.Log);
         string[] shows = run.Shows;

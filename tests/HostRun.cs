@@ -27,6 +27,9 @@ public class HostRun
         }
     }
 
+    /// <summary>A save that has reached level 3 (levels 1 and 2 finished).</summary>
+    public const string SaveAtLevelThree = "RunFirstTime\tint\t1\ncreateTime\tstring\t-8584044079396362610\nlastSaveTime\tstring\t-8584044079396362610\nplayTime\tstring\t0\nchapterId\tint\t1\nlevelId\tint\t3\nchapterProgross\tint\t2\n";
+
     public static string NewSave()
     {
         string dir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));

@@ -12,8 +12,6 @@ using Xunit;
 [Collection("engine")]
 public class LevelThreeTests
 {
-    const string Save = "RunFirstTime\tint\t1\ncreateTime\tstring\t-8584044079396362610\nlastSaveTime\tstring\t-8584044079396362610\nplayTime\tstring\t0\nchapterId\tint\t1\nlevelId\tint\t3\nchapterProgross\tint\t2\n";
-
     static bool Has(TCMonster monster, int buffId)
     {
         return TCBuffQueue.Instance.GetMonsterBuff(monster, buffId) != null;
@@ -87,7 +85,7 @@ public class LevelThreeTests
     public void ASaveAtLevelThreeEntersItUnderItsCurse()
     {
         string save = HostRun.NewSave();
-        File.WriteAllText(Path.Combine(save, "PlayerPrefs.txt"), Save);
+        File.WriteAllText(Path.Combine(save, "PlayerPrefs.txt"), HostRun.SaveAtLevelThree);
         HostRun run = HostRun.Play(save, "wait 30", "click BtnStartGame", "wait 10", "click level_3", "wait 30", "show");
         Assert.True(run.Clean, run.Log);
         Assert.Contains("Buff1 []\n          Effect [UI/Main/Effect/buff_1]\n          HotKey\n          Item [Icon/Buff/1243]", run.LastShow);
