@@ -74,7 +74,7 @@ public class CsvReader
 
 	public bool IsDescription()
 	{
-		if (IsCanRead() && m_curLineString[0] == '#')
+		if (IsCanRead() && m_curLineString.Length > 0 && m_curLineString[0] == '#')
 			return true;
 		
 		return false;
