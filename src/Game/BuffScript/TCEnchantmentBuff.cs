@@ -57,7 +57,7 @@ namespace Game.BuffScript
         {
             // Each player attack on another target makes this monster also attack that target,
             // bypassing its own attack check.
-            if(action == TCCombat.CombatAction.Attack && target != this.actor && target.alive)
+            if(action == TCCombat.CombatAction.Attack && target != this.actor && target.alive && this.actor.alive)
             {
                 TCMonster monster = (this.actor as TCCombatMonster).monster;
                 monster.Attack(target, false);
@@ -70,6 +70,7 @@ namespace Game.BuffScript
             base._onInvalid();
             actor.checkCanAttack -= CheckCanAttackPlayer;
             actor.damageFixed -= DamageFixed;
+            Singleton<TCPlayerManager>.Instance.player.combat.UnregisterActionListener(this);
         }
 
         protected override void _onDestroy()
