@@ -117,6 +117,14 @@ public class LevelFourTests
         Assert.DoesNotContain("Lock [", Cell(screen, "Monster_103117"));
         Assert.Contains("Hp \"300/300\"", Cell(screen, "Monster_103117"));
         Assert.Equal(TCActor.ActorStatus.Unlock, InGame.Monster(103117).status);
+
+        // Under the earth fury a hit whose share brings the minions down reaches every one.
+        TCBuffQueue.Instance.AddMonsterBuff(InGame.Monster(103117), TCBuffManager.Instance.CreateBuffInstance(1429));
+        int[] minions = Enumerable.Range(103143, 6).ToArray();
+        Assert.All(minions, id => InGame.Monster(id).combat.SetHp(1));
+        InGame.Do("click Monster_103117", "wait 1");
+        Assert.All(minions, id => Assert.False(InGame.Monster(id) != null && InGame.Monster(id).alive));
+        Assert.True(InGame.Monster(103117).hp < 300);
     }
 
     /// <summary>

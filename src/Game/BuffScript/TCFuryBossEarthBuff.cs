@@ -121,10 +121,11 @@ namespace Game.BuffScript
                 float tempValue = value;
                 damage = tempValue * 0.1f;
 
-                foreach (TCMonster monster in m_MonsterList)
+                float share = (tempValue - damage) / m_MonsterList.Count;
+                foreach (TCMonster monster in new List<TCMonster>(m_MonsterList))
                 {
                     monster.monsterCell.UnderAttack();
-                    monster.combat.Hurt((tempValue - damage) / m_MonsterList.Count, TCCommon.AttackType.Pure);
+                    monster.combat.Hurt(share, TCCommon.AttackType.Pure);
                 }
             }
             else
