@@ -84,11 +84,22 @@ namespace Game.BuffScript
                     }
                     else
                     {
-                        // When the partner's hpMax is not larger, the counter always goes to the
-                        // player.
-                        if (target.alive)
+                        // When the partner's hpMax is not larger, the gap is measured against the
+                        // partner's hpMax.
+                        float dis = (this.actor.hpMax - m_TargetMonster.combat.hpMax) / m_TargetMonster.combat.hpMax;
+                        if (dis < 0.15f)
                         {
-                            monster.Attack(Singleton<TCPlayerManager>.Instance.player.combat,false);
+                            if (target.alive)
+                            {
+                                monster.Attack(Singleton<TCPlayerManager>.Instance.player.combat,false);
+                            }
+                        }
+                        else if (dis >= 0.3f)
+                        {
+                            if (actor.alive)
+                            {
+                                monster.Attack(actor,false);
+                            }
                         }
                     }
 
