@@ -104,6 +104,7 @@ namespace Game.BuffScript
             base.actor.buffProperties.atk -= (int) this.m_atk;
             base.actor.buffProperties.def -= (int) this.m_def;
             base.actor.buffProperties.regen -= (int) this.m_regen;
+            this.m_hp = this.m_atk = this.m_def = this.m_regen = 0f;
             base.actor.SetStatus(base.actor.properties, oldProperty);
         }
     }
