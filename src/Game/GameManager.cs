@@ -48,7 +48,7 @@ namespace Game
             public string parseTime(long data)
             {
                 // data must be a value produced by DateTime.ToBinary.
-                return DateTime.FromBinary(data).ToString("yyyy-dd-MM HH:mm");
+                return DateTime.FromBinary(data).ToString("yyyy-MM-dd HH:mm");
             }
         }
 
