@@ -224,8 +224,8 @@ namespace Game.UI
             if(cc.a >= 1.0f)
             {
                 m_bReveser = true;
-                // TextAnimation keeps repeating after this, so both it and the cycle keep running.
-                CancelInvoke("FinishAnimation");
+                // TextAnimation stops here and the cycle takes over the pulse.
+                CancelInvoke("TextAnimation");
                 InvokeRepeating("TextAnimationCycle", 0, 0.01f);
             }
         }
