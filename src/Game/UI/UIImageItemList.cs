@@ -205,9 +205,11 @@ namespace Game.UI
             rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, _width);
             rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, _height);
 
-            // scrollRect defaults to null but is dereferenced here, so callers must always pass
-            // one.
-            m_ScrollRect.normalizedPosition = new Vector2(0, 1.0f);
+            // scrollRect is optional; when given, it starts scrolled to the top.
+            if (m_ScrollRect != null)
+            {
+                m_ScrollRect.normalizedPosition = new Vector2(0, 1.0f);
+            }
 
             UIItemTips tipsWnd = Singleton<UIManager>.Instance.GetUI<UIItemTips>();
 
