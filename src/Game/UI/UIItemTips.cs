@@ -197,24 +197,23 @@ namespace Game.UI
                     //查找套装个数
                     int num = 0;
                     TCItemInstance ins = Singleton<TCItemQueue>.Instance.GetItemInstanceByPos(TCItemQueue.ItemPosition.Weapon);
-                    // Weapon and the other set pieces are dereferenced here before the null checks
-                    // below, so each set piece must resolve to a config.
-                    if (ins != null && ins.config.id == Weapon.id)
+                    // A set piece without a config is not counted.
+                    if (ins != null && Weapon != null && ins.config.id == Weapon.id)
                     {
                         ++num;
                     }
                     ins = Singleton<TCItemQueue>.Instance.GetItemInstanceByPos(TCItemQueue.ItemPosition.Armor);
-                    if (ins != null && ins.config.id == Armor.id)
+                    if (ins != null && Armor != null && ins.config.id == Armor.id)
                     {
                         ++num;
                     }
                     ins = Singleton<TCItemQueue>.Instance.GetItemInstanceByPos(TCItemQueue.ItemPosition.Jewelry);
-                    if (ins != null && ins.config.id == Jewelry.id)
+                    if (ins != null && Jewelry != null && ins.config.id == Jewelry.id)
                     {
                         ++num;
                     }
                     ins = Singleton<TCItemQueue>.Instance.GetItemInstanceByPos(TCItemQueue.ItemPosition.Shoe);
-                    if (ins != null && ins.config.id == Shoe.id)
+                    if (ins != null && Shoe != null && ins.config.id == Shoe.id)
                     {
                         ++num;
                     }
