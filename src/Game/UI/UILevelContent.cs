@@ -120,8 +120,8 @@ namespace Game.UI
             {
                 room.transform.SetParent(m_Content,false);
 
-                // Index uses this window's child count, not the content's.
-                room.transform.SetSiblingIndex(transform.childCount - 1);
+                // Index uses the content's child count, so the room stays above the background.
+                room.transform.SetSiblingIndex(m_Content.childCount - 1);
             }
         }
         /// <summary>
