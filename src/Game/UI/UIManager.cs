@@ -143,8 +143,8 @@ namespace Game.UI
             UICamera.transform.SetParent(m_UIRootObj.transform, false);
 
             // The model parent is only created when none already exists under the root. Otherwise
-            // m_modelParent stays null and modal windows would fail in _createUI.
-            if (m_modelParent == null && m_UIRootObj.transform.GetComponentInChildren<UIModelWndParent>() == null)
+            // the existing one under the root is used.
+            if (m_modelParent == null && (m_modelParent = m_UIRootObj.transform.GetComponentInChildren<UIModelWndParent>()) == null)
             {
                 m_modelParent = GetUI<UIModelWndParent>();
             }
@@ -223,7 +223,7 @@ namespace Game.UI
 
         public void CloseUI<T>() where T : UIWindow
         {
-            UIWindow win  = GetUI<T>();
+            UIWindow win  = mUIList.ContainsKey(typeof(T).Name) ? mUIList[typeof(T).Name] : m_UIRootObj.GetComponentInChildren<T>();
             if (win != null && win.isShow)
             {
                 win.Close();
