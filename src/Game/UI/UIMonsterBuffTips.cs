@@ -138,7 +138,7 @@ namespace Game.UI
             // right edge.
             pt.x -= (Screen.width - size.x);
             Vector2 pos = Vector2.zero;
-            Vector2 buffPos = m_MonsterCellBuffImage.transform.TransformVector(m_MonsterCellBuffImage.transform.position);
+            Vector2 buffPos = m_MonsterCellBuffImage.transform.position;
             // The tip goes to the left of the icon when the pointer is in the right half, and to
             // the right otherwise.
             if (pt.x > size.x * 0.5f)
@@ -186,9 +186,9 @@ namespace Game.UI
             int i = 0;
             foreach (TCBuffInstance buff in buffList)
             {
-                // Only visible buffs take a slot and slots fill in list order; more than seven
-                // visible buffs would index past the list.
-                if (buff !=null && buff.config.visable)
+                // Only visible buffs take a slot and slots fill in list order; visible buffs
+                // beyond the seven slots are not shown.
+                if (buff !=null && buff.config.visable && i < m_BuffImageList.Count)
                 {
                     m_BuffImageList[i].SetBuff(buff);
                     i += 1;
