@@ -60,7 +60,7 @@ namespace Game.UI
 			Vector2 pos = new Vector2 ();
 
 			// 判断在左右
-			Vector2 nPos = m_ItemTipsSign.transform.TransformVector(m_ItemTipsSign.transform.position);
+			Vector2 nPos = m_ItemTipsSign.transform.position;
 		      // On the right half of the content the tip goes to the left of the sign, shifted 30
 		      // further; otherwise it goes to the right.
 		      if (point.x > size.x * 0.5f)
