@@ -256,6 +256,13 @@ public class LevelOneTests
         TCMonster imp = InGame.Monster(100006);
         Until(() => !imp.alive, "click Monster_100006", "wait 1");
         Assert.Equal("Take the key and go.", Bubble());
+
+        // Leaving the room closes every bubble still open in it.
+        InGame.Do("click Monster_100004", "wait 1");
+        Assert.Equal(2, Regex.Matches(InGame.Show(), "UITalkBubble \\[").Count);
+        InGame.Do("click Gate_100251", "wait 5");
+        Assert.Equal(1, Regex.Matches(InGame.Show(), "UITalkBubble \\[").Count);
+        Assert.Equal("Let us play hammer shield sword.", Bubble());
     }
 
     /// <summary>

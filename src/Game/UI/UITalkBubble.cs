@@ -74,11 +74,11 @@ namespace Game.UI
         public static void CloseAllTalkBubles()
         {
             // Close triggers beforeClose, which removes the bubble from this list during the loop,
-            // so the index skips the next entry.
+            // so the loop runs from the end to keep the remaining indices valid.
             try
             {
                 allTalkBubbles.RemoveAll(Comp);
-                for (int i = 0; i < allTalkBubbles.Count; ++i)
+                for (int i = allTalkBubbles.Count - 1; i >= 0; --i)
                 {
                     if(allTalkBubbles[i] != null)
                     {
