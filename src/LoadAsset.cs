@@ -9,7 +9,10 @@ public class LoadAsset
     {
         while (m_result == null)
         {
-            LoadWWW();
+            foreach (object step in LoadWWW())
+            {
+                while (!m_www.isDone) { }
+            }
             if (m_result != null)
             {
                 break;

@@ -117,6 +117,7 @@ namespace UnityEngine
             m_Path = url.StartsWith("file://", StringComparison.OrdinalIgnoreCase) ? new Uri(url).LocalPath : url;
         }
 
+        public bool isDone { get { return true; } }
         public string text { get { return File.Exists(m_Path) ? File.ReadAllText(m_Path) : ""; } }
     }
 }
