@@ -307,8 +307,8 @@ public class TCActorDlgConditionUnderAttack : TCActorDlgCondition, TCCombat.ICom
         : base(dlg)
     {
         m_Monster = dlg.targetActor as TCMonster;
-        // A null target passes this check, and the registration below then dereferences m_Monster.
-        if (dlg.targetActor != null && m_Monster == null)
+        // The target must be a monster; a missing target is rejected as well.
+        if (m_Monster == null)
         {
             //参数有误
             throw new System.Exception();
