@@ -80,12 +80,17 @@ public class TCActorUnlockConditionActorUnlock : TCActorUnlockCondition, TCActor
             else
             {
                 res = false;
-                foreach (TCActor actorTarget in m_actorList)
+                for (int i = m_actorList.Count - 1; i >= 0; --i)
                 {
+                    TCActor actorTarget = m_actorList[i];
                     if (!CheckActorStatus(actorTarget))
                     {
                         res = true;
-                        break;
+                    }
+                    else
+                    {
+                        actorTarget.UnregisterActionListener(this);
+                        m_actorList.RemoveAt(i);
                     }
                 }
             }
@@ -104,6 +109,7 @@ public class TCActorUnlockConditionActorUnlock : TCActorUnlockCondition, TCActor
 
         if (!res)
         {
+            Clear();
             throw new Exception();
         }
     }
