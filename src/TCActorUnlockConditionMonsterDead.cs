@@ -93,6 +93,10 @@ public class TCActorUnlockConditionMonsterDead : TCActorUnlockCondition, TCComba
                         break;
                     }
                 }
+                if (bError)
+                {
+                    m_monsterList.RemoveAll(CheckActorStatus);
+                }
             }
         }
         else if (this.type == RelationType.Or)
@@ -111,6 +115,7 @@ public class TCActorUnlockConditionMonsterDead : TCActorUnlockCondition, TCComba
         }
         if (!bError)
         {
+            Clear();
             throw new Exception();
         }
     }
@@ -179,6 +184,7 @@ public class TCActorUnlockConditionMonsterDead : TCActorUnlockCondition, TCComba
                 if (type == RelationType.Or || type == RelationType.Single)
                 {
                     availableActor = true;
+                    m_monsterList.Clear();
                 }
                 else
                 {
