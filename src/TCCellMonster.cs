@@ -167,7 +167,8 @@ public class TCCellMonster : TCCell,TCCombat.ICombatAttrUpdate,TCBuffQueue.IMons
             else
             {
                 m_Buff[i].visable = true;
-                m_Buff[i].icon.gameObject.SetActive(true);
+                m_Buff[i].icon.gameObject.SetActive(m_Buff[i].buff != null &&
+                    status != TCActor.ActorStatus.Invalid && status != TCActor.ActorStatus.Lock);
             }
         }
     }
