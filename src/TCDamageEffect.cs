@@ -64,18 +64,20 @@ public class TCDamageEffect : MonoBehaviour
     /// <param name="loopTimes">The loop times.</param>
     public void Play(int effectId, bool isPlayer = false, int loopTimes = 4)
     {
+        List<Sprite> sprites;
         if (!isPlayer)
         {
-            m_spriteList = Singleton<TCEffectManager>.Instance.GetActorEffectSprite(effectId);
+            sprites = Singleton<TCEffectManager>.Instance.GetActorEffectSprite(effectId);
         }
         else
         {
-            m_spriteList = Singleton<TCEffectManager>.Instance.GetPlayerEffectSprite(effectId);
+            sprites = Singleton<TCEffectManager>.Instance.GetPlayerEffectSprite(effectId);
         }
 
         // An unknown or empty effect leaves any current playback untouched.
-        if (m_spriteList != null && m_spriteList.Count > 0)
+        if (sprites != null && sprites.Count > 0)
         {
+            m_spriteList = sprites;
             // Zero or negative loopTimes means play until Stop or Reset.
             if (loopTimes <= 0)
             {
