@@ -131,13 +131,13 @@ public class TCEnvyBossAI : TCMonsterAI, TCCombat.ICombatAction, TCActor.IActorA
     /// <summary>
     /// Runs when the partner is under attack, as registered in Initialize. It acts only when the
     /// partner targets the player. High envy (over 15) turns this boss on its partner. Low envy
-    /// (under 5) makes it join the attack on the player. Between 5 and 15 it does nothing. buff is
-    /// read without a null check here.
+    /// (under 5) makes it join the attack on the player. Between 5 and 15 it does nothing. It also
+    /// does nothing while buff is still null.
     /// </summary>
     public void OnCombatAction(TCCombat.CombatAction action, TCCombat actor, TCCombat target, int damage = 0)
     {
         // 通灵说话
-        if (action == TCCombat.CombatAction.UnderAttack && target == Singleton<TCPlayerManager>.Instance.player.combat){
+        if (action == TCCombat.CombatAction.UnderAttack && target == Singleton<TCPlayerManager>.Instance.player.combat && buff != null){
             if (buff.value > 15) {
                 monster.Attack(m_OtherBoss.combat, false);
                 if (!monster.IsTalking) {
