@@ -101,10 +101,13 @@ public class TCItemEffect_StoreScroll : TCItemEffect
 	private TCStore CreateStore()
 	{
 		//随机一个未释放的商店，然后再随机创建商店
-		m_StoreId.Sort(delegate(int a, int b){
-			System.Random random = new System.Random();
-			return random.Next(-1,1);
-		});
+		for( int k=m_StoreId.Count-1; k>0; --k )
+		{
+			int j = UnityEngine.Random.Range(0, k+1);
+			int tmp = m_StoreId[k];
+			m_StoreId[k] = m_StoreId[j];
+			m_StoreId[j] = tmp;
+		}
 		// Zero means no unused store was found, so stores with id 0 or below can never be picked.
 		int rmdStoreId = 0;
 		for( int i=0; i<m_StoreId.Count; ++i )
