@@ -202,16 +202,19 @@ public class TCItemQueue:Singleton<TCItemQueue> {
         else {
             // Matches the check in AddItemInstance: the sum has to stay strictly below stackMax.
             // For example, with stackMax 10, counts 4 + 5 can merge but 5 + 5 cannot.
+            imageItem = null;
             if (item.config.stackMax > item.count) {
-                imageItem = imageList.GetItemByItemId(item.config.id);
-                if (imageItem != null && ((imageItem.datas as TCItemInstance).count + item.count < item.config.stackMax) )
+                Game.UI.UIImageItem stackItem = imageList.GetItemByItemId(item.config.id);
+                if (stackItem != null && ((stackItem.datas as TCItemInstance).count + item.count < item.config.stackMax) )
                 {
-                    TCItemQueue.SetImageItemData(imageItem, item);
+                    imageItem = stackItem;
                 }
             }
-            // Whether or not a matching stack was found, the item is finally written into an empty
+            // When no matching stack with room was found, the item is written into an empty
             // slot.
-            imageItem = imageList.GetEmptyItem();
+            if (imageItem == null) {
+                imageItem = imageList.GetEmptyItem();
+            }
         }
         TCItemQueue.SetImageItemData(imageItem, item);
     }
