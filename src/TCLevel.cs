@@ -595,8 +595,8 @@ public class TCLevel : TCActor.IActorAction
                 {
                     foreach (TCMonster monter2 in m_BossList)
                     {
-                        // A boss blocks completion only while it is alive and also feigning death.
-                        if (monter2.alive && monter2.feignDeath)
+                        // A boss blocks completion while it is alive or feigning death.
+                        if (monter2.alive || monter2.feignDeath)
                         {
                             bAllDead = false;
                         }
