@@ -444,6 +444,8 @@ public class TCLevelEditor : MonoBehaviour
         // while the count shrinks.
         while (this.transform.childCount > 0)
             DestroyImmediate(base.transform.GetChild(0).gameObject);
+        m_RoomList.Clear();
+        m_MainRoom = null;
         m_CellCounter = 0;
     }
 
