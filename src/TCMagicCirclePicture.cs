@@ -55,9 +55,9 @@ public class TCMagicCirclePicture : MonoBehaviour {
                 case SpriteType.Dark: p.m_Bg.sprite = p.darkSprite[TCPillarProcess_Level_4.darkIndex]; break; 
                 default: break;
             }
-            // worldPositionStays is not passed, so world position is kept while reparenting; pos
+            // worldPositionStays is false, so the local transform is kept while reparenting; pos
             // is then set as the local position.
-            p.transform.SetParent(room.transform);
+            p.transform.SetParent(room.transform, false);
             p.m_Bg.rectTransform.localPosition = pos;
             return p;
         }
