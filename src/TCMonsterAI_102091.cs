@@ -56,13 +56,16 @@ public class TCMonsterAI_102091 : TCMonsterAI, TCCombat.ICombatAction
         }
 
 
-        // Both partners are read here without a null check, so both must exist when this runs.
-        if (!m_Monster_102092.alive && !m_Monster_102094.alive)
+        // A partner that is absent counts as not alive.
+        if ((m_Monster_102092 == null || !m_Monster_102092.alive) && (m_Monster_102094 == null || !m_Monster_102094.alive))
         {
             monster.feignDeath = false;
             monster.combat.ForceDie(false,true);
-            m_Monster_102092.feignDeath = false;
-            m_Monster_102092.combat.ForceDie(false, true);
+            if (m_Monster_102092 != null)
+            {
+                m_Monster_102092.feignDeath = false;
+                m_Monster_102092.combat.ForceDie(false, true);
+            }
         }
         
     }
