@@ -36,11 +36,14 @@ public class TCMonsterAI_102092 : TCMonsterAI, TCCombat.ICombatAction
 
     public override void OnMonsterDie()
     {
-        // Partners are read here before the null checks below, so both must exist when this runs.
-        if (!m_Monster_102091.alive && !m_Monster_102094.alive)
+        // A partner that is absent counts as not alive.
+        if ((m_Monster_102091 == null || !m_Monster_102091.alive) && (m_Monster_102094 == null || !m_Monster_102094.alive))
         {
-            m_Monster_102091.feignDeath = false;
-            m_Monster_102091.combat.ForceDie(false, true);
+            if (m_Monster_102091 != null)
+            {
+                m_Monster_102091.feignDeath = false;
+                m_Monster_102091.combat.ForceDie(false, true);
+            }
             monster.feignDeath = false;
             monster.combat.ForceDie(false, true);
         }
