@@ -92,7 +92,7 @@ public class TCMonsterAI_103046 : TCMonsterAI, TCCombat.ICombatAction
                     }
                 }
             }
-            else
+            else if (m_ExplodeMonster != null)
             {
                 // For two rounds the exploder only targets; on the third it explodes and raises
                 // the boss buff by one level.
