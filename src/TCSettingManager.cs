@@ -119,13 +119,19 @@ public class TCSettingManager : Singleton<TCSettingManager>
         {
             m_SettingData.isFullScreen = false;
             m_SettingData.resolution = UIRoot.ResolutionType.None;
+
+            m_BgmVolumn = new VolumnData();
+            m_BgmVolumn.value = 0.8f;
+
+            m_EffectVolumn = new VolumnData();
+            m_EffectVolumn.value = 0.8f;
         }
     }
 
     public void SaveConfig()
     {
-        // Nothing is saved on None screens, matching LoadConfig, which leaves the volume objects
-        // null there.
+        // Nothing is saved on None screens, matching LoadConfig, which uses default volume
+        // values there.
         if (m_MaxResolution != UIRoot.ResolutionType.None)
         {
             PlayerPrefs.SetInt("Resolution", (int)m_SettingData.resolution);
