@@ -32,7 +32,7 @@ public class TCShake : MonoBehaviour {
         } }
 
     public Transform m_RectTransform;
-    private Vector2 m_SourcePosition = new Vector2();
+    private Vector3 m_SourcePosition = new Vector3();
 
 
     public void SetSourcePosition(Vector3 pos)
@@ -79,7 +79,7 @@ public class TCShake : MonoBehaviour {
                         m_frameTime = 0;
                         // Each offset is from the rest position, not the last one, so the shake
                         // never drifts.
-                        m_RectTransform.localPosition = new Vector2(m_shakeDelta * (-1 + 2 * Random.value), m_shakeDelta * (-1 + 2 * Random.value)) + m_SourcePosition;
+                        m_RectTransform.localPosition = new Vector3(m_shakeDelta * (-1 + 2 * Random.value), m_shakeDelta * (-1 + 2 * Random.value), 0) + m_SourcePosition;
                     }
                 }
             }
