@@ -46,7 +46,7 @@ public class TCThrowImage : MonoBehaviour, IPointerEnterHandler, IPointerExitHan
                 var lc = Singleton<TCChapterManager>.Instance.curChapter.levelContent;
                 // Floor line: the vertical centre of the level content minus half its height, plus
                 // 18 units of margin.
-                m_MinBottomPos = lc.rectTransform.TransformPoint(lc.transform.position).y - lc.rectTransform.sizeDelta.y * 0.5f + 18f;
+                m_MinBottomPos = lc.transform.position.y - lc.rectTransform.sizeDelta.y * 0.5f + 18f;
             }
             return m_MinBottomPos;
         }

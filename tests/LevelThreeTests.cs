@@ -227,7 +227,8 @@ public class LevelThreeTests
         Assert.NotNull(TCItemQueue.Instance.GetItemInstanceByItemId(1057, TCItemQueue.ItemPosition.Bag));
 
         Kill(102103);
-        InGame.Do("enter Bag", "rclick ItemBag/0", "exit Bag", "click Monster_102104", "wait 1");
+        int slot = TCItemQueue.Instance.GetItemInstanceByItemId(1056, TCItemQueue.ItemPosition.Bag).index;
+        InGame.Do("enter Bag", "rclick ItemBag/" + slot, "exit Bag", "click Monster_102104", "wait 1");
         Assert.True(Has(InGame.Monster(102104), 1232));
         Assert.True(Says("I will guard the laird."));
         for (int id = 102104; id <= 102108; id++)
