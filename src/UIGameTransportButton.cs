@@ -104,7 +104,7 @@ public class UIGameTransportButton : Image, IPointerClickHandler,IPointerEnterHa
         {
             // 右旋
             UIGameTransportBall tmp = m_BallQueue[7];
-            m_BallQueue.Remove(tmp);
+            m_BallQueue.RemoveAt(7);
             m_BallQueue.Insert(0, tmp);
             m_curZ = rot.z;
             rot.z -= 90;
