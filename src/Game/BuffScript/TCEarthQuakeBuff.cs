@@ -23,8 +23,8 @@ namespace Game.BuffScript
         
         public void OnCombatAction(TCCombat.CombatAction action, TCCombat actor, TCCombat target, int damage = 0)
         {
-            // Any hit on the player triggers every live player or unlocked-monster instance, not
-            // just this one.
+            // target is the attacker: any hit by the player on a holder triggers every live
+            // player or unlocked-monster instance, not just this one.
             if(action == TCCombat.CombatAction.UnderAttack && target==Singleton<TCPlayerManager>.Instance.player.combat)
             {
                 foreach(var combat in allCombatList)

@@ -51,14 +51,14 @@ namespace Game.BuffScript
         }
         
         /// <summary>
-        /// The actor parameter is the attacker and shadows this.actor; this.actor is the buffed
-        /// monster itself.
+        /// Registered on the partner, so the actor parameter is the partner that was hit and
+        /// target is its attacker; the parameter shadows this.actor, the buffed monster itself.
         /// </summary>
         public void OnCombatAction(TCCombat.CombatAction action, TCCombat actor, TCCombat target, int damage = 0)
         {
             if (action == TCCombat.CombatAction.UnderAttack)
             {
-                // Only events whose target argument is the player's combat are handled.
+                // Only hits by the player are handled.
                 if (target == Singleton<TCPlayerManager>.Instance.player.combat)
                 {
                     if (m_TargetMonster.combat.hpMax > this.actor.hpMax)
