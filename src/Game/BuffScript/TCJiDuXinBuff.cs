@@ -61,45 +61,32 @@ namespace Game.BuffScript
                 // Only hits by the player are handled.
                 if (target == Singleton<TCPlayerManager>.Instance.player.combat)
                 {
+                    float dis;
                     if (m_TargetMonster.combat.hpMax > this.actor.hpMax)
                     {
                         // Relative gap against this monster's hpMax. Example: partner 130, self
                         // 100 gives 0.3, so it counters the attacker.
-                        float dis = (m_TargetMonster.combat.hpMax - this.actor.hpMax) / this.actor.hpMax;
-                        // A gap from 0.15 up to but not including 0.3 produces no counter-attack.
-                        if (dis < 0.15f)
-                        {
-                            if (target.alive)
-                            {
-                                monster.Attack(Singleton<TCPlayerManager>.Instance.player.combat,false);
-                            }
-                        }
-                        else if (dis >= 0.3f)
-                        {
-                            if (actor.alive)
-                            {
-                                monster.Attack(actor,false);
-                            }
-                        }
+                        dis = (m_TargetMonster.combat.hpMax - this.actor.hpMax) / this.actor.hpMax;
                     }
                     else
                     {
                         // When the partner's hpMax is not larger, the gap is measured against the
                         // partner's hpMax.
-                        float dis = (this.actor.hpMax - m_TargetMonster.combat.hpMax) / m_TargetMonster.combat.hpMax;
-                        if (dis < 0.15f)
+                        dis = (this.actor.hpMax - m_TargetMonster.combat.hpMax) / m_TargetMonster.combat.hpMax;
+                    }
+                    // A gap from 0.15 up to but not including 0.3 produces no counter-attack.
+                    if (dis < 0.15f)
+                    {
+                        if (target.alive)
                         {
-                            if (target.alive)
-                            {
-                                monster.Attack(Singleton<TCPlayerManager>.Instance.player.combat,false);
-                            }
+                            monster.Attack(Singleton<TCPlayerManager>.Instance.player.combat,false);
                         }
-                        else if (dis >= 0.3f)
+                    }
+                    else if (dis >= 0.3f)
+                    {
+                        if (actor.alive)
                         {
-                            if (actor.alive)
-                            {
-                                monster.Attack(actor,false);
-                            }
+                            monster.Attack(actor,false);
                         }
                     }
 
