@@ -123,9 +123,10 @@ public class TCEnvyLairdAI_3 : TCMonsterAI, TCCombat.ICombatAction
         this.m_MonsterList.Clear();
         if (this.m_RageLevel <= 0)
             return;
-        // Rage buff ids are 1224 plus the level, so level 2 removes 1226. The rage level itself is
-        // not reset here.
+        // Rage buff ids are 1224 plus the level, so level 2 removes 1226. The next fight starts
+        // again at level 0.
         Singleton<TCBuffQueue>.Instance.RemoveMonsterBuff(this.monster, 1224 + this.m_RageLevel, true);
+        this.m_RageLevel = 0;
     }
 
     private void CallMonster()

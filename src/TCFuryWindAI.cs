@@ -178,13 +178,14 @@ public class TCFuryWindAI : TCMonsterAI, TCCombat.ICombatAction
             {
                 if (m_Status == Status.Status_0)
                 {
-                    // In Status_0 only round 10 spawns; m_Status is changed only to Status_5, so
-                    // later waves need another status.
+                    // In Status_0 only round 10 spawns; the wave's status then calls the next
+                    // wave every ten rounds.
                     if (monster.combat.round == 10)
                     {
 
                         int id = Random.Range(1, 5);
                         CallMonster((Status)id);
+                        m_Status = (Status)id;
                     }
                 }
                 else if (m_Status != Status.Status_5)

@@ -73,14 +73,14 @@ public class TCQueemOfDesertAI : TCMonsterAI
 			{
 				Singleton<TCBuffQueue>.Instance.RemoveMonsterBuff(monster,m_CurBuff,true);
 			}
-			m_CurBuff = Singleton<TCBuffManager>.Instance.CreateBuffInstance(1);
+			m_CurBuff = Singleton<TCBuffManager>.Instance.CreateBuffInstance(2);
 			break;
 		case Status.HightRegen:
 			if (m_CurBuff != null)
 			{
 				Singleton<TCBuffQueue>.Instance.RemoveMonsterBuff(monster,m_CurBuff,true);
 			}
-			m_CurBuff = Singleton<TCBuffManager>.Instance.CreateBuffInstance(1);
+			m_CurBuff = Singleton<TCBuffManager>.Instance.CreateBuffInstance(15);
 			break;
 		default:
 			break;

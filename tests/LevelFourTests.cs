@@ -191,6 +191,31 @@ public class LevelFourTests
     }
 
     /// <summary>
+    /// The storm caller calls a wave of six minions at its tenth round, and every ten rounds after
+    /// that a new wave takes the old one's place.
+    /// </summary>
+    [Fact]
+    public void TheStormCallerCallsAWaveEveryTenRounds()
+    {
+        AtLevelFour("click Gate_103174", "wait 5");
+        TCMonster caller = InGame.Monster(103190);
+        List<TCMonster> first = null;
+        for (int round = 1; round <= 20; round++)
+        {
+            caller.combat.SetHp(caller.combat.hpMax);
+            Hit("Monster_103190");
+            if (round == 10)
+            {
+                first = Enumerable.Range(103125, 24).Select(InGame.Monster).Where(m => m != null).ToList();
+            }
+        }
+        List<TCMonster> second = Enumerable.Range(103125, 24).Select(InGame.Monster).Where(m => m != null).ToList();
+        Assert.Equal(6, first.Count);
+        Assert.Equal(6, second.Count);
+        Assert.Empty(first.Intersect(second));
+    }
+
+    /// <summary>
     /// A new player's way through the level: the wind room's lit pillar strengthens the room's
     /// monsters; the storm caller shields itself at 5%; after the guards and the dark shape the
     /// beast takes an element after ten of its rounds, whose countering shape seals the minions

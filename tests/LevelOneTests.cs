@@ -266,8 +266,8 @@ public class LevelOneTests
     }
 
     /// <summary>
-    /// The desert queen carries her phase buff from her unlock, and a new phase under 66% of her hp
-    /// puts its buff in the old one's place.
+    /// The desert queen carries her attack buff from her unlock, and each new phase, defence under
+    /// 66% of her hp and regen under 33%, puts its own buff in the old one's place.
     /// </summary>
     [Fact]
     public void TheDesertQueenCarriesHerPhaseBuff()
@@ -277,7 +277,10 @@ public class LevelOneTests
         Assert.Equal("Buff1 [Icon/Buff/1]\n", BuffsOf("Monster_100402").Trim(' '));
         InGame.Monster(100402).combat.SetHp(150);
         InGame.Do("wait 1");
-        Assert.Equal("Buff1 [Icon/Buff/1]\n", BuffsOf("Monster_100402").Trim(' '));
+        Assert.Equal("Buff1 [Icon/Buff/2]\n", BuffsOf("Monster_100402").Trim(' '));
+        InGame.Monster(100402).combat.SetHp(90);
+        InGame.Do("wait 1");
+        Assert.Equal("Buff1 [Icon/Buff/15]\n", BuffsOf("Monster_100402").Trim(' '));
     }
 
     /// <summary>

@@ -240,26 +240,41 @@ public class LevelThreeTests
         Assert.Null(TCItemQueue.Instance.GetItemInstanceByItemId(1057, TCItemQueue.ItemPosition.Bag));
     }
 
+    /// <summary>Hits the envy laird until he calms below 70%.</summary>
+    static void Calm(TCMonster laird)
+    {
+        for (int i = 0; i < 10 && laird.hp > laird.combat.hpMax * 0.7f; i++)
+        {
+            InGame.Do("click Monster_102053", "wait 4");
+        }
+        InGame.Do("wait 0.1");
+    }
+
     /// <summary>
     /// Below 70% the envy laird calms (1224) and names one guard his slayer; each guard that falls
-    /// while he stands raises his rage one step (1225, 1226).
+    /// while he stands raises his rage one step (1225, 1226). Brought down while guards stand and
+    /// revived with a feather, he starts again from the first step.
     /// </summary>
     [Fact]
     public void GuardsFallingBeforeTheEnvyLairdRaiseHisRage()
     {
         InGame.PlayAtLevel(3);
         TCMonster laird = InGame.Monster(102053);
-        for (int i = 0; i < 10 && laird.hp > laird.combat.hpMax * 0.7f; i++)
-        {
-            InGame.Do("click Monster_102053", "wait 4");
-        }
-        InGame.Do("wait 0.1");
+        Calm(laird);
         Assert.True(Has(laird, 1224));
         Assert.Single(Enumerable.Range(102103, 6), id => InGame.Monster(id).GetAI<TCEnvyLaird3_MonsterAI>().slayer);
         Kill(102103);
         Assert.Equal(new[] { 1225 }, TCBuffQueue.Instance.GetMonsterBuffList(laird).Select(b => b.config.id));
         Kill(102104);
         Assert.Equal(new[] { 1226 }, TCBuffQueue.Instance.GetMonsterBuffList(laird).Select(b => b.config.id));
+        Fight(102053, 4);
+        TCItemQueue.Instance.AddItemInstance(TCItemManager.Instance.CreateItemInstance(4059), TCItemQueue.ItemPosition.Bag);
+        int slot = TCItemQueue.Instance.GetItemInstanceByItemId(4059, TCItemQueue.ItemPosition.Bag).index;
+        InGame.Do("enter Bag", "rclick ItemBag/" + slot, "exit Bag", "click Monster_102053", "wait 1");
+        Assert.True(laird.alive);
+        Calm(laird);
+        Kill(102103);
+        Assert.Equal(new[] { 1225 }, TCBuffQueue.Instance.GetMonsterBuffList(laird).Select(b => b.config.id));
     }
 
     [Fact]
