@@ -199,6 +199,7 @@ public class LevelFourTests
     {
         AtLevelFour("click Gate_103174", "wait 5");
         TCMonster caller = InGame.Monster(103190);
+        Func<List<TCMonster>> minions = () => Enumerable.Range(103125, 24).Select(InGame.Monster).Where(m => m != null).ToList();
         List<TCMonster> first = null;
         for (int round = 1; round <= 20; round++)
         {
@@ -206,10 +207,10 @@ public class LevelFourTests
             Hit("Monster_103190");
             if (round == 10)
             {
-                first = Enumerable.Range(103125, 24).Select(InGame.Monster).Where(m => m != null).ToList();
+                first = minions();
             }
         }
-        List<TCMonster> second = Enumerable.Range(103125, 24).Select(InGame.Monster).Where(m => m != null).ToList();
+        List<TCMonster> second = minions();
         Assert.Equal(6, first.Count);
         Assert.Equal(6, second.Count);
         Assert.Empty(first.Intersect(second));
